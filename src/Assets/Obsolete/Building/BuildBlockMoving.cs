@@ -1,0 +1,13 @@
+using UnityEngine;
+
+namespace Survival.Building
+{
+    public class BuildBlockMoving : MonoBehaviour
+    {
+        public BuildBlock buildBlock;
+        private void FixedUpdate()
+        {
+            buildBlock.ChecksCanBuild();
+        }
+    }
+}

@@ -1,0 +1,26 @@
+using UnityEngine;
+
+namespace Survival.Building
+{
+    public class BuildBlockType8 : BuildBlock
+    {
+        private string[] NotBuildOn = new string[] { "Roof", "Stairs", "Wall", "SmallInterior" };
+        protected override void DestroyObjectAction()
+        {
+            base.DestroyObjectAction();
+        }
+        public override Vector3 GetCellPos(Vector3 Pos)
+        {
+            return Pos;
+        }
+
+        protected override bool Checks()
+        {
+            bool flag = !CheckCollision();
+            if (flag == false) return false;
+            int wallCheck = CheckDown(NotBuildOn);
+            flag &= wallCheck > 0;
+            return flag;
+        }
+    }
+}

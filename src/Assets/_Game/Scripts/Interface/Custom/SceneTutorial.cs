@@ -1,0 +1,16 @@
+using Survival.Interface.Game.Tutorial;
+using UnityEngine;
+
+public class SceneTutorial : MonoBehaviour
+{
+    public static SceneTutorial instance;
+
+    public TutorialController tutorialController;
+
+    void Awake()
+    {
+        instance = this;
+    }
+
+  
+}

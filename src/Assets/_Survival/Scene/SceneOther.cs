@@ -1,0 +1,20 @@
+public class SceneOther : UnityEngine.MonoBehaviour
+{
+	public static SceneOther instance;
+	public PanelRateUs panelRateUs;
+	public PanelShare panelShare;
+	public DailyRewardManager dailyRewardManager;
+	public PanelWaitLoading panelWaitLoading;
+	public PanelBigSystemMsg panelBigSystemMsg;
+	public PanelAdmin panelAdmin;
+	private void Awake()
+	{
+		instance = this;
+		panelRateUs.Init();
+		panelShare.Init();
+		dailyRewardManager.Init();
+		panelWaitLoading.Init();
+		panelBigSystemMsg.Init();
+		
+	}
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class CraftPlace : MonoBehaviour
+{
+	public string type = string.Empty;
+	public void Open()
+	{
+		WorldEvents.OpenCraftPlace(type);
+	}
+}

@@ -1,0 +1,28 @@
+using UnityEngine;
+
+public class Skeleton : MonoBehaviour
+{
+    AnimalAnimator aa;
+    public GameObject bones;
+
+    void Start ()
+    {
+        aa = GetComponent<AnimalAnimator>();
+    }
+
+    private void OnDisable()
+    {
+        if(aa != null && aa.animState == AnimalAnimator.AnimState.DIE)
+        {
+            var go = (GameObject)Instantiate(bones, transform.position, transform.rotation);
+            go.SetActive(true);
+            if(transform.name == "SkeletonTwo") // is frostskeleton
+            {
+                go.transform.Find("Sword2").gameObject.SetActive(true);
+                go.transform.Find("Sword1").gameObject.SetActive(false);
+                go.transform.Find("Shield").gameObject.SetActive(false);
+            }
+            Destroy(go, 3f);
+        }
+    }
+}
