@@ -1,0 +1,59 @@
+// Stand-in for UnityEngine.Random: seedable, so runs repeat.
+namespace UnityEngine
+{
+    public static class Random
+    {
+        private static System.Random rng = new System.Random(0);
+
+        public static void InitState(int seed)
+        {
+            rng = new System.Random(seed);
+        }
+
+        public static float value
+        {
+            get { return (float)rng.NextDouble(); }
+        }
+
+        // Both ends included, as Unity's float Range.
+        public static float Range(float min, float max)
+        {
+            return min + (float)rng.NextDouble() * (max - min);
+        }
+
+        // The maximum excluded, as Unity's int Range.
+        public static int Range(int min, int max)
+        {
+            return max <= min ? min : rng.Next(min, max);
+        }
+
+        public static Vector3 insideUnitSphere
+        {
+            get
+            {
+                while (true)
+                {
+                    var v = new Vector3(Range(-1f, 1f), Range(-1f, 1f), Range(-1f, 1f));
+                    if (v.sqrMagnitude <= 1f) return v;
+                }
+            }
+        }
+
+        public static Vector2 insideUnitCircle
+        {
+            get
+            {
+                while (true)
+                {
+                    var v = new Vector2(Range(-1f, 1f), Range(-1f, 1f));
+                    if (v.sqrMagnitude <= 1f) return v;
+                }
+            }
+        }
+
+        public static Quaternion rotation
+        {
+            get { return Quaternion.Euler(Range(0f, 360f), Range(0f, 360f), Range(0f, 360f)); }
+        }
+    }
+}
