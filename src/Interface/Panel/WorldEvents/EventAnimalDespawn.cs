@@ -1,0 +1,9 @@
+public class EventAnimalDespawn : WorldEvents
+{
+    public int objectUniqueId;
+
+    public EventAnimalDespawn(int objectUniqueId)
+    {
+        this.objectUniqueId = objectUniqueId;
+    }
+}

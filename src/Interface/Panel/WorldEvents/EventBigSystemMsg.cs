@@ -1,0 +1,9 @@
+public class EventBigSystemMsg : WorldEvents
+{
+    public string msg;
+
+    public EventBigSystemMsg(string msg)
+    {
+        this.msg = msg;
+    }
+}

@@ -1,0 +1,9 @@
+public class EventBuildingDespawn : WorldEvents
+{
+    public int id;
+
+    public EventBuildingDespawn(int id)
+    {
+        this.id = id;
+    }
+}

@@ -1,0 +1,9 @@
+public class EventBuildingSpawn : WorldEvents
+{
+    public BuildingTemplate building;
+
+    public EventBuildingSpawn(BuildingTemplate building)
+    {
+        this.building = building;
+    }
+}

@@ -1,0 +1,9 @@
+public class EventDropItem : WorldEvents
+{
+    public DropBox box;
+
+    public EventDropItem(DropBox box)
+    {
+        this.box = box;
+    }
+}

@@ -1,0 +1,9 @@
+public class EventDropItemDestroy : WorldEvents
+{
+    public int id;
+
+    public EventDropItemDestroy(int id)
+    {
+        this.id = id;
+    }
+}

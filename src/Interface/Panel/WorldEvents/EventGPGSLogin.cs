@@ -1,0 +1,9 @@
+public class EventGPGSLogin : WorldEvents
+{
+    public bool authenticated;
+
+    public EventGPGSLogin(bool authenticated)
+    {
+        this.authenticated = authenticated;
+    }
+}

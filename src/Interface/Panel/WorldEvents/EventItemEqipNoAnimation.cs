@@ -1,0 +1,9 @@
+public class EventItemEqipNoAnimation : WorldEvents
+{
+    public PlayerItemsTemplate item;
+
+    public EventItemEqipNoAnimation(PlayerItemsTemplate item)
+    {
+        this.item = item;
+    }
+}

@@ -1,0 +1,9 @@
+public class EventOnAttack : WorldEvents
+{
+    public bool isAttack;
+
+    public EventOnAttack(bool isAttack)
+    {
+        this.isAttack = isAttack;
+    }
+}

@@ -1,0 +1,9 @@
+public class EventResourceSpawn : WorldEvents
+{
+    public int objectUniqueId;
+
+    public EventResourceSpawn(int objectUniqueId)
+    {
+        this.objectUniqueId = objectUniqueId;
+    }
+}

@@ -1,0 +1,9 @@
+public class EventSystemMsg : WorldEvents
+{
+    public string msg;
+
+    public EventSystemMsg(string msg)
+    {
+        this.msg = msg;
+    }
+}

@@ -1,0 +1,9 @@
+public class EventUseSkill : WorldEvents
+{
+    public SkillsEnum skill;
+
+    public EventUseSkill(SkillsEnum skill)
+    {
+        this.skill = skill;
+    }
+}

@@ -1,0 +1,9 @@
+public class EventVideoNotLoad : WorldEvents
+{
+    public string place;
+
+    public EventVideoNotLoad(string place)
+    {
+        this.place = place;
+    }
+}

@@ -1,0 +1,50 @@
+// Stand-in for UnityEngine.EventSystems: the pointer event data and the handler interfaces that the
+// host calls when the player presses or drags a UI element, UIBehaviour, and EventTrigger.
+namespace UnityEngine.EventSystems
+{
+    public interface IEventSystemHandler
+    {
+    }
+
+    public interface IPointerClickHandler : IEventSystemHandler
+    {
+        void OnPointerClick(PointerEventData eventData);
+    }
+
+    public interface IBeginDragHandler : IEventSystemHandler
+    {
+        void OnBeginDrag(PointerEventData eventData);
+    }
+
+    public interface IDragHandler : IEventSystemHandler
+    {
+        void OnDrag(PointerEventData eventData);
+    }
+
+    public interface IEndDragHandler : IEventSystemHandler
+    {
+        void OnEndDrag(PointerEventData eventData);
+    }
+
+    public class BaseEventData
+    {
+    }
+
+    // Screen position of the pointer and its movement since the last event.
+    public class PointerEventData : BaseEventData
+    {
+        public Vector2 position { get; set; }
+        public Vector2 delta { get; set; }
+    }
+
+    // Base of the UI components (Graphic, Selectable, layout components), as in Unity.
+    public class UIBehaviour : MonoBehaviour
+    {
+    }
+
+    // The scene wires its entries to the game's handlers; the game only switches it on and off
+    // (Behaviour.enabled), which the host honours when the player presses the element.
+    public class EventTrigger : MonoBehaviour
+    {
+    }
+}
