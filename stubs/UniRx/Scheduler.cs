@@ -1,6 +1,6 @@
 // Replacement for UniRx: the main-thread schedulers (Scheduler.MainThread, MainThreadIgnoreTimeScale) and
-// the per-frame streams (EveryUpdate), run by the engine stand-in's frame loop on System.Reactive's
-// virtual-time scheduler.
+// the per-frame streams (EveryUpdate), run by the engine stand-in's frame loop; System.Reactive's
+// scheduler queue holds the timed work.
 extern alias Rx;
 using System;
 using System.Collections.Generic;
@@ -8,7 +8,7 @@ using UnityEngine;
 using RxDisposable = Rx::System.Reactive.Disposables.Disposable;
 using RxObservable = Rx::System.Reactive.Linq.Observable;
 using RxScheduler = Rx::System.Reactive.Concurrency.IScheduler;
-using HistoricalScheduler = Rx::System.Reactive.Concurrency.HistoricalScheduler;
+using Rx::System.Reactive.Concurrency;
 
 namespace UniRx
 {
@@ -37,41 +37,69 @@ namespace UniRx
         }
     }
 
-    // A virtual-time scheduler whose clock is moved on by the frames; a throwing action is logged as Unity
-    // does and ends only the stream it belongs to.
-    internal sealed class FrameScheduler : HistoricalScheduler, IScheduler
+    // A queue of timed actions on the engine's clock (Time.time, or unscaledTime), run once a frame. A wait
+    // counts from the time of the frame that asked for it and ends in a later frame, as with Unity. A
+    // throwing action is logged as Unity does and ends only the stream it belongs to.
+    internal sealed class FrameScheduler : RxScheduler, IScheduler
     {
+        // The engine's float clock drifts: a due time this close after a frame's time is reached by it.
+        private const double Drift = 0.001;
+
         private readonly bool scaled;
-        private readonly DateTimeOffset start;
-        private double seconds;
+        private readonly SchedulerQueue<double> queue = new SchedulerQueue<double>();
 
         public FrameScheduler(bool scaled)
         {
             this.scaled = scaled;
-            start = Clock;
         }
 
+        private double Seconds
+        {
+            get { return scaled ? Time.time : Time.unscaledTime; }
+        }
+
+        public DateTimeOffset Now
+        {
+            get { return DateTimeOffset.MinValue + TimeSpan.FromSeconds(Seconds); }
+        }
+
+        public IDisposable Schedule<TState>(TState state, Func<RxScheduler, TState, IDisposable> action)
+        {
+            return Schedule(state, TimeSpan.Zero, action);
+        }
+
+        public IDisposable Schedule<TState>(TState state, TimeSpan dueTime, Func<RxScheduler, TState, IDisposable> action)
+        {
+            return Enqueue(state, Seconds + Math.Max(2 * Drift, dueTime.TotalSeconds), action);
+        }
+
+        public IDisposable Schedule<TState>(TState state, DateTimeOffset dueTime, Func<RxScheduler, TState, IDisposable> action)
+        {
+            return Schedule(state, dueTime - Now, action);
+        }
+
+        private IDisposable Enqueue<TState>(TState state, double due, Func<RxScheduler, TState, IDisposable> action)
+        {
+            var item = new ScheduledItem<double, TState>(this, state, action, due);
+            queue.Enqueue(item);
+            return item;
+        }
+
+        // Runs what is due by now, in order of due time, including what those actions ask for by now.
         public void Step()
         {
-            seconds += scaled ? Time.deltaTime : Time.unscaledDeltaTime;
-            DateTimeOffset target = start + TimeSpan.FromSeconds(seconds);
-            if (target > Clock) AdvanceTo(target);
-        }
-
-        public override IDisposable ScheduleAbsolute<TState>(TState state, DateTimeOffset dueTime, Func<RxScheduler, TState, IDisposable> action)
-        {
-            return base.ScheduleAbsolute(state, dueTime, (self, s) =>
+            while (queue.Count > 0 && queue.Peek().DueTime <= Seconds + Drift)
             {
+                ScheduledItem<double> item = queue.Dequeue();
                 try
                 {
-                    return action(self, s);
+                    item.Invoke();
                 }
                 catch (Exception e)
                 {
                     EngineLoop.LogException(e);
-                    return RxDisposable.Empty;
                 }
-            });
+            }
         }
     }
 

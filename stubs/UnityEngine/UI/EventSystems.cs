@@ -35,6 +35,7 @@ namespace UnityEngine.EventSystems
     {
         public Vector2 position { get; set; }
         public Vector2 delta { get; set; }
+        public bool dragging { get; set; }
     }
 
     // Base of the UI components (Graphic, Selectable, layout components), as in Unity.
@@ -42,8 +43,8 @@ namespace UnityEngine.EventSystems
     {
     }
 
-    // The scene wires its entries to the game's handlers; the game only switches it on and off
-    // (Behaviour.enabled), which the host honours when the player presses the element.
+    // In a scene its entries call the game's handlers (the host's `tap` presses those handlers); the game
+    // itself only switches it on and off (Behaviour.enabled).
     public class EventTrigger : MonoBehaviour
     {
     }
