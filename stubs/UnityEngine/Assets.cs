@@ -10,7 +10,7 @@ namespace UnityEngine
         public int height;
     }
 
-    public class Texture2D : Texture
+    public partial class Texture2D : Texture
     {
         public Texture2D(int width, int height)
         {
@@ -23,6 +23,11 @@ namespace UnityEngine
     {
         public Texture2D texture;
         public Rect rect;
+
+        public Rect textureRect
+        {
+            get { return rect; }
+        }
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
         {

@@ -23,11 +23,13 @@ namespace UnityEngine
     public enum KeyCode
     {
         None = 0,
+        Tab = 9,
         Escape = 27,
         Space = 32,
         Alpha0 = 48,
         Alpha1 = 49,
         A = 97,
+        LeftShift = 304,
         Mouse0 = 323
     }
 

@@ -141,9 +141,16 @@ namespace UnityEngine
             get { return rotation * Vector3.right; }
         }
 
+        // Set as Unity does: the least turn that brings the world's up onto the value.
         public Vector3 up
         {
             get { return rotation * Vector3.up; }
+            set
+            {
+                Vector3 axis = Vector3.Cross(Vector3.up, value);
+                if (axis.sqrMagnitude < 1e-12f) axis = Vector3.right;
+                rotation = Quaternion.AngleAxis(Vector3.Angle(Vector3.up, value), axis);
+            }
         }
 
         public Matrix4x4 worldToLocalMatrix
