@@ -648,7 +648,7 @@ namespace Survival.Incendent
                     {
                         sum += MyPlayer.instance.items.GetItemCountByTemplateId(item.Name);
                     }
-                    else if (item.Subtype != ItemType.NoneType)
+                    else if (item.Subtype != WeaponType.NoneType)
                     {
                         sum += MyPlayer.instance.items.GetSubtypeCountByTemplateSubtype(item.Subtype);
                     }
@@ -668,7 +668,7 @@ namespace Survival.Incendent
                     {
                         sum += MyPlayer.instance.items.GetItemCountByTemplateId(item.Name);
                     }
-                    else if (item.Subtype != ItemType.NoneType)
+                    else if (item.Subtype != WeaponType.NoneType)
                     {
                         sum += MyPlayer.instance.items.GetSubtypeCountByTemplateSubtype(item.Subtype);
                     }

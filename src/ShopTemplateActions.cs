@@ -7,7 +7,8 @@ public abstract class ShopTemplateAction
 
   [XmlAttribute("int_number")] public int IntervalNumber;
 
-  [XmlAttribute("weight")] public float? Weight;
+  [XmlIgnore] public float? Weight;
+  [XmlAttribute("weight")] public string WeightXml { get { return Weight?.ToString(System.Globalization.CultureInfo.InvariantCulture); } set { Weight = string.IsNullOrEmpty(value) ? (float?)null : float.Parse(value, System.Globalization.CultureInfo.InvariantCulture); } }
 
   public bool Bonus;
 
@@ -29,7 +30,8 @@ public abstract class ShopTemplateAction
 public class ShopTemplateActionsItems : ShopTemplateAction
 {
   [NonSerialized] private ItemTemplate _itemInfo;
-  [XmlAttribute("in_stock")] public int? InStock;
+  [XmlIgnore] public int? InStock;
+  [XmlAttribute("in_stock")] public string InStockXml { get { return InStock?.ToString(); } set { InStock = string.IsNullOrEmpty(value) ? (int?)null : int.Parse(value); } }
 
   /// <summary>
   /// Gets or sets the amount.
@@ -84,7 +86,8 @@ public class ShopTemplateActionsMoney : ShopTemplateAction
   /// </summary>
   [XmlAttribute("amount")] public int amount;
 
-  [XmlAttribute("in_stock")] public int? InStock;
+  [XmlIgnore] public int? InStock;
+  [XmlAttribute("in_stock")] public string InStockXml { get { return InStock?.ToString(); } set { InStock = string.IsNullOrEmpty(value) ? (int?)null : int.Parse(value); } }
 
   public ShopTemplateActionsMoney()
   {
@@ -113,7 +116,8 @@ public class ShopTemplateActionsPet : ShopTemplateAction
   /// </summary>
   [XmlAttribute("color")] public NPCColorEnum color;
 
-  [XmlAttribute("in_stock")] public int? InStock;
+  [XmlIgnore] public int? InStock;
+  [XmlAttribute("in_stock")] public string InStockXml { get { return InStock?.ToString(); } set { InStock = string.IsNullOrEmpty(value) ? (int?)null : int.Parse(value); } }
 
   public ShopTemplateActionsPet()
   {

@@ -12,19 +12,41 @@ namespace UnityEngine
     {
         public static void Fill(MonoBehaviour mb)
         {
-            for (Type t = mb.GetType(); t != null && t.Assembly != typeof(Object).Assembly; t = t.BaseType)
+            Fill(mb, mb, 0);
+        }
+
+        // The fields of a component, and of the serializable objects it holds (a list adapter's parameters, say).
+        private static void Fill(MonoBehaviour owner, object target, int depth)
+        {
+            for (Type t = target.GetType(); t != null && !IsEngineType(t); t = t.BaseType)
             {
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
                     if (!Cloner.IsSerialized(f) || f.IsDefined(typeof(HideInInspector), true)) continue;
                     if (f.GetCustomAttributes(true).Any(a => a.GetType().Name == "InjectAttribute")) continue;
-                    object current = f.GetValue(mb);
+                    object current = f.GetValue(target);
                     var uo = current as Object;
-                    if (current != null && (ReferenceEquals(uo, null) || uo)) continue;
-                    object value = Make(mb, f.FieldType, f.Name);
-                    if (value != null) f.SetValue(mb, value);
+                    if (current == null || (!ReferenceEquals(uo, null) && !uo))
+                    {
+                        current = Make(owner, f.FieldType, f.Name);
+                        if (current != null) f.SetValue(target, current);
+                    }
+                    if (current != null && depth < 3 && !(current is Object) && IsPlainSerializable(current.GetType()))
+                    {
+                        Fill(owner, current, depth + 1);
+                    }
                 }
             }
+        }
+
+        private static bool IsEngineType(Type type)
+        {
+            return type == typeof(object) || (type.Assembly == typeof(Object).Assembly && type.Namespace != null && type.Namespace.StartsWith("UnityEngine"));
+        }
+
+        private static bool IsPlainSerializable(Type type)
+        {
+            return type.IsClass && type.IsSerializable && !typeof(IEnumerable).IsAssignableFrom(type) && type != typeof(string);
         }
 
         private static object Make(MonoBehaviour owner, Type type, string fieldName)

@@ -707,7 +707,7 @@ namespace Survival.Interface.Game.Tutorial
 			targetPosition = Vector3.zero;
 			while (true)
 			{
-				List<Vector3> list = Survival.Incendent.SceneIsland.instance.spawnAnimalController.GetObject(typeId);
+				List<Vector3> list = SceneIsland.instance.spawnAnimalController.GetObject(typeId);
 				targetPosition = MyUtils.GetNear(SceneIsland.instance.player.position, list);
 				targetPosition = new Vector3(targetPosition.x, targetPosition.y + 10f, targetPosition.z);
 				if (!(targetPosition == Vector3.zero))
@@ -886,11 +886,11 @@ namespace Survival.Interface.Game.Tutorial
 				{
 					if (playerItemsTemplate == null)
 					{
-						MyPlayer.instance.AddItem("Apple", 5, false);
+						MyPlayer.instance.AddItem("Apple", 5, "Tutorial", false);
 					}
 					else
 					{
-						MyPlayer.instance.AddItem("Apple", 5 - playerItemsTemplate.itemCount, false);
+						MyPlayer.instance.AddItem("Apple", 5 - playerItemsTemplate.itemCount, "Tutorial", false);
 					}
 				}
 				break;

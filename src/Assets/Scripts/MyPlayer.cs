@@ -1,9 +1,11 @@
+using Survival;
 using Survival.Incendent;
 using Survival.Interface.Game.Sales;
 using Survival.Save;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using SurvivalClient;
 using UniRx;
 using UnityEngine;
 
@@ -94,6 +96,7 @@ public class MyPlayer
     /// </summary>
     public GameDifficult difficult;
     public PlayerStatistic statistic;
+    public TutorialManager tutorial = new TutorialManager();
     public EnumInteractionAction actionType;
     public GameObject WeaponEffect;
 
@@ -423,7 +426,7 @@ public class MyPlayer
     public void UseItem(PlayerItemsTemplate item)
     {
         var action = item.itemInfo.actions;
-        for (int i = 0; i < action.Count; i++)
+        for (int i = 0; i < action.Length; i++)
         {
             switch (action[i].stat)
             {
@@ -452,7 +455,7 @@ public class MyPlayer
         PlayerSound.EatingDino();
 
         var action = item.itemInfo.actions;
-        for (int i = 0; i < action.Count; i++)
+        for (int i = 0; i < action.Length; i++)
         {
             switch (action[i].stat)
             {
@@ -724,7 +727,7 @@ public class MyPlayer
     }
 
     //quick Merge
-    public void QuickEquipItem(PlayerItemsTemplate item, bool idEqip, bool isSaveItem)
+    public void QuickEquipItem(PlayerItemsTemplate item, bool idEqip = true, bool isSaveItem = true)
     {
         if (item != null)
         {
@@ -820,8 +823,8 @@ public class MyPlayer
         float oxygen = stats.GetStatValue(StatEnum.OXYGEN) / stats.GetStatValue(StatEnum.MAX_OXYGEN);
 
         List<PlayerItemsTemplate> items = this.items.GetItemsEqip(slots);
-        Dictionary<StatEnum, float> stats = this.stats.CalculateStats(items);
-        this.stats.SetStats(stats);
+        Dictionary<StatEnum, float> newStats = this.stats.CalculateStats(items);
+        this.stats.SetStats(newStats);
 
         this.stats.SetStatValue(StatEnum.HP, this.stats.GetStatValue(StatEnum.MAX_HP) * hp);
         this.stats.SetStatValue(StatEnum.FOOD, this.stats.GetStatValue(StatEnum.MAX_FOOD) * food);
@@ -1424,6 +1427,7 @@ public class MyPlayer
         if (ParseObjects.instance.Stats.playerStats != null)
         {
             stats = new PlayerStats(ParseObjects.instance.Stats.playerStats);
+            stats.SetStats(stats.CalculateStats(items.GetItemsEqip()));
         }
         else
         {

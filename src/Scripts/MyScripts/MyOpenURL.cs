@@ -37,6 +37,7 @@ public class MyOpenURL
         if (instance.isWaiting)
         {
             DoOnMainThread.AddAction(() => {
+                instance.isWaiting = false;
                 lastAction(false);
             });
         }

@@ -7,13 +7,8 @@ using UnityEngine;
 
 public class NISTDate : MonoBehaviour
 {
-    private static String[] servers = {
-        "ntp1.stratum2.ru",
-        "ntp2.stratum2.ru",
-        "ntp3.stratum2.ru",
-        "ntp4.stratum2.ru",
-        "ntp5.stratum2.ru"
-    };
+    // Серверы игры ntp1..ntp5.stratum2.ru здесь не вызываются: SURVIVAL_NTP_SERVER (host[:port], через запятую), иначе сервер этой машины
+    private static String[] servers { get { return (Environment.GetEnvironmentVariable("SURVIVAL_NTP_SERVER") ?? "127.0.0.1").Split(','); } }
     public static DateTime UTC_TIME = new DateTime(1900,1,1, 0, 0, 0, DateTimeKind.Utc);
 
     [ContextMenu("PrintTime")]
@@ -44,10 +39,11 @@ public class NISTDate : MonoBehaviour
             //Setting the Leap Indicator, Version Number and Mode values
             ntpData[0] = 0x1B; //LI = 0 (no warning), VN = 3 (IPv4 only), Mode = 3 (Client Mode)
 
-            var addresses = Dns.GetHostEntry(ntpServer).AddressList;
+            string[] hostPort = ntpServer.Trim().Split(':');
+            var addresses = Dns.GetHostEntry(hostPort[0]).AddressList;
 
             //The UDP port number assigned to NTP is 123
-            var ipEndPoint = new IPEndPoint(addresses[0], 123);
+            var ipEndPoint = new IPEndPoint(addresses[0], hostPort.Length > 1 ? int.Parse(hostPort[1]) : 123);
             //NTP uses UDP
 
             var socket = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
@@ -79,7 +75,7 @@ public class NISTDate : MonoBehaviour
             //**UTC** time
             var networkDateTime = (new DateTime(1900, 1, 1, 0, 0, 0, DateTimeKind.Utc)).AddMilliseconds((long)milliseconds);
 
-            return networkDateTime.ToLocalTime();
+            return networkDateTime;
         }catch{
             return UTC_TIME;
         }

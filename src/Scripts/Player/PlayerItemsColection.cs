@@ -1,4 +1,5 @@
 using System;
+using Survival;
 using System.Collections.Generic;
 using System.Xml.Serialization;
 using UnityEngine;

@@ -9,19 +9,21 @@ namespace Survival.Incendent
     public class CurrentIncendentsCollection
     {
         [XmlArray("started")]
-        public ReactiveCollection<Incendent>[] Started;
+        public SlotList<ReactiveCollection<Incendent>> Started;
 
         [XmlArray("completed")]
-        public ReactiveCollection<Incendent>[] Completed;
+        public SlotList<ReactiveCollection<Incendent>> Completed;
 
         [XmlArray("failed")]
-        public ReactiveCollection<Incendent>[] Failed;
+        public SlotList<ReactiveCollection<Incendent>> Failed;
 
 
         private static void NewTestCollections(string path)
         {
             CurrentIncendentsCollection collections = new CurrentIncendentsCollection();
-            collections.Started = new ReactiveCollection<Incendent>[3];
+            collections.Started = new[] { new ReactiveCollection<Incendent>(), new ReactiveCollection<Incendent>(), new ReactiveCollection<Incendent>() };
+            collections.Completed = new[] { new ReactiveCollection<Incendent>(), new ReactiveCollection<Incendent>(), new ReactiveCollection<Incendent>() };
+            collections.Failed = new[] { new ReactiveCollection<Incendent>(), new ReactiveCollection<Incendent>(), new ReactiveCollection<Incendent>() };
 
             XmlSerializer serializer = new XmlSerializer(typeof(CurrentIncendentsCollection),
                         new XmlRootAttribute("current_incendents"));
@@ -122,7 +124,7 @@ namespace Survival.Incendent
         [XmlElement("properties")]
         public IncendentProperties Properties;
 
-        [XmlAttribute("weight")]
+        [XmlElement("weight")]
         public float? Weight;
 
         [XmlElement("quest")]

@@ -59,7 +59,7 @@ public class MyAnalytics
 			}else if (money.currency == Currency.SAPPHIRE) {
 				devToDev += "_HARD_GAINED";
 			}else {
-				break;
+				continue;
 			}
 			DevToDevAnalytics.CustomEvent(devToDev, new DevToDevParam("count", money.amount), new DevToDevParam("place", eventPlace));
 		}
@@ -74,7 +74,7 @@ public class MyAnalytics
 			}else if (money.currency == Currency.SAPPHIRE) {
 				devToDev += "_HARD_GAINED";
 			}else {
-				break;
+				continue;
 			}
 			DevToDevAnalytics.CustomEvent(devToDev, new DevToDevParam("count", money.amount), new DevToDevParam("place", eventPlace));
 		}
@@ -182,7 +182,7 @@ public class MyAnalytics
 
 		if (fromID != _fromID)
 		{
-			DevToDevAnalytics.CustomEvent("WORLD_LOCATION_ENTER", new DevToDevParam("from", Survival.SceneIsland.instance.Region + "_" + fromID), new DevToDevParam("to", Survival.SceneIsland.instance.Region + "_" + _fromID));
+			DevToDevAnalytics.CustomEvent("WORLD_LOCATION_ENTER", new DevToDevParam("from", SceneIsland.instance.Region + "_" + fromID), new DevToDevParam("to", SceneIsland.instance.Region + "_" + _fromID));
 			fromID = _fromID;
 		}
 	}
@@ -190,7 +190,7 @@ public class MyAnalytics
 	public static void PlayerDie(Vector3 playerPosition, string place)
 	{
 		var _fromID = WorldRooms.instance.PositionCellId(playerPosition);
-		DevToDevAnalytics.CustomEvent("WORLD_LOCATION_DEATH", new DevToDevParam("in", Survival.SceneIsland.instance.Region + "_" + _fromID), new DevToDevParam("cause", place));
+		DevToDevAnalytics.CustomEvent("WORLD_LOCATION_DEATH", new DevToDevParam("in", SceneIsland.instance.Region + "_" + _fromID), new DevToDevParam("cause", place));
 	}
 
 	public static void ShopPageView(ShopItemType shopPage, string place, string type = "")

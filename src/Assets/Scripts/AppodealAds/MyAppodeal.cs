@@ -254,7 +254,7 @@ public class MyAppodeal: IInterstitialAdListener, IRewardedVideoAdListener
 
         MApplication.pause = true;
         MApplication.fullMenu = true; 
-        MyMusic.stopAll();
+        MyMusic.pauseAll();
     }
 
     public static void GameResume()

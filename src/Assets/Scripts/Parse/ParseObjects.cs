@@ -200,11 +200,11 @@ public class ParseObjects
 				}
 				if (_currentUserOffers.BuyedOffers == null)
 				{
-					_currentUserOffers.BuyedOffers = new Survival.Interface.Game.Offer.Offer[0];
+					_currentUserOffers.BuyedOffers = new global::Offer[0];
 				}
 				if (_currentUserOffers.LookedOffers == null)
 				{
-					_currentUserOffers.LookedOffers = new Survival.Interface.Game.Offer.Offer[0];
+					_currentUserOffers.LookedOffers = new global::Offer[0];
 				}
 				if (_currentUserOffers.ActiveAutoOffers == null)
 				{

@@ -34,7 +34,7 @@ public class PlayerSkillsEnable : MonoBehaviour
 	void ActionUseSkill(EventUseSkill res)
     {
 		int skill = (int)res.skill;
-		if(skill < charge.Length)
+		if(skill < particles.Length)
         {
 			particles[skill].Play ();
 		}

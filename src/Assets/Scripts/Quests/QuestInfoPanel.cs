@@ -5,16 +5,16 @@ using System.Reflection;
 using System.Text;
 using DG.Tweening;
 using SimpleInventory.Models;
-using Survival.Models;
+using Models = Survival.Incendent;
 using Survival.Quest;
 using Survival.Timer;
 using UniRx;
 using UnityEngine;
 using UnityEngine.UI;
 using Zenject;
-using Action = Survival.Models.Action;
+using Action = Survival.Incendent.Action;
 using Object = System.Object;
-using Time = Survival.Models.Time;
+using Time = Survival.Incendent.Time;
 
 namespace Survival.Incendent
 {
@@ -200,63 +200,63 @@ namespace Survival.Incendent
 
         public void SkipAction(ref Action act)
         {
-            Survival.Models.Get get;
+            Survival.Incendent.Get get;
 
             if(ActionCastHelper.Cast(act, out get))
             {
                 IncendentChecker.SkipAction(ref get, CurrentIncendent);
             }
 
-            Survival.Models.Time time;
+            Survival.Incendent.Time time;
 
             if(ActionCastHelper.Cast(act, out time))
             {
                 IncendentChecker.SkipAction(ref time, CurrentIncendent);
             }
 
-            Survival.Models.Use use;
+            Survival.Incendent.Use use;
 
             if(ActionCastHelper.Cast(act, out use))
             {
                 IncendentChecker.SkipAction(ref use, CurrentIncendent);
             }
 
-            Survival.Models.Destruction destruction;
+            Survival.Incendent.Destruction destruction;
 
             if(ActionCastHelper.Cast(act, out destruction))
             {
                 IncendentChecker.SkipAction(ref destruction, CurrentIncendent);
             }
 
-            Survival.Models.Accustom accustom;
+            Survival.Incendent.Accustom accustom;
 
             if(ActionCastHelper.Cast(act, out accustom))
             {
                 IncendentChecker.SkipAction(ref accustom, CurrentIncendent);
             }
 
-            Survival.Models.Spend spend;
+            Survival.Incendent.Spend spend;
 
             if(ActionCastHelper.Cast(act,out spend))
             {
                 IncendentChecker.SkipAction(ref spend, CurrentIncendent);
             }
 
-            Survival.Models.Implement implement;
+            Survival.Incendent.Implement implement;
 
             if(ActionCastHelper.Cast(act, out implement))
             {
                 IncendentChecker.SkipAction(ref implement, CurrentIncendent);
             }
 
-            Survival.Models.Resurrect resurrect;
+            Survival.Incendent.Resurrect resurrect;
 
             if(ActionCastHelper.Cast(act, out resurrect))
             {
                 IncendentChecker.SkipAction(ref resurrect, CurrentIncendent);
             }
 
-            Survival.Models.CallPet callPet;
+            Survival.Incendent.CallPet callPet;
 
             if (ActionCastHelper.Cast(act, out callPet))
             {

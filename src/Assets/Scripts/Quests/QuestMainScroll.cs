@@ -7,6 +7,7 @@ using UniRx.Triggers;
 using UnityEngine;
 using UnityEngine.UI;
 using Zenject;
+using Models = Survival.Incendent;
 
 namespace Survival.Incendent
 {

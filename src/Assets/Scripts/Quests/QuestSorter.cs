@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Survival.Timer;
 using Zenject;
+using Models = Survival.Incendent;
 using Object = UnityEngine.Object;
 
 namespace Survival.Incendent

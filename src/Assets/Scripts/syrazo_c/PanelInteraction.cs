@@ -607,7 +607,7 @@ public class PanelInteraction : MonoBehaviour
 			if (dropboxController == null && _selectResource != null && _uniqueObject != null)
 			{
 				PlayerItemsTemplate maxItem = MyPlayer.instance.items.GetMaxItemByTemplateSubtype(_selectResource.type);
-				MyPlayer.instance.QuickEquipItem(maxItem);
+				MyPlayer.instance.QuickEquipItem(maxItem, true, true);
 
 				switch (_selectResource.type)
 				{

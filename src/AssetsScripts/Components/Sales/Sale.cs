@@ -30,14 +30,14 @@ namespace Survival.Interface.Game.Sales
     [XmlType("group_bonus")]
     public sealed class GroupBonusGoodSale : Sale
     {
-        [XmlArray("list")]
+        [XmlArray("list"), XmlArrayItem("bonus")]
         public SoleBonusGoodSale[] SaleGoods;
     }
 
     [XmlType("group_discount")]
     public sealed class GroupDiscountGoodSale : Sale
     {
-        [XmlArray("list")]
+        [XmlArray("list"), XmlArrayItem("discount")]
         public SoleDiscountGoodSale[] SaleGoods;
     }
 

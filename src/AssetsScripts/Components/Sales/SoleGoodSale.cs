@@ -8,14 +8,14 @@ namespace Survival.Interface.Game.Sales
         public string ShopName;
     }
 
-    [XmlType("bonus")]
+    [XmlType("sole_bonus")]
     public sealed class SoleBonusGoodSale : SoleGoodSale
     {
         [XmlAttribute("amount")]
         public int AddItemsAmount;
     }
 
-    [XmlType("discount")]
+    [XmlType("sole_discount")]
     public sealed class SoleDiscountGoodSale : SoleGoodSale
     {
         [XmlAttribute("new_cost")]

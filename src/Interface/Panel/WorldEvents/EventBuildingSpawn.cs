@@ -1,3 +1,5 @@
+using Survival.Building;
+
 public class EventBuildingSpawn : WorldEvents
 {
     public BuildingTemplate building;

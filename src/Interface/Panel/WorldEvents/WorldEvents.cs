@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Survival.Building;
 
 // Базовый класс игровых событий и их рассылка через Events.
 public class WorldEvents
@@ -86,6 +87,11 @@ public class WorldEvents
     public static void AttackUniqueObject(UniqueObject obj)
     {
         Raise(new EventAttackUniqueObject(obj));
+    }
+
+    public static void AttackResource()
+    {
+        Raise(new EventAttackResource());
     }
 
     public static void AttackObjectPanel(string name, float curValue, float maxValue)
@@ -231,5 +237,15 @@ public class WorldEvents
     public static void EventClaimQuest()
     {
         Raise(new EventClaimQuest());
+    }
+
+    public static void BuyItemEnd()
+    {
+        Raise(new EventBuyItemEnd());
+    }
+
+    public static void OfferBuy()
+    {
+        Raise(new EventOfferBuy());
     }
 }

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using SurvivalClient;
 using UnityEngine;
 using Survival.Building;
 

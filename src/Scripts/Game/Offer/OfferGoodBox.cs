@@ -8,6 +8,7 @@ using UnityEngine.UI;
 
 namespace Survival.Interface.Game.Offer
 {
+    using Offer = global::Offer;
     public class OfferGoodBox : MonoBehaviour
     {
         public Image GoodImage;

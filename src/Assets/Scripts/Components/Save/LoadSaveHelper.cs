@@ -72,7 +72,7 @@ namespace Survival
             path = string.Format("{0}/{1}.xml", Application.persistentDataPath, path);
             ThreadStart multithreadOption1 = new ThreadStart(() => SaveData(serializer, tempSavePath, dataObj, encrypt));
             multithreadOption1 += new ThreadStart(() => MoveTempSave(serializer, tempSavePath, path, pathOldData, encrypt));
-            Thread trd = new Thread(multithreadOption1);
+            Thread trd = new Thread(() => { lock (_lock) { multithreadOption1(); } });
             trd.IsBackground = true;
             trd.Start();
         }

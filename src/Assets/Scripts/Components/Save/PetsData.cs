@@ -32,12 +32,12 @@ namespace Survival.Save
                 directory.Create();
             }
 
-            if (!LoadSaveHelper.CheckCurrentAndOld("data/pets_data", out _path, serializer))
+            if (!LoadSaveHelper.CheckCurrentAndOld("data/pets_data", out string path, serializer))
             {
-                NewTestCollections(_path);
+                NewTestCollections(path);
             }
 
-            PetsData collection = LoadSaveHelper.Load<PetsData>(_path);
+            PetsData collection = LoadSaveHelper.Load<PetsData>(path);
 
             return collection;
         }

@@ -7,7 +7,7 @@ using Survival.Incendent;
 public class CanvasSwitcher
 {
     private static Camera _mainCamera;
-    public static void SwitchOnCanvas(Canvas canvas, Action showPanel)
+    public static void SwitchOnCanvas(Canvas canvas, System.Action showPanel)
     {
         SwitchOn( canvas );
         Observable.EveryUpdate().SampleFrame( 3 ).First().Subscribe( x =>

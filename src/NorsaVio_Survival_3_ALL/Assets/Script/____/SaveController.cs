@@ -75,7 +75,7 @@ public class SaveController
             // ---------------------------------------
             DoOnMainThread.AddAction(() =>
             {
-                if (GPGSLogin.authenticated == true && BuildSettings.Market == Market.GOOGLE_PLAY)
+                if (GPGSLogin.authenticated == true && BuildSettings.Market == TargetMarket.GOOGLE_PLAY)
                 {
                     string cloudFileName = GetCloudFileName(selectSlot);
                     Debug.Log("cloudFileName: " + cloudFileName);
@@ -131,7 +131,7 @@ public class SaveController
     {
 
         if (GPGSLogin.authenticated == false ||
-            BuildSettings.Market != Market.GOOGLE_PLAY)
+            BuildSettings.Market != TargetMarket.GOOGLE_PLAY)
         {
             callbackData.Invoke(null);
             callbackURL.Invoke(null);
@@ -147,7 +147,7 @@ public class SaveController
     public static void SelectSlotToSave(Action<string> callbackFileName)
     {
         if (GPGSLogin.authenticated == false ||
-            BuildSettings.Market != Market.GOOGLE_PLAY)
+            BuildSettings.Market != TargetMarket.GOOGLE_PLAY)
         {
             callbackFileName.Invoke(null);
             GPGSLogin.Login();
@@ -159,7 +159,7 @@ public class SaveController
     public static void SelectSlotToLoad(Action<string> callbackFileName)
     {
         if (GPGSLogin.authenticated == false ||
-            BuildSettings.Market != Market.GOOGLE_PLAY)
+            BuildSettings.Market != TargetMarket.GOOGLE_PLAY)
         {
 
             callbackFileName.Invoke(null);

@@ -1112,6 +1112,7 @@ namespace Survival.Interface.Game.Offer
             {
                 if (!DurationCheck(offerList[i], now))
                 {
+                    if (!ExpiredOffers.Contains(offerList[i], new OfferNameComparer())) ExpiredOffers.Add(offerList[i]);
                     ResetAutoOfferList(offerList[i]);
                     offerList[i].ActiveNow = false;
                     offerList.RemoveAt(i);

@@ -76,7 +76,7 @@ namespace Survival.Incendent
     public class AtomicActionsLog
     {
         [XmlArray("actions")]
-        public List<AtomicAction>[] AtomicActionsSlot;
+        public SlotList<List<AtomicAction>> AtomicActionsSlot;
 
         private static void NewTestCollections(string path)
         {

@@ -84,7 +84,7 @@ namespace Survival.Interface.Game.Shop
             Array.ForEach(bestPurchase, (r) => { r.SetActive(false); });
             
 
-            if (newTemplate.ribbon != Ribbon.None)
+            if (newTemplate.ribbon != ShopRibbon.None)
             {
                 bestPurchase[(int)(newTemplate.ribbon) - 1].SetActive(true);
             }

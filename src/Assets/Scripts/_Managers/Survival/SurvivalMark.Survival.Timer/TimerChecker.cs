@@ -92,7 +92,7 @@ namespace Survival.Timer
         private void LoarTimers()
         {
             Timers = ParseObjects.instance.TimerCollection ?? new TimerCollection();
-            if(Timers.Timers == null)
+            if(Timers.Timers == null || Timers.Timers.Count == 0)
             {
                 Timers.Timers = new List<TimerDataModel>[3];
                 for (var i = 0; i < 3; i++)
@@ -140,7 +140,7 @@ namespace Survival.Timer
     {
         #region PROPERTIES
         [XmlArrayAttribute("collection")]
-        public List<TimerDataModel>[] Timers;
+        public SlotList<List<TimerDataModel>> Timers;
 
         [XmlElement("game_start_timers")]
         public Guid[] GamestartTimers;

@@ -9,7 +9,7 @@ public class TutorialController : MonoBehaviour {
     public enum TutorialSteps
     {
         None = -1,
-        Gift = 0,
+        GiftAndJoystic = 0,
         Inventory = 1,
         DinoInventory = 2,
         Tame = 3,
@@ -79,7 +79,7 @@ public class TutorialController : MonoBehaviour {
         MyPlayer.instance.AddStartItemsTutorial();
         MyAnalytics.Tutorial(1);
         IsActive = true;
-        SetStep(TutorialSteps.Gift);
+        SetStep(TutorialSteps.GiftAndJoystic);
     }
     
     public void SetStep(TutorialSteps step){
@@ -87,7 +87,7 @@ public class TutorialController : MonoBehaviour {
         Canvas.ForceUpdateCanvases();
         switch (TutorialStep)
         {
-            case TutorialSteps.Gift:
+            case TutorialSteps.GiftAndJoystic:
                 Inventory.interactable = false;
                 var panel = panelInteraction.OfferPanel.transform;
                 for (int i = 0; i < panel.childCount; i++)

@@ -5,7 +5,7 @@ public class SceneTutorial : MonoBehaviour
 {
     public static SceneTutorial instance;
 
-    public TutorialController tutorialController;
+    public Survival.Interface.Game.Tutorial.TutorialController tutorialController;
 
     void Awake()
     {

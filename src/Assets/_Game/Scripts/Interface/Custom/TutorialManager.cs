@@ -1,3 +1,4 @@
+using Survival;
 using Survival.Interface.Game.Tutorial;
 
 

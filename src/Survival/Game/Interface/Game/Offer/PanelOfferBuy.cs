@@ -9,6 +9,7 @@ using UnityEngine.UI;
 using Survival.Incendent;
 
 namespace Survival.Interface.Game.Offer {
+    using Offer = global::Offer;
     public class PanelOfferBuy : MonoBehaviour {
         const int OFFER_WATCH_ADS = 7;
         const int OFFER_FIRST = 8;
@@ -54,7 +55,7 @@ namespace Survival.Interface.Game.Offer {
         private Dictionary<string, int> _offerVariantsNameToPos;
         private Dictionary<AwardInterfaceType, int> _cinemaUiDictionary;
         
-        private Dictionary<int, Action> _offerVariantsDictionary;
+        private Dictionary<int, System.Action> _offerVariantsDictionary;
         
 
         private CompositeDisposable _rewardedTimer = new CompositeDisposable();
@@ -715,7 +716,7 @@ namespace Survival.Interface.Game.Offer {
         private void Awake()
         {
             Instance = this;
-            _offerVariantsDictionary = new Dictionary<int, Action>();
+            _offerVariantsDictionary = new Dictionary<int, System.Action>();
             int counter = 0;
             _offerVariantsNameToPos = new Dictionary<string, int>
             {

@@ -25,6 +25,10 @@ namespace PelteTra.Unity.Api{
             }
         }
 
+        public void Initialize() {
+            instance = this;
+        }
+
         public void Show(BannerObject banner) {
             SetCanvasSortongOrder();
             panelBanner.Show(banner);

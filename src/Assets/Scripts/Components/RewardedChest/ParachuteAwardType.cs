@@ -1,0 +1,8 @@
+namespace Survival.Interface.RewardedChest
+{
+    // Вид набора наград сундука с парашютом
+    public enum ParachuteAwardType
+    {
+        Egg
+    }
+}

@@ -1,0 +1,5 @@
+public enum ABTestVersion
+{
+    A,
+    B
+}

@@ -1,0 +1,8 @@
+public enum Currency
+{
+    GOLD,
+    SAPPHIRE,
+    ANCILLARY,
+    ADS,
+    REAL
+}

@@ -1,0 +1,8 @@
+public enum NPCAIEnum
+{
+    AGGRESSIVE,
+    GUARD,
+    INDIFFERENT,
+    SHY,
+    RUNAWAY
+}

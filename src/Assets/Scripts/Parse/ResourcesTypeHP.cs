@@ -1,0 +1,5 @@
+public enum ResourcesTypeHP
+{
+    hp,
+    count
+}

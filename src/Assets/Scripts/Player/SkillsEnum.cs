@@ -1,0 +1,7 @@
+public enum SkillsEnum
+{
+    Speed,
+    Heal,
+    Fireboll,
+    OpenMap
+}

@@ -1,0 +1,10 @@
+namespace Survival.Interface.Game.Sales
+{
+    // На какую страницу магазина ведёт кнопка распродажи
+    public enum SaleType
+    {
+        Egg,
+        Item,
+        Gold
+    }
+}

@@ -1,0 +1,6 @@
+// Валюта ежедневной награды (те же значения, что у Currency.GOLD и Currency.SAPPHIRE)
+public enum BalanceCurrency
+{
+    GOLD,
+    SAPPHIRE
+}

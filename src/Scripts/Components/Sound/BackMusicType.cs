@@ -1,0 +1,6 @@
+// Вид фоновой музыки: обычная или боевая
+public enum BackMusicType
+{
+	DEFAULT,
+	BATTLE
+}

@@ -1,0 +1,5 @@
+public enum ItemGlobalPropertiesListType
+{
+    armor,
+    weapon
+}

@@ -1,0 +1,9 @@
+public enum ItemInventoryType
+{
+    All,
+    Weapon,
+    Armor,
+    Food,
+    Resource,
+    Building
+}

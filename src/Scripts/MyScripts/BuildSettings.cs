@@ -1,0 +1,9 @@
+// Настройки сборки: рынок, ключи сервисов, отладка
+public static class BuildSettings
+{
+    public static TargetMarket Market = TargetMarket.GOOGLE_PLAY;
+    public static bool isFree = true;
+    public static bool isDebug = false;
+    public static string AppodealAppKey = string.Empty;
+    public static string bundle = "com.norsavio.survival";
+}

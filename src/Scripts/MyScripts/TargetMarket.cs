@@ -1,0 +1,7 @@
+public enum TargetMarket
+{
+    GOOGLE_PLAY,
+    AMAZON,
+    IOS,
+    RUSTORE
+}

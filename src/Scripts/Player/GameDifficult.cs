@@ -1,0 +1,11 @@
+using System;
+using System.Xml.Serialization;
+
+// Уровень сложности игры (сохраняется со статистикой)
+[Serializable]
+[XmlType("difficult")]
+public class GameDifficult
+{
+    [XmlAttribute("value")]
+    public Difficult difficult = Difficult.NORMAL;
+}

@@ -1,0 +1,6 @@
+public enum PlayerPetType
+{
+    AGGRESSIVE,
+    INDIFFERENT,
+    GUARD
+}

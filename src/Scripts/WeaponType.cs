@@ -1,0 +1,18 @@
+public enum WeaponType
+{
+    NoneType,
+    Hand,
+    Axe,
+    Pickaxe,
+    Club,
+    Lance,
+    Sword,
+    Bow,
+    Ammunition,
+    Special,
+    Armor,
+    Food,
+    Egg,
+    Resource,
+    Building
+}

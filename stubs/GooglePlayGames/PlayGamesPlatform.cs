@@ -1,0 +1,207 @@
+// Stand-in for Google Play Games (GooglePlayGames, .BasicApi, .BasicApi.SavedGame). Sign-in is not rebuilt:
+// nobody is signed in, so scores load empty, achievements do not move, and saved-games requests fail
+// with an authentication error.
+using System;
+using UnityEngine;
+using GooglePlayGames.BasicApi;
+using GooglePlayGames.BasicApi.SavedGame;
+
+namespace GooglePlayGames
+{
+    public class PlayGamesPlatform
+    {
+        public static bool DebugLogEnabled;
+        private static PlayGamesPlatform instance;
+        private readonly SavedGameClient savedGame = new SavedGameClient();
+
+        public static PlayGamesPlatform Instance
+        {
+            get { return instance ?? (instance = new PlayGamesPlatform()); }
+        }
+
+        public ISavedGameClient SavedGame
+        {
+            get { return savedGame; }
+        }
+
+        public static void InitializeInstance(PlayGamesClientConfiguration configuration)
+        {
+            instance = new PlayGamesPlatform();
+        }
+
+        public static PlayGamesPlatform Activate()
+        {
+            if (DebugLogEnabled) Debug.Log("GooglePlayGames: activated, not signed in");
+            return Instance;
+        }
+
+        public void LoadScores(string leaderboardId, LeaderboardStart start, int rowCount, LeaderboardCollection collection, LeaderboardTimeSpan timeSpan, Action<LeaderboardScoreData> callback)
+        {
+            callback(new LeaderboardScoreData { PlayerScore = new PlayGamesScore() });
+        }
+
+        public void IncrementAchievement(string achievementId, int steps, Action<bool> callback)
+        {
+            callback(false);
+        }
+
+        private class SavedGameClient : ISavedGameClient
+        {
+            public void OpenWithAutomaticConflictResolution(string filename, DataSource source, ConflictResolutionStrategy resolutionStrategy, Action<SavedGameRequestStatus, ISavedGameMetadata> completedCallback)
+            {
+                completedCallback(SavedGameRequestStatus.AuthenticationError, null);
+            }
+
+            public void CommitUpdate(ISavedGameMetadata metadata, SavedGameMetadataUpdate updateForMetadata, byte[] updatedBinaryData, Action<SavedGameRequestStatus, ISavedGameMetadata> callback)
+            {
+                callback(SavedGameRequestStatus.AuthenticationError, null);
+            }
+
+            public void ReadBinaryData(ISavedGameMetadata metadata, Action<SavedGameRequestStatus, byte[]> completedCallback)
+            {
+                completedCallback(SavedGameRequestStatus.AuthenticationError, null);
+            }
+
+            public void ShowSelectSavedGameUI(string uiTitle, uint maxDisplayedSavedGames, bool showCreateSaveUI, bool showDeleteSaveUI, Action<SelectUIStatus, ISavedGameMetadata> callback)
+            {
+                callback(SelectUIStatus.AuthenticationError, null);
+            }
+        }
+    }
+
+    public class PlayGamesScore
+    {
+        public long value;
+    }
+}
+
+namespace GooglePlayGames.BasicApi
+{
+    public enum LeaderboardStart
+    {
+        TopScores = 1,
+        PlayerCentered = 2
+    }
+
+    public enum LeaderboardCollection
+    {
+        Public = 1,
+        Social = 2
+    }
+
+    public enum LeaderboardTimeSpan
+    {
+        Daily = 1,
+        Weekly = 2,
+        AllTime = 3
+    }
+
+    public enum DataSource
+    {
+        ReadCacheOrNetwork,
+        ReadNetworkOnly
+    }
+
+    public class LeaderboardScoreData
+    {
+        public PlayGamesScore PlayerScore;
+    }
+
+    public class PlayGamesClientConfiguration
+    {
+        public bool EnableSavedGames;
+
+        public class Builder
+        {
+            private readonly PlayGamesClientConfiguration configuration = new PlayGamesClientConfiguration();
+
+            public Builder EnableSavedGames()
+            {
+                configuration.EnableSavedGames = true;
+                return this;
+            }
+
+            public PlayGamesClientConfiguration Build()
+            {
+                return configuration;
+            }
+        }
+    }
+}
+
+namespace GooglePlayGames.BasicApi.SavedGame
+{
+    public enum SavedGameRequestStatus
+    {
+        Success = 1,
+        TimeoutError = -1,
+        InternalError = -2,
+        AuthenticationError = -3,
+        BadInputError = -4
+    }
+
+    public enum SelectUIStatus
+    {
+        SavedGameSelected = 1,
+        UserClosedUI = 2,
+        InternalError = -1,
+        TimeoutError = -2,
+        AuthenticationError = -3
+    }
+
+    public enum ConflictResolutionStrategy
+    {
+        UseLongestPlaytime,
+        UseOriginal,
+        UseUnmerged
+    }
+
+    public interface ISavedGameMetadata
+    {
+        string Filename { get; }
+        string CoverImageURL { get; }
+    }
+
+    public class SavedGameMetadataUpdate
+    {
+        public string Description;
+        public byte[] PngCoverImage;
+        public TimeSpan? PlayedTime;
+
+        public class Builder
+        {
+            private readonly SavedGameMetadataUpdate update = new SavedGameMetadataUpdate();
+
+            public Builder WithUpdatedDescription(string description)
+            {
+                update.Description = description;
+                return this;
+            }
+
+            public Builder WithUpdatedPngCoverImage(byte[] newPngCoverImage)
+            {
+                update.PngCoverImage = newPngCoverImage;
+                return this;
+            }
+
+            public Builder WithUpdatedPlayedTime(TimeSpan newPlayedTime)
+            {
+                update.PlayedTime = newPlayedTime;
+                return this;
+            }
+
+            public SavedGameMetadataUpdate Build()
+            {
+                return update;
+            }
+        }
+    }
+
+    public interface ISavedGameClient
+    {
+        void OpenWithAutomaticConflictResolution(string filename, DataSource source, ConflictResolutionStrategy resolutionStrategy, Action<SavedGameRequestStatus, ISavedGameMetadata> completedCallback);
+        void CommitUpdate(ISavedGameMetadata metadata, SavedGameMetadataUpdate updateForMetadata, byte[] updatedBinaryData, Action<SavedGameRequestStatus, ISavedGameMetadata> callback);
+        void ReadBinaryData(ISavedGameMetadata metadata, Action<SavedGameRequestStatus, byte[]> completedCallback);
+        void ShowSelectSavedGameUI(string uiTitle, uint maxDisplayedSavedGames, bool showCreateSaveUI, bool showDeleteSaveUI, Action<SelectUIStatus, ISavedGameMetadata> callback);
+    }
+}

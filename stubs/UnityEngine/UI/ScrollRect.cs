@@ -1,0 +1,10 @@
+// Stand-in for UnityEngine.UI.ScrollRect: the content it scrolls and its direction, as the list adapters read them.
+namespace UnityEngine.UI
+{
+    public class ScrollRect : UnityEngine.EventSystems.UIBehaviour
+    {
+        public RectTransform content;
+        public bool horizontal;
+        public bool vertical = true;
+    }
+}
