@@ -442,7 +442,7 @@ namespace UnityEngine
             }
         }
 
-        internal static void LogException(Exception e)
+        public static void LogException(Exception e)
         {
             Errors.Add(e);
             Debug.LogException(e);

@@ -58,8 +58,17 @@ namespace UnityEngine
             return live.ToArray();
         }
 
+        // On a reset every object goes without its messages, so what still refers to one sees it destroyed.
         internal static void ForgetAll()
         {
+            foreach (GameObject go in live)
+            {
+                go.destroyed = true;
+                foreach (Component c in go.ComponentList)
+                {
+                    c.destroyed = true;
+                }
+            }
             live.Clear();
         }
 

@@ -52,11 +52,11 @@ namespace UnityEngine
         private static object Make(MonoBehaviour owner, Type type, string fieldName)
         {
             if (type.IsArray || type.IsInterface || type.IsAbstract || type == typeof(string)) return null;
-            if (typeof(IEnumerable).IsAssignableFrom(type) || typeof(Delegate).IsAssignableFrom(type)) return null;
             if (typeof(Object).IsAssignableFrom(type))
             {
                 return type.Assembly == typeof(Object).Assembly ? Placeholder(owner, type, fieldName) : SceneObject(owner, type);
             }
+            if (typeof(IEnumerable).IsAssignableFrom(type) || typeof(Delegate).IsAssignableFrom(type)) return null;
             if (type.IsClass && type.IsSerializable && type.GetConstructor(Type.EmptyTypes) != null)
             {
                 return Activator.CreateInstance(type);

@@ -213,7 +213,18 @@ namespace UnityEngine.SceneManagement
             loaded.Add(scene);
             if (mode == LoadSceneMode.Single || active == null) active = scene;
             EngineLoop.BuildScene(scene);
-            if (sceneLoaded != null) sceneLoaded(new Scene(scene), mode);
+            if (sceneLoaded == null) return;
+            foreach (UnityAction<Scene, LoadSceneMode> handler in sceneLoaded.GetInvocationList())
+            {
+                try
+                {
+                    handler(new Scene(scene), mode);
+                }
+                catch (Exception e)
+                {
+                    EngineLoop.LogException(e);
+                }
+            }
         }
 
         private static void Unload(SceneData scene)

@@ -1,5 +1,6 @@
-// Replacement for Zenject's MonoInstaller and SceneContext: Run() lets the scene's installers bind into a
-// new container, then injects the [Inject] members of every component in the SceneContext's scene.
+// Replacement for Zenject's MonoInstaller and SceneContext: Run() lets the installers bind into a new
+// container, then injects the [Inject] members of the components. The game runs its one context once all
+// its additive scenes are loaded, so the context serves every loaded scene.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -23,7 +24,7 @@ namespace Zenject
 
     public class SceneContext : MonoBehaviour
     {
-        // As set in the inspector; when it is empty, the installers on this object and then in its scene.
+        // As set in the inspector; when it is empty, the installers on this object and then in the loaded scenes.
         public List<MonoInstaller> Installers = new List<MonoInstaller>();
         private DiContainer container;
 
@@ -35,7 +36,11 @@ namespace Zenject
                 return;
             }
             container = new DiContainer();
-            GameObject[] roots = gameObject.scene.GetRootGameObjects();
+            var roots = new List<GameObject>();
+            for (int i = 0; i < UnityEngine.SceneManagement.SceneManager.sceneCount; i++)
+            {
+                roots.AddRange(UnityEngine.SceneManagement.SceneManager.GetSceneAt(i).GetRootGameObjects());
+            }
             var installers = new List<MonoInstaller>();
             foreach (MonoInstaller installer in Installers)
             {

@@ -1,0 +1,119 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Host
+{
+    // The scenes are not written: for each scene the game loads, its root objects with the game's scene
+    // component and the few values the game reads from the scene. Empty references are filled by the engine
+    // stand-in (a placeholder child, or the scene's one object of a game type). The parts of each area of the
+    // game are in the files beside this one (Scenes.*.cs), called with the scene's name.
+    public static partial class Scenes
+    {
+        public const string Boot = "Logo";
+
+        public static readonly string[] Regions = { "Island_1", "Island_2" };
+
+        public static readonly string[] Interface =
+        {
+            "UI_Menu", "UI_Controller", "UI_Offer", "UI_Tutorial", "UI_Option", "UI_Other", "UI_Roulette", "UI_RewardedChest"
+        };
+
+        static partial void HudParts(string scene);
+        static partial void WorldParts(string scene);
+        static partial void PlayerParts(GameObject player);
+        static partial void QuestParts(string scene);
+        static partial void ShopParts(string scene);
+        static partial void ServiceParts(string scene);
+
+        public static void Register()
+        {
+            Add(Boot, () =>
+            {
+                Root<Logo>("Logo");
+                Root<SceneLoading>("SceneLoading");
+            });
+            Add("SceneLoader", () => Root<SceneLoader>("SceneLoader").NextScene = Regions[0]);
+            foreach (string region in Regions)
+            {
+                string name = region;
+                Add(name, () => BuildRegion(name));
+            }
+            Add("UI_Menu", () => Root<SceneMenu>("SceneMenu"));
+            Add("UI_Controller", () => Root<SceneController>("SceneController"));
+            Add("UI_Offer", () => Root<Survival.Interface.Game.Offer.SceneOffer>("SceneOffer"));
+            Add("UI_Tutorial", () => Root<SceneTutorial>("SceneTutorial"));
+            Add("UI_Option", () => Root<SceneOption>("SceneOption"));
+            Add("UI_Other", () => Root<SceneOther>("SceneOther"));
+            Add("UI_Roulette", () => Root<SceneRoulette>("SceneRoulette"));
+            Add("UI_RewardedChest", () => { });
+        }
+
+        private static void Add(string scene, System.Action build)
+        {
+            EngineLoop.RegisterScene(scene, () =>
+            {
+                build();
+                HudParts(scene);
+                WorldParts(scene);
+                QuestParts(scene);
+                ShopParts(scene);
+                ServiceParts(scene);
+            });
+        }
+
+        private static void BuildRegion(string region)
+        {
+            var island = Root<SceneIsland>("SceneIsland");
+            island.Region = region;
+            island.PlayerPrefab = PlayerPrefab();
+            island.SpawnPoint = Place("SpawnPoint", Vector3.zero);
+            foreach (string other in Regions)
+            {
+                if (other != region) island.GateSpawnPoints.Add(Place("Spawn_Point_" + other, new Vector3(40f, 0f, 0f)));
+            }
+            island.saveManager = Root<SaveManager>("SaveManager");
+            island.saveManager.gameObject.AddComponent<AutoSave>();
+            Root<SceneLoadManager>("SceneLoadManager").SceneList = new List<string>();
+            var camera = Root<Camera>("Main Camera");
+            camera.tag = "MainCamera";
+            island.cameraController = camera.gameObject.AddComponent<ThirdPersonCameraController>();
+        }
+
+        private static GameObject PlayerPrefab()
+        {
+            GameObject player = EngineLoop.NewPrefab("Player");
+            player.tag = "Player";
+            player.AddComponent<Rigidbody>();
+            player.AddComponent<CapsuleCollider>();
+            var character = player.AddComponent<ThirdPersonCharacter>();
+            var control = player.AddComponent<UserControlPerson>();
+            control.m_Character = character;
+            GameObject target = Child(player, "AutoTarget");
+            target.AddComponent<SphereCollider>().isTrigger = true;
+            control.playerAutoTarget = target.AddComponent<PlayerAutoTarget>();
+            PlayerParts(player);
+            return player;
+        }
+
+        // A root object of the scene being built, with the component.
+        public static T Root<T>(string name) where T : Component
+        {
+            return new GameObject(name).AddComponent<T>();
+        }
+
+        // A child of a prefab (an asset, like its parent) or of a scene object.
+        public static GameObject Child(GameObject parent, string name)
+        {
+            GameObject child = parent.scene.IsValid() ? new GameObject(name) : EngineLoop.NewPrefab(name);
+            child.transform.SetParent(parent.transform, false);
+            return child;
+        }
+
+        public static Transform Place(string name, Vector3 position)
+        {
+            Transform t = new GameObject(name).transform;
+            t.position = position;
+            return t;
+        }
+    }
+}
