@@ -18,9 +18,13 @@ namespace Host
             "UI_Menu", "UI_Controller", "UI_Offer", "UI_Tutorial", "UI_Option", "UI_Other", "UI_Roulette", "UI_RewardedChest"
         };
 
-        static partial void HudParts(string scene);
-        static partial void WorldParts(string scene);
+        // Each area's objects in the scene being built (prefabs it registers go in with the boot scene).
+        static partial void StartParts(string scene);
+        static partial void CharacterParts(string scene);
         static partial void PlayerParts(GameObject player);
+        static partial void FightParts(string scene);
+        static partial void PetParts(string scene);
+        static partial void WorldParts(string scene);
         static partial void QuestParts(string scene);
         static partial void ShopParts(string scene);
         static partial void ServiceParts(string scene);
@@ -53,7 +57,10 @@ namespace Host
             EngineLoop.RegisterScene(scene, () =>
             {
                 build();
-                HudParts(scene);
+                StartParts(scene);
+                CharacterParts(scene);
+                FightParts(scene);
+                PetParts(scene);
                 WorldParts(scene);
                 QuestParts(scene);
                 ShopParts(scene);
