@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Object = UnityEngine.Object;
 
@@ -47,6 +48,11 @@ namespace Host
         // The control the scene wires to that public handler of the live component of that type.
         public void Tap(string target, string[] args)
         {
+            if (target.Contains("/"))
+            {
+                Press(target);
+                return;
+            }
             int dot = target.LastIndexOf('.');
             if (dot <= 0)
             {
@@ -79,6 +85,31 @@ namespace Host
             output.WriteLine("tap " + target + ": no live control with that handler");
         }
 
+        // A control the game wires in code (a Button's onClick, a pointer-click trigger), by its object's path as
+        // `screen` shows it: the player presses it.
+        private void Press(string path)
+        {
+            Transform control = Object.FindObjectsOfType<Transform>().FirstOrDefault(t => t.gameObject.activeInHierarchy && PathOf(t) == path);
+            if (control == null)
+            {
+                output.WriteLine("tap " + path + ": no active control there");
+                return;
+            }
+            try
+            {
+                var button = control.GetComponent<Button>();
+                if (button != null && button.interactable) button.onClick.Invoke();
+                foreach (IPointerClickHandler handler in control.GetComponents<Component>().OfType<IPointerClickHandler>())
+                {
+                    handler.OnPointerClick(new PointerEventData());
+                }
+            }
+            catch (Exception e)
+            {
+                EngineLoop.LogException(e);
+            }
+        }
+
         private static IEnumerable<Type> ComponentTypes()
         {
             return new[] { typeof(SceneIsland).Assembly, typeof(GameObject).Assembly }
@@ -101,9 +132,17 @@ namespace Host
                 Type t = ps[i].ParameterType;
                 if (i >= args.Length) values[i] = ps[i].DefaultValue;
                 else if (t.IsEnum) values[i] = Enum.Parse(t, args[i], true);
+                else if (t == typeof(PointerEventData)) values[i] = new PointerEventData { position = Point(args[i]) };
                 else values[i] = Convert.ChangeType(args[i], t, CultureInfo.InvariantCulture);
             }
             return values;
+        }
+
+        // A pointer's screen position, "x,y".
+        private static Vector2 Point(string xy)
+        {
+            string[] v = xy.Split(',');
+            return new Vector2(float.Parse(v[0], CultureInfo.InvariantCulture), float.Parse(v[1], CultureInfo.InvariantCulture));
         }
 
         // The renderer's text stand-in: each active UI element that shows something, with its object's path.

@@ -1,4 +1,6 @@
 using System;
+using System.IO;
+using System.Threading;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -18,7 +20,22 @@ namespace Host
                 commands.Execute(line);
             }
             Application.Quit();
+            WaitForSaves();
             return 0;
+        }
+
+        // The game saves on quit on background threads (LoadSaveHelper, SaveController) that end with the process:
+        // wait while a save is half done (a Temp file in the save folder).
+        private static void WaitForSaves()
+        {
+            string folder = Application.persistentDataPath;
+            for (int quiet = 0, waited = 0; quiet < 3 && waited < 10000; waited += 50)
+            {
+                Thread.Sleep(50);
+                bool writing = Directory.GetFiles(folder, "*Temp.xml", SearchOption.AllDirectories).Length > 0
+                    || File.Exists(Path.Combine(folder, "tempSaveSlot.bin"));
+                quiet = writing ? 0 : quiet + 1;
+            }
         }
     }
 }

@@ -42,6 +42,8 @@ namespace Host
                 string name = region;
                 Add(name, () => BuildRegion(name));
             }
+            // Island_1's details, loaded with it at the quality levels data/scenes gives
+            Add("Island_1_Details", () => { });
             Add("UI_Menu", () => Root<SceneMenu>("SceneMenu"));
             Add("UI_Controller", () => Root<SceneController>("SceneController"));
             Add("UI_Offer", () => Root<Survival.Interface.Game.Offer.SceneOffer>("SceneOffer"));
@@ -52,7 +54,8 @@ namespace Host
             Add("UI_RewardedChest", () => { });
         }
 
-        private static void Add(string scene, System.Action build)
+        // A scene: its base objects, then each area's parts.
+        public static void Add(string scene, System.Action build)
         {
             EngineLoop.RegisterScene(scene, () =>
             {
@@ -68,7 +71,7 @@ namespace Host
             });
         }
 
-        private static void BuildRegion(string region)
+        public static SceneIsland BuildRegion(string region)
         {
             var island = Root<SceneIsland>("SceneIsland");
             island.Region = region;
@@ -76,7 +79,7 @@ namespace Host
             island.SpawnPoint = Place("SpawnPoint", Vector3.zero);
             foreach (string other in Regions)
             {
-                if (other != region) island.GateSpawnPoints.Add(Place("Spawn_Point_" + other, new Vector3(40f, 0f, 0f)));
+                if (other != region) island.GateSpawnPoints.Add(Place("Spawn_Point_" + other, new Vector3(0f, 0f, -10f)));
             }
             island.saveManager = Root<SaveManager>("SaveManager");
             island.saveManager.gameObject.AddComponent<AutoSave>();
@@ -84,6 +87,7 @@ namespace Host
             var camera = Root<Camera>("Main Camera");
             camera.tag = "MainCamera";
             island.cameraController = camera.gameObject.AddComponent<ThirdPersonCameraController>();
+            return island;
         }
 
         private static GameObject PlayerPrefab()

@@ -8,6 +8,7 @@ using DTT.Utils.Extensions;
 using Parse;
 using Survival;
 using Survival.Interface.Game.Offer;
+using Survival.Interface.Game.Tutorial;
 using Survival.Timer;
 using Survival.Utils;
 using UniRx;
@@ -847,6 +848,8 @@ namespace Survival.Incendent
             MyAnalytics.QuestStart(incendent.Name);
 
             ParseObjects.instance.CurrentUserIncendents.Started[SaveController.CurrentSlot].Add(incendent);
+            if (incendent.Name == "quest_001")
+                SceneTutorial.instance.tutorialController.SetQuestStep(AppleQuestTutorialStep.PressQuestMenu);
         }
 
         void CheckStarts()
@@ -1145,7 +1148,8 @@ namespace Survival.Incendent
         void FailIncendent(int i)
         {
             Incendent failed = ParseObjects.instance.CurrentUserIncendents.Started[SaveController.CurrentSlot][i];
-            failed.Properties.Repeats.Repeats -= 1;
+            if (failed.Properties.Repeats != null)
+                failed.Properties.Repeats.Repeats -= 1;
             ParseObjects.instance.CurrentUserIncendents.Failed[SaveController.CurrentSlot].Add(failed);
             ParseObjects.instance.CurrentUserIncendents.Started[SaveController.CurrentSlot].RemoveAt(i);
             
@@ -1331,6 +1335,8 @@ namespace Survival.Incendent
             ParseObjects.instance.CurrentUserIncendents.Started[SaveController.CurrentSlot].RemoveAt(i);
             
             WorldEvents.EventCompleteQuest();
+            if (MyPlayer.instance.tutorial.AppleQuestTutorialStep == AppleQuestTutorialStep.Progress)
+                SceneTutorial.instance.tutorialController.NextStepQuest();
             
             Panel.UpdateQuestScroll();
             Panel.MenuQuestContainer.UpdateQuestScroll();

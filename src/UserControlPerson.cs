@@ -64,6 +64,18 @@ public class UserControlPerson : MonoBehaviour
     {
       RunClick();
     }
+
+    if (!StepOne && MyPlayer.instance.tutorial.TutorialStep == Survival.Interface.Game.Tutorial.TutorialSteps.CameraMovement && isRotate)
+    {
+      StepOne = true;
+      SceneTutorial.instance.tutorialController.NextStep();
+    }
+
+    if (!StepTwo && MyPlayer.instance.tutorial.TutorialStep == Survival.Interface.Game.Tutorial.TutorialSteps.PlayerMovement && isMovig)
+    {
+      StepTwo = true;
+      SceneTutorial.instance.tutorialController.NextStep();
+    }
   }
   
   // Fixed update is called in sync with physics

@@ -9,6 +9,7 @@ using UniRx.Triggers;
 using DG.Tweening;
 using System.Xml.Serialization;
 using Survival.Incendent;
+using Survival.Interface.Game.Tutorial;
 
 namespace Survival.Incendent
 {
@@ -126,6 +127,8 @@ namespace Survival.Incendent
             } else {
                 this.Selected.Value = true;
                 this.Scroll.QuestPanel.QuestIndex.Value = this.Index;
+                if (MyPlayer.instance.tutorial.AppleQuestTutorialStep == AppleQuestTutorialStep.SelectQuestInfo)
+                    SceneTutorial.instance.tutorialController.NextStepQuest();
             }
             Scroll.QuestPanel.MenuQuestContainer.UpdateQuestScroll();
         }

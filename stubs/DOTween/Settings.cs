@@ -96,5 +96,11 @@ namespace DG.Tweening
         {
             return t;
         }
+
+        // As DOTween, killing a tween that is not there (null) does nothing.
+        public static void Kill(this Tween t, bool complete = false)
+        {
+            if (t != null) t.KillNow(complete);
+        }
     }
 }

@@ -86,7 +86,8 @@ namespace DG.Tweening
             }
         }
 
-        public void Kill(bool complete = false)
+        // Tween.Kill is the extension (TweenExtensions), which lets a missing tween be.
+        internal void KillNow(bool complete)
         {
             if (!active) return;
             if (complete && loops >= 0 && !completed) Goto(Full);

@@ -1,7 +1,8 @@
 // Stand-in for Google Play Games (GooglePlayGames, .BasicApi, .BasicApi.SavedGame). Sign-in is not rebuilt:
 // nobody is signed in, so scores load empty, achievements do not move, and saved-games requests fail
-// with an authentication error.
+// with an authentication error. A user a test signs in (Social.SignInForTests) keeps saved games in memory.
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 using GooglePlayGames.BasicApi;
 using GooglePlayGames.BasicApi.SavedGame;
@@ -45,21 +46,53 @@ namespace GooglePlayGames
             callback(false);
         }
 
+        // The signed-in user's saved games: file name to data.
+        public static readonly Dictionary<string, byte[]> SavedGames = new Dictionary<string, byte[]>();
+
+        static PlayGamesPlatform()
+        {
+            EngineLoop.Resetting += () => SavedGames.Clear();
+        }
+
         private class SavedGameClient : ISavedGameClient
         {
+            private class Metadata : ISavedGameMetadata
+            {
+                public string Filename { get; set; }
+
+                public string CoverImageURL
+                {
+                    get { return null; }
+                }
+            }
+
             public void OpenWithAutomaticConflictResolution(string filename, DataSource source, ConflictResolutionStrategy resolutionStrategy, Action<SavedGameRequestStatus, ISavedGameMetadata> completedCallback)
             {
-                completedCallback(SavedGameRequestStatus.AuthenticationError, null);
+                if (Social.localUser.authenticated) completedCallback(SavedGameRequestStatus.Success, new Metadata { Filename = filename });
+                else completedCallback(SavedGameRequestStatus.AuthenticationError, null);
             }
 
             public void CommitUpdate(ISavedGameMetadata metadata, SavedGameMetadataUpdate updateForMetadata, byte[] updatedBinaryData, Action<SavedGameRequestStatus, ISavedGameMetadata> callback)
             {
-                callback(SavedGameRequestStatus.AuthenticationError, null);
+                if (!Social.localUser.authenticated)
+                {
+                    callback(SavedGameRequestStatus.AuthenticationError, null);
+                    return;
+                }
+                SavedGames[metadata.Filename] = updatedBinaryData;
+                callback(SavedGameRequestStatus.Success, metadata);
             }
 
             public void ReadBinaryData(ISavedGameMetadata metadata, Action<SavedGameRequestStatus, byte[]> completedCallback)
             {
-                completedCallback(SavedGameRequestStatus.AuthenticationError, null);
+                if (!Social.localUser.authenticated)
+                {
+                    completedCallback(SavedGameRequestStatus.AuthenticationError, null);
+                    return;
+                }
+                byte[] data;
+                SavedGames.TryGetValue(metadata.Filename, out data);
+                completedCallback(SavedGameRequestStatus.Success, data ?? new byte[0]);
             }
 
             public void ShowSelectSavedGameUI(string uiTitle, uint maxDisplayedSavedGames, bool showCreateSaveUI, bool showDeleteSaveUI, Action<SelectUIStatus, ISavedGameMetadata> callback)

@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine.AI: there is no baked navigation mesh, so every place is on it and a path is the
 // straight line. A NavMeshAgent walks its transform toward its destination by speed * deltaTime each frame,
-// facing where it goes, and drops its path on arrival (within stoppingDistance).
+// facing where it goes, and drops its path on arrival (within stoppingDistance). The mesh is level: an agent
+// walks at its own height, toward the point of its level under or over the destination.
 using System.Collections.Generic;
 
 namespace UnityEngine.AI
@@ -95,12 +96,13 @@ namespace UnityEngine.AI
             moved = Vector3.zero;
             if (!pathSet || isStopped || !isOnNavMesh || Time.deltaTime <= 0f) return;
             Vector3 from = transform.position;
-            Vector3 to = Vector3.MoveTowards(from, target, speed * Time.deltaTime);
+            Vector3 goal = new Vector3(target.x, from.y, target.z);
+            Vector3 to = Vector3.MoveTowards(from, goal, speed * Time.deltaTime);
             transform.position = to;
             moved = (to - from) / Time.deltaTime;
             Vector3 flat = new Vector3(to.x - from.x, 0f, to.z - from.z);
             if (flat.sqrMagnitude > 1e-8f) transform.rotation = Quaternion.LookRotation(flat);
-            if (Vector3.Distance(to, target) <= Mathf.Max(stoppingDistance, 0.01f)) pathSet = false;
+            if (Vector3.Distance(to, goal) <= Mathf.Max(stoppingDistance, 0.01f)) pathSet = false;
         }
     }
 

@@ -1,6 +1,9 @@
 // Stand-in for Unity's animation: an Animator holds its parameters and the state last played on each layer
-// (with the time spent in it at its speed); there are no controllers or clips, so no transitions or root
-// motion. AnimationCurve evaluates its keys as Unity does (Hermite between keys, clamped at the ends).
+// (with the time spent in it at its speed); a controller's state, started by its bool parameter, plays its clip
+// and sends the clip's events (no blending or other transitions). Root motion, while applyRootMotion is on, is a
+// locomotion blend tree's: forward at the "Forward" parameter's share of a run, handed each physics step to
+// OnAnimatorMove of the scripts on the Animator's object. AnimationCurve evaluates its keys as Unity does
+// (Hermite between keys, clamped at the ends).
 using System;
 using System.Collections.Generic;
 
@@ -8,6 +11,10 @@ namespace UnityEngine
 {
     public class Animator : Behaviour
     {
+        private static readonly List<Animator> All = new List<Animator>();
+        // Metres a second of the full-speed locomotion clip (Forward = 1).
+        private const float RunSpeed = 4f;
+        private static readonly int ForwardHash = StringToHash("Forward");
         private readonly Dictionary<int, float> floats = new Dictionary<int, float>();
         private readonly Dictionary<int, bool> bools = new Dictionary<int, bool>();
         private readonly Dictionary<int, string> states = new Dictionary<int, string>();
@@ -22,10 +29,82 @@ namespace UnityEngine
             return (int)Crc32.Of(System.Text.Encoding.UTF8.GetBytes(name));
         }
 
-        // The motion of the root this frame: nothing moves without clips.
+        private Vector3 rootDelta;
+
+        static Animator()
+        {
+            EngineLoop.Resetting += All.Clear;
+            EngineLoop.Updated += StepAllClips;
+        }
+
+        internal override void Attach(GameObject go)
+        {
+            base.Attach(go);
+            All.Add(this);
+        }
+
+        // The motion of the root this physics step.
         public Vector3 deltaPosition
         {
-            get { return Vector3.zero; }
+            get { return rootDelta; }
+        }
+
+        // Animate Physics: each live Animator's root motion of the step goes to OnAnimatorMove on its object.
+        internal static void RootMotion()
+        {
+            All.RemoveAll(a => a.destroyed);
+            foreach (Animator a in All.ToArray())
+            {
+                if (!a.isActiveAndEnabled) continue;
+                float forward = a.applyRootMotion ? a.GetFloat(ForwardHash) : 0f;
+                a.rootDelta = a.transform.forward * (forward * RunSpeed * a.playSpeed * Time.deltaTime);
+                foreach (Component c in a.gameObject.ComponentList.ToArray())
+                {
+                    var mb = c as MonoBehaviour;
+                    if (mb != null && mb.isActiveAndEnabled) EngineLoop.Message(mb, "OnAnimatorMove", null);
+                }
+            }
+        }
+
+        // The controller asset set on the prefab: its states and their clips.
+        public RuntimeAnimatorController runtimeAnimatorController;
+        private readonly Dictionary<int, KeyValuePair<AnimatorState, float>> playing = new Dictionary<int, KeyValuePair<AnimatorState, float>>();
+
+        private static void StepAllClips()
+        {
+            foreach (Animator a in All.ToArray())
+            {
+                if (a.runtimeAnimatorController != null && a.isActiveAndEnabled) a.StepClips();
+            }
+        }
+
+        // A state is entered from its layer's default state while its bool parameter is on and plays its clip at the
+        // animator's speed, sending each event to the scripts on the Animator's object when its time comes; at the
+        // clip's end the layer goes back to its default state (and so in again while the parameter is still on).
+        private void StepClips()
+        {
+            foreach (AnimatorState s in runtimeAnimatorController.states)
+            {
+                KeyValuePair<AnimatorState, float> p;
+                if (!playing.TryGetValue(s.layer, out p))
+                {
+                    if (!GetBool(s.parameter)) continue;
+                    p = new KeyValuePair<AnimatorState, float>(s, 0f);
+                }
+                else if (p.Key != s) continue;
+                float from = p.Value, to = from + Time.deltaTime * playSpeed;
+                playing[s.layer] = new KeyValuePair<AnimatorState, float>(s, to);
+                foreach (AnimationEvent e in s.clip.events)
+                {
+                    if (e.time < from || e.time >= to || !isActiveAndEnabled) continue;
+                    foreach (Component c in gameObject.ComponentList.ToArray())
+                    {
+                        var mb = c as MonoBehaviour;
+                        if (mb != null && mb.isActiveAndEnabled) EngineLoop.Message(mb, e.functionName, null);
+                    }
+                }
+                if (to >= s.clip.length) playing.Remove(s.layer);
+            }
         }
 
         public float speed
@@ -92,6 +171,21 @@ namespace UnityEngine
         {
             return new AnimatorClipInfo[0];
         }
+    }
+
+    // The controller asset's part of the stand-in: each state of a layer with the bool parameter that starts it and its clip.
+    public class RuntimeAnimatorController : Object
+    {
+        public List<AnimatorState> states = new List<AnimatorState>();
+    }
+
+    [Serializable]
+    public class AnimatorState
+    {
+        public string name;
+        public int layer;
+        public string parameter;
+        public AnimationClip clip;
     }
 
     public struct AnimatorStateInfo

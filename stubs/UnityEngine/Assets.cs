@@ -111,5 +111,13 @@ namespace UnityEngine
     public class AnimationClip : Object
     {
         public float length = 1f;
+        public AnimationEvent[] events = new AnimationEvent[0];
+    }
+
+    // A call the clip makes to the scripts on the Animator's object at its time (seconds into the clip).
+    public class AnimationEvent
+    {
+        public float time;
+        public string functionName;
     }
 }

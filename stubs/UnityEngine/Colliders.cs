@@ -1,6 +1,7 @@
 // Stand-in for Unity's colliders, Rigidbody and CharacterController. There is no physics engine: a collider
 // is a shape in the world that the queries and trigger checks of Physics answer from; a Rigidbody holds its
-// velocity and flags; a CharacterController moves as told and stands on the colliders below it.
+// velocity and flags, falls by gravity and moves by its velocity each physics step, and stands on the colliders
+// below it, as a CharacterController moved as told does.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -248,6 +249,8 @@ namespace UnityEngine
     public class Rigidbody : Component
     {
         internal static readonly List<Rigidbody> All = new List<Rigidbody>();
+        // Unity's default contact offset: a body at rest stays this far above what it stands on.
+        private const float ContactOffset = 0.01f;
 
         public Vector3 velocity;
         public bool useGravity = true;
@@ -278,6 +281,43 @@ namespace UnityEngine
         // The stand-in keeps no inertia tensor, so there is nothing to recompute.
         public void ResetInertiaTensor()
         {
+        }
+
+        // The physics step moves the bodies: gravity adds to the velocity, the velocity moves the body, and going
+        // down it stops on the first solid collider below its own colliders, losing its downward speed (a body
+        // touching or just inside what it stands on is lifted to the contact offset).
+        internal static void Integrate()
+        {
+            float dt = Time.deltaTime;
+            foreach (Rigidbody body in All.ToArray())
+            {
+                if (body.destroyed || body.isKinematic || !body.gameObject.activeInHierarchy) continue;
+                if (body.useGravity) body.velocity += Physics.gravity * dt;
+                body.Move(body.velocity * dt);
+            }
+        }
+
+        private void Move(Vector3 motion)
+        {
+            Transform t = transform;
+            t.position += new Vector3(motion.x, motion.y > 0f ? motion.y : 0f, motion.z);
+            if (motion.y > 0f) return;
+            float fall = -motion.y;
+            bool landed = false;
+            foreach (Collider c in gameObject.GetComponentsInChildren<Collider>())
+            {
+                if (c.isTrigger || !c.Live || c.Body != this) continue;
+                Shape s = c.WorldShape();
+                Vector3 foot = s.IsBox ? new Vector3(s.A.x, s.Min.y, s.A.z) : s.A.y < s.B.y ? s.A : s.B;
+                RaycastHit hit;
+                if (Physics.CastFirst(foot + Vector3.up * (2f * ContactOffset), Vector3.down, s.IsBox ? 0f : s.Radius, fall + 3f * ContactOffset, c, out hit))
+                {
+                    fall = Mathf.Min(fall, hit.distance - 3f * ContactOffset);
+                    landed = true;
+                }
+            }
+            t.position += Vector3.down * fall;
+            if (landed && velocity.y < 0f) velocity.y = 0f;
         }
     }
 }

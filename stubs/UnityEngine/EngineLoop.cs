@@ -346,6 +346,12 @@ namespace UnityEngine
 
         internal static void DestroyGameObject(GameObject go)
         {
+            // As in Unity, OnDisable runs from the top down while the children are still there.
+            foreach (Component c in go.ComponentList.ToArray())
+            {
+                var mb = c as MonoBehaviour;
+                if (mb != null && mb.State.Awoken) Disable(mb);
+            }
             foreach (Transform child in go.transform.Children.ToArray())
             {
                 DestroyGameObject(child.gameObject);

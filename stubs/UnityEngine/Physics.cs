@@ -1,7 +1,8 @@
 // Stand-in for UnityEngine.Physics: the queries answer from the colliders that exist (enabled, on active
 // objects), by their world shapes, honouring layer masks and distances, nearest hit first. Each physics step
-// sends OnTriggerEnter/OnTriggerExit for the pairs that start or stop overlapping, where one is a trigger
-// and one is carried by a Rigidbody or CharacterController. No collision response, no simulation.
+// hands the animators' root motion on, moves the Rigidbodies (Colliders.cs), and sends OnTriggerEnter/
+// OnTriggerExit for the pairs that start or stop overlapping, where one is a trigger and one is carried by a
+// Rigidbody or CharacterController. No collision response but a falling body stopping on what is below it.
 using System;
 using System.Collections.Generic;
 
@@ -248,9 +249,9 @@ namespace UnityEngine
             return found;
         }
 
-        // The nearest solid collider that a CharacterController's foot sphere meets going down; one it already
-        // overlaps counts when it lies under the sphere's centre.
-        internal static bool CastFirst(Vector3 origin, Vector3 d, float radius, float maxDistance, CharacterController self, out RaycastHit hit)
+        // The nearest solid collider that the foot sphere of a CharacterController or a Rigidbody's collider meets
+        // going down (not one of its own body's); one it already overlaps counts when it lies under the sphere's centre.
+        internal static bool CastFirst(Vector3 origin, Vector3 d, float radius, float maxDistance, Collider self, out RaycastHit hit)
         {
             hit = default(RaycastHit);
             bool found = false;
@@ -258,7 +259,7 @@ namespace UnityEngine
             {
                 if (c.destroyed || c.isTrigger || !c.enabled || ReferenceEquals(c, self)) continue;
                 Shape s = c.WorldShape();
-                if (!NearRay(s, origin, d, radius, maxDistance) || !c.Live || c.Body == self || Ignored(self, c)) continue;
+                if (!NearRay(s, origin, d, radius, maxDistance) || !c.Live || c.Body == self.Body || Ignored(self, c)) continue;
                 if (s.Distance(origin) <= radius)
                 {
                     Vector3 under = origin - s.ClosestOnCore(origin);
@@ -283,6 +284,8 @@ namespace UnityEngine
         {
             Collider.All.RemoveAll(c => c.destroyed);
             Rigidbody.All.RemoveAll(r => r.destroyed);
+            Animator.RootMotion();
+            Rigidbody.Integrate();
             var carried = new List<Collider>();
             var carriers = new List<Component>();
             var index = new Dictionary<Collider, int>();

@@ -73,6 +73,8 @@ namespace UnityEngine
                 child.transform.SetParent(owner.transform, false);
                 if (type == typeof(GameObject)) return child;
                 if (typeof(Transform).IsAssignableFrom(type)) return child.transform;
+                // A control is made as Unity's menu makes one: on the Image it shows.
+                if (typeof(UI.Selectable).IsAssignableFrom(type)) child.AddComponent<UI.Image>();
                 return child.AddComponent(type);
             }
             var asset = (Object)Activator.CreateInstance(type, true);

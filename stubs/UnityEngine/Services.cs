@@ -1,5 +1,6 @@
 // Stand-in for the small UnityEngine services the game touches: WWW (local files only; this machine has no
-// network for the game), Social (no platform to sign in to, so the local user is not signed in),
+// network for the game), Social (no platform to sign in to, so the local user is not signed in unless a test
+// signs one in),
 // Assertions (a failed assertion logs an error, as Unity does by default), and the Analytics namespace.
 using System;
 using System.IO;
@@ -38,6 +39,18 @@ namespace UnityEngine
     public static class Social
     {
         private static readonly LocalUser user = new LocalUser();
+        // Only a test's own call signs a user in (SignInForTests); a new engine signs out.
+        private static bool signedIn;
+
+        static Social()
+        {
+            EngineLoop.Resetting += () => signedIn = false;
+        }
+
+        public static void SignInForTests()
+        {
+            signedIn = true;
+        }
 
         public static ILocalUser localUser
         {
@@ -64,12 +77,12 @@ namespace UnityEngine
         {
             public bool authenticated
             {
-                get { return false; }
+                get { return signedIn; }
             }
 
             public void Authenticate(Action<bool> callback)
             {
-                callback(false);
+                callback(signedIn);
             }
         }
     }

@@ -28,6 +28,16 @@ public abstract class GameTest : IDisposable
         SetStatic(typeof(ParseObjects), "_instance", null);
         SetStatic(typeof(MyPlayer), "_instance", null);
         SetStatic(typeof(Events), "eventsInstance", null);
+        SetStatic(typeof(Survival.Incendent.AtomicActionChecker), "GameActive", false);
+        SetStatic(typeof(MyNetworkTime), "_instance", null);
+        SetStatic(typeof(MyIAP), "_instance", null);
+        SetStatic(typeof(MApplication), "_instance", null);
+        SetStatic(typeof(MyAppodeal), "_instance", null);
+        SetStatic(typeof(MyOpenURL), "_instance", null);
+        SetStatic(typeof(MySound), "sounds", null);
+        SetStatic(typeof(MyMusic), "musics", null);
+        SetStatic(typeof(SaveController), "_currentSlot", -1);
+        SetStatic(typeof(Survival.Save.PetsData), "_path", Application.persistentDataPath + "/data/");
         commands = new Commands(Output);
     }
 
@@ -51,6 +61,21 @@ public abstract class GameTest : IDisposable
         EngineLoop.Run(seconds);
     }
 
+    // The game saves on background threads (LoadSaveHelper, SaveController): waits until the save folder shows
+    // what the condition asks and no save is half done (no Temp file left), twice in a row.
+    protected void WaitForSave(Func<bool> saved)
+    {
+        var clock = System.Diagnostics.Stopwatch.StartNew();
+        for (int quiet = 0; quiet < 2; )
+        {
+            Assert.True(clock.ElapsedMilliseconds < 10000, "the save did not reach the disk");
+            System.Threading.Thread.Sleep(20);
+            bool writing = Directory.GetFiles(DataPath, "*Temp.xml", SearchOption.AllDirectories).Length > 0
+                || File.Exists(Path.Combine(DataPath, "tempSaveSlot.bin"));
+            quiet = !writing && saved() ? quiet + 1 : 0;
+        }
+    }
+
     protected void Tap(string target, params string[] args)
     {
         commands.Tap(target, args);
@@ -66,6 +91,8 @@ public abstract class GameTest : IDisposable
     public virtual void Dispose()
     {
         EngineLoop.Reset(null);
+        // saves still on their threads end before their folder goes (a thread's exception would end the run)
+        if (Directory.Exists(DataPath)) WaitForSave(() => true);
         try
         {
             Directory.Delete(DataPath, true);

@@ -277,6 +277,12 @@ public class MyPlayer
             }
         }
 
+        if (tutorial.neadItem != null && tutorial.neadItem.name == itemName && items.GetItemsCountWithName(itemName) >= tutorial.neadItem.count)
+        {
+            tutorial.neadItem = null;
+            WorldEvents.TutorialNextStep();
+        }
+
         MyAnalytics.AddItem(itemName, place);
 
         return playerItemTemplates;
@@ -1137,6 +1143,7 @@ public class MyPlayer
                     What = new ActionEntityWhatItem { Name = ite.name, Subtype = ite.itemInfo.type, Amount = ite.amount },
                     From = new ActionEntityWhereFromDino() { Name = animal.template.name }
                 };
+                AtomicActionChecker.AddAction(response);
 
             }
             foreach (var mon in addItem.moneys)
@@ -1148,6 +1155,7 @@ public class MyPlayer
                     What = new ActionEntityWhatCurrency { Name = mon.name, Amount = mon.amount },
                     From = new ActionEntityWhereFromDino() { Name = animal.template.name }
                 };
+                AtomicActionChecker.AddAction(response);
             }
 
             if (items.ShootingWeaponIsEqiped() && !pet.isRiding)
@@ -1347,6 +1355,9 @@ public class MyPlayer
 
     public void Save()
     {
+        SaveMainData();
+        SaveTrashData();
+        SaveController.Save(SaveController.CurrentSlot, new SaveLoad(this));
     }
 
     private void SaveItems(SaveItems saveItems)
@@ -1383,6 +1394,7 @@ public class MyPlayer
         UserControlPerson.instance.m_Character.SetDeathAnim(0);
 
         statistic = ParseObjects.instance.PlayerStatistic.GetStatistic();
+        tutorial = ParseObjects.instance.Tutorial.GetTutorial();
 
         if (TOD_Sky.Instance != null && TOD_Sky.Instance.Cycle != null)
         {
@@ -1454,6 +1466,11 @@ public class MyPlayer
         pet = ParseObjects.instance.Temp.PlayerPet.GetPet();
         pet.Load();
 
+        if (ParseObjects.instance.Temp.skills != null)
+        {
+            skills.Load(ParseObjects.instance.Temp.skills);
+        }
+
         if (ParseObjects.instance.Pets.PetCollection != null)
         {
             petCollection = ParseObjects.instance.Pets.PetCollection.GetCollection();
@@ -1494,7 +1511,13 @@ public class MyPlayer
 
         SaveBuildings();
 
+        var pets = new Survival.Save.PetsData();
+        pets.PetCollection = new SavePlayerPetCollection(petCollection.pets);
+        ParseObjects.instance.Pets = pets;
+
         SaveStatistics();
+
+        ParseObjects.instance.Tutorial = new SaveTutorial(tutorial);
     }
 
     public void SaveDespawnedResources()
@@ -1518,6 +1541,7 @@ public class MyPlayer
         temp.NasatoceratopsEggCollectionCount = CollectingController.instance.NasatoceratopsEgg.currentCount;
         temp.fast_food = PanelFood.instance.GetCurrentFoodName();
         temp.PlayerPet = new SavePlayerPet(pet);
+        temp.skills = skills.skills;
 
         TOD_Weather tod_weather = UnityEngine.Object.FindObjectOfType<TOD_Weather>();
         if (tod_weather != null)

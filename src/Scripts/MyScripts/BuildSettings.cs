@@ -4,6 +4,6 @@ public static class BuildSettings
     public static TargetMarket Market = TargetMarket.GOOGLE_PLAY;
     public static bool isFree = true;
     public static bool isDebug = false;
-    public static string AppodealAppKey = string.Empty;
+    public static string AppodealAppKey = "survival-appodeal-key";
     public static string bundle = "com.norsavio.survival";
 }

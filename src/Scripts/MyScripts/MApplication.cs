@@ -36,6 +36,8 @@ public class MApplication
             return;
         }
         isInit = true;
+        MyAppodeal.instance.Init();
+        MyAnalytics.StartSession();
         Application.targetFrameRate = 60;
         GameObject mainThread = new GameObject("DoOnMainThread");
         mainThread.AddComponent<DoOnMainThread>();

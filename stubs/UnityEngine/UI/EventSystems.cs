@@ -30,10 +30,21 @@ namespace UnityEngine.EventSystems
     {
     }
 
-    // Screen position of the pointer and its movement since the last event.
+    // Screen position of the pointer and its movement since the last event. The pointer is also where
+    // Input.mousePosition stands, as Unity's touches move the mouse.
     public class PointerEventData : BaseEventData
     {
-        public Vector2 position { get; set; }
+        private Vector2 pointer;
+
+        public Vector2 position
+        {
+            get { return pointer; }
+            set
+            {
+                pointer = value;
+                Input.mousePosition = value;
+            }
+        }
         public Vector2 delta { get; set; }
         public bool dragging { get; set; }
     }

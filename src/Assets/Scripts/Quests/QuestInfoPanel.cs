@@ -12,6 +12,7 @@ using UniRx;
 using UnityEngine;
 using UnityEngine.UI;
 using Zenject;
+using Survival.Interface.Game.Tutorial;
 using Action = Survival.Incendent.Action;
 using Object = System.Object;
 using Time = Survival.Incendent.Time;
@@ -426,6 +427,8 @@ namespace Survival.Incendent
                         _panelQuest.Hide();
                         _panelQuest.MenuQuestContainer.CloseScroller();
                         IncendentChecker.ClaimReward(CurrentIncendent);
+                        if (MyPlayer.instance.tutorial.AppleQuestTutorialStep == AppleQuestTutorialStep.ClaimReward)
+                            SceneTutorial.instance.tutorialController.NextStepQuest();
                     })
                     .AddTo(_disposables);
 

@@ -155,6 +155,8 @@ namespace Survival.Interface.Game.Roulette
 					spend.What = new ActionEntityWhatGoldGacha() { Amount = 1 };
 					implement.What = new ActionEntityWhatGoldGacha() { Amount = 1 };
 				}
+				AtomicActionChecker.AddAction(spend);
+				AtomicActionChecker.AddAction(implement);
 				
 				count++;
 				Balance.Add(currency,-award.cost1);
@@ -216,6 +218,8 @@ namespace Survival.Interface.Game.Roulette
 					spend.What = new ActionEntityWhatGoldGacha() { Amount = 10 };
 					implement.What = new ActionEntityWhatGoldGacha() { Amount = 10 };
 				}
+				AtomicActionChecker.AddAction(spend);
+				AtomicActionChecker.AddAction(implement);
 				
 				count += COUNT_2;
 				Balance.Add(currency,-award.cost10);
@@ -297,6 +301,7 @@ namespace Survival.Interface.Game.Roulette
 				{
 					atom.From = new ActionEntityWhereFromGoldGacha();
 				}
+				AtomicActionChecker.AddAction(atom);
 			}
 			foreach (var item in crashAwards.moneys)
 			{
@@ -318,6 +323,7 @@ namespace Survival.Interface.Game.Roulette
 				{
 					atom.From = new ActionEntityWhereFromGoldGacha();
 				}
+				AtomicActionChecker.AddAction(atom);
 			}
 
 			panelRoulette.SetBtnActive(true);

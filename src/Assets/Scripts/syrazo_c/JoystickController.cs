@@ -38,6 +38,8 @@ public class JoystickController : MonoBehaviour
 			go.SetActive(false);
 		}
 		buildScript.gameObject.SetActive(true);
+		if (MyPlayer.instance.tutorial.TutorialStep == Survival.Interface.Game.Tutorial.TutorialSteps.BuilderMode)
+			WorldEvents.TutorialNextStep();
 	}
 
 	public void SetBuildOff()
@@ -52,5 +54,7 @@ public class JoystickController : MonoBehaviour
 		{
 			go.SetActive(true);
 		}
+		if (MyPlayer.instance.tutorial.TutorialStep == Survival.Interface.Game.Tutorial.TutorialSteps.ExitBuilderMode)
+			WorldEvents.TutorialNextStep();
 	}
 }

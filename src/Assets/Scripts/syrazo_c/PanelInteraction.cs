@@ -586,6 +586,9 @@ public class PanelInteraction : MonoBehaviour
 
 	public void BtnActionClick()
 	{
+		if (MyPlayer.instance.tutorial.TutorialStep == Survival.Interface.Game.Tutorial.TutorialSteps.UseAxeFromFastSlot)
+			SceneTutorial.instance.tutorialController.NextStep();
+
 		if (isBusy)
 			return;
 
@@ -607,7 +610,7 @@ public class PanelInteraction : MonoBehaviour
 			if (dropboxController == null && _selectResource != null && _uniqueObject != null)
 			{
 				PlayerItemsTemplate maxItem = MyPlayer.instance.items.GetMaxItemByTemplateSubtype(_selectResource.type);
-				MyPlayer.instance.QuickEquipItem(maxItem, true, true);
+				MyPlayer.instance.QuickEquipItem(maxItem);
 
 				switch (_selectResource.type)
 				{

@@ -15,6 +15,13 @@ public class PanelInteractionTame : MonoBehaviour
 		}
 		UserControlPerson.instance.SetRide(pet);
 		SetRideButtons(MyPlayer.instance.pet.isRiding);
+
+		// первая поездка в седле - просьба оценить игру
+		if (MyPlayer.instance.pet.isRiding && !PanelRateUs.RateUsDinoSaddle)
+		{
+			PanelRateUs.RateUsDinoSaddle = true;
+			WorldEvents.ShowRateUs();
+		}
 	}
 
 	public void BtnUnSaddleClick()

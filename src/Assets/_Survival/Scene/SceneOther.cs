@@ -7,6 +7,7 @@ public class SceneOther : UnityEngine.MonoBehaviour
 	public PanelWaitLoading panelWaitLoading;
 	public PanelBigSystemMsg panelBigSystemMsg;
 	public PanelAdmin panelAdmin;
+	public PanelRewardNotLoad panelRewardNotLoad;
 	private void Awake()
 	{
 		instance = this;
@@ -15,6 +16,7 @@ public class SceneOther : UnityEngine.MonoBehaviour
 		dailyRewardManager.Init();
 		panelWaitLoading.Init();
 		panelBigSystemMsg.Init();
+		panelRewardNotLoad.Init();
 		
 	}
 }

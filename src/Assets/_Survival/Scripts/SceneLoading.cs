@@ -166,6 +166,7 @@ public class SceneLoading : MonoBehaviour
 	{
 		SceneController.instance.panelController.Show();
 		TutorialController.instance.StartTutorial();
+		SceneTutorial.instance.tutorialController.gameObject.SetActive(true);
 	}
 
 }

@@ -59,6 +59,11 @@ public class WorldEvents
         Raise(new EventVideoNotLoad(place));
     }
 
+    public static void ShowRateUs()
+    {
+        Raise(new EventShowRateUs());
+    }
+
     public static void PlayerDie()
     {
         Raise(new EventPlayerDie());
@@ -227,6 +232,11 @@ public class WorldEvents
     public static void TargetFind()
     {
         Raise(new EventTargetFind());
+    }
+
+    public static void TutorialNextStep()
+    {
+        Raise(new EventTutorialNextStep());
     }
 
     public static void EventCompleteQuest()

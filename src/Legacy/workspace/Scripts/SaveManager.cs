@@ -157,6 +157,11 @@ public class SaveManager : MonoBehaviour
 
         spawnAnimalController.Load();
 
+        foreach (AltarController altar in FindObjectsOfType<AltarController>())
+        {
+            altar.Load();
+        }
+
         autoSave.Load();
 
         WorldEvents.PlayerTP();
@@ -265,6 +270,8 @@ public class SaveManager : MonoBehaviour
 
         MyPlayer.instance.NewGame();
 
+        SceneTutorial.instance.tutorialController.ResetStep();
+
         UserControlPerson.instance.SetPosition(SceneIsland.instance.SpawnPoint.position,
             SceneIsland.instance.SpawnPoint.rotation);
 
@@ -286,6 +293,7 @@ public class SaveManager : MonoBehaviour
         ParseObjects.instance.CurrentUserIncendents.Failed[SaveController.CurrentSlot].Clear();
 
         ParseObjects.instance.incendent = null;
+        FindObjectOfType<Survival.Timer.TimerChecker>().AddGameStartTimer();
 
         UserControlPerson.instance.m_Character.inWater = false;
         UserControlPerson.instance.m_Character.onWater = false;

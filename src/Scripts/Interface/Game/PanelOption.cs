@@ -74,6 +74,8 @@ namespace Survival.Interface.Game
 
             }
 
+            if (MyPlayer.instance.tutorial.TutorialStep == Tutorial.TutorialSteps.CloseInventory1)
+                SceneTutorial.instance.tutorialController.NextStep();
         }
 
         public void HideForce()
@@ -149,6 +151,8 @@ namespace Survival.Interface.Game
                 case (int)OptionTabs.Bag:
                     ActiveToggle(activeToggle);
                     MenuSound.InventoryOpen();
+                    if (MyPlayer.instance.tutorial.TutorialStep == Tutorial.TutorialSteps.OpenInventory1 || MyPlayer.instance.tutorial.TutorialStep == Tutorial.TutorialSteps.GoToInventory)
+                        SceneTutorial.instance.tutorialController.NextStep();
                     break;
                 case (int)OptionTabs.Pet:
                     ActiveToggle(activeToggle);
@@ -171,6 +175,8 @@ namespace Survival.Interface.Game
                     ActiveToggle(activeToggle);
                     MenuSound.CraftOpen();
                     MyAnalytics.CraftOpenPage();
+                    if (MyPlayer.instance.tutorial.TutorialStep == Tutorial.TutorialSteps.OpenCraft)
+                        SceneTutorial.instance.tutorialController.NextStep();
 
                     break;
                 case (int)OptionTabs.Shop:
@@ -286,7 +292,7 @@ namespace Survival.Interface.Game
         #region DINO_BUTTON
         public Transform GetToggleTransform(int id)
         {
-            return null;
+            return GroupBack[id].transform;
         }
 
         #endregion

@@ -55,6 +55,7 @@ namespace Survival.Interface.Menu
             Hide();
             MyPlayer.instance.inMenu = false;
             SceneController.instance.panelController.Show();
+            SceneTutorial.instance.tutorialController.gameObject.SetActive(true);
         }
     }
 }

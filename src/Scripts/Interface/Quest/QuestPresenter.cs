@@ -10,7 +10,7 @@ namespace Survival.Incendent
 	{
         public IntReactiveProperty QuestIndex;
         public ReactiveProperty<Incendent> SelectedQuest;
-        public ReactiveCollection<Incendent> PresentedQuest;
+        public ReactiveCollection<Incendent> PresentedQuest = new ReactiveCollection<Incendent>();
 
         [HideInInspector]
 		public IncendentChecker IncendentChecker;

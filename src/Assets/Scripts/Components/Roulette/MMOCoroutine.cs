@@ -140,10 +140,15 @@ public class RouletteAwardsDaily
     [XmlAttribute("count")]
     public int count;
     
-    [XmlElement("add_item")]
+    [XmlIgnore]
     public ShopTemplateActionsItems[] add_item = new ShopTemplateActionsItems[0];
-    [XmlElement("add_money")]
+    [XmlIgnore]
     public ShopTemplateActionsMoney[] add_money = new ShopTemplateActionsMoney[0];
+    // .NET's XmlSerializer sets an array with no elements to null, where the game's Mono left it empty
+    [XmlElement("add_item")]
+    public ShopTemplateActionsItems[] AddItemXml { get { return add_item; } set { add_item = value ?? new ShopTemplateActionsItems[0]; } }
+    [XmlElement("add_money")]
+    public ShopTemplateActionsMoney[] AddMoneyXml { get { return add_money; } set { add_money = value ?? new ShopTemplateActionsMoney[0]; } }
 }
 
 public class RouletteAwards

@@ -54,6 +54,9 @@ namespace Survival.Save
         public SavePlayerPet PlayerPet = new SavePlayerPet();
         [XmlElement("gift_end_time")]
         public DateTime giftEndTime;
+        // навыки игрока (алтари)
+        [XmlArray("skills")]
+        public PlayerSkill[] skills;
 
         public static SaveTemp LoadFromPersistentData()
         {

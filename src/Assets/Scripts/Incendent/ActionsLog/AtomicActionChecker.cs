@@ -25,6 +25,7 @@ namespace Survival.Incendent
         {
             if (!GameActive)
                 return;
+            Instance.Log.AtomicActionsSlot[SaveController.CurrentSlot].Add(act);
         }
 
         [Inject]
@@ -42,6 +43,7 @@ namespace Survival.Incendent
         private void Start()
         {
             LoadActions();
+            GameActive = true;
 
             Observable
                 .Interval(TimeSpan.FromMinutes(30))

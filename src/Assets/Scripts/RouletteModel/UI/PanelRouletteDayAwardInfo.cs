@@ -113,6 +113,7 @@ namespace Survival.Interface.Game.Roulette
 							Name = "RouletteDailyReward"
 						}
 					};
+					AtomicActionChecker.AddAction(atom);
 				}
 				foreach (var item in dayAward.day.add_money)
 				{
@@ -130,6 +131,7 @@ namespace Survival.Interface.Game.Roulette
 							Name = "RouletteDailyReward"
 						}
 					};
+					AtomicActionChecker.AddAction(atom);
 				}
 				
 				Balance.Add(dayAward.day.add_money); 

@@ -17,6 +17,24 @@ public class SaveLoad
     // секунды, проведённые в игре
     public long statisticTime;
 
+    public SaveLoad()
+    {
+    }
+
+    public SaveLoad(MyPlayer player)
+    {
+        region = SceneIsland.instance.Region;
+        position = (SerializableVector3)player.savePosition;
+        rotation = (SerializableQuaternion)player.saveRotation;
+        bedRegion = player.bedRegion;
+        bedPosition = (SerializableVector3)player.bedPosition;
+        bagSize = player.bag.size;
+        items = player.items.GetListForSave();
+        playerStats = player.stats.playerStats.Clone();
+        difficult = player.difficult.difficult;
+        statisticTime = player.statistic.time;
+    }
+
     public long GetStatisticTime()
     {
         return statisticTime;

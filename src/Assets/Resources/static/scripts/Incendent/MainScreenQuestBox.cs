@@ -2,6 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using UniRx;
 using UniRx.Triggers;
+using Survival.Interface.Game.Tutorial;
 
 namespace Survival.Incendent
 {
@@ -66,6 +67,8 @@ namespace Survival.Incendent
 						CanvasSwitcher.SwitchOnCanvas(
 							Scroll.QuestPanel.PanelQuest.transform.root.GetComponent<Canvas>(),
 							ShowIncendent, Incendent);
+						if (MyPlayer.instance.tutorial.AppleQuestTutorialStep == AppleQuestTutorialStep.PressQuestIcon)
+							SceneTutorial.instance.tutorialController.NextStepQuest();
 					}
 				});
 		}

@@ -112,6 +112,10 @@ namespace Survival.Interface.Game.Shop
         private static SpectialOfferType GetSpecialOfferType(ShopTemplate template)
         {
             SpectialOfferType type;
+            if (template.special == null)
+            {
+                return SpectialOfferType.None;
+            }
             foreach (ShopTemplateActionsSpecial special in template.special)
             {
                 if (special.is_active && Enum.TryParse(special.special, out type))

@@ -12,5 +12,6 @@ public class UpdateGameTime : MonoBehaviour
 	private void UpdateTimeRepeating()
 	{
 		MyPlayer.instance.statistic.AddTime(TIME);
+		MyPlayer.instance.resources.CheckResources(MyPlayer.instance.statistic.time);
 	}
 }

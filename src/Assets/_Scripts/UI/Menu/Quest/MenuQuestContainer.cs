@@ -1,5 +1,6 @@
 using System;using System.Collections.Generic;using System.Linq;using DG.Tweening;using TMPro;using UniRx;using UniRx.Triggers;using UnityEngine;
 using Survival.UnityPT;using Zenject;
+using Survival.Interface.Game.Tutorial;
 using TimerChecker = Survival.Timer.TimerChecker;
 
 namespace Survival.Incendent
@@ -69,6 +70,8 @@ namespace Survival.Incendent
 					PanelQuest.Show();
 				});
 				CloseScroller();
+				if (MyPlayer.instance.tutorial.AppleQuestTutorialStep == AppleQuestTutorialStep.PressQuestMenu)
+					SceneTutorial.instance.tutorialController.NextStepQuest();
 			});
 			Observable.EveryLateUpdate().SampleFrame(3).First().Subscribe(x =>
 			{
@@ -141,6 +144,8 @@ namespace Survival.Incendent
 				MainScroll.AppleQuestBoxTransfom = MainScroll.FindQuestBoxTransforn("quest_001");
 			}).AddTo(_disposables);
 			ClickSound.instance.PlayClick4();
+			if (MyPlayer.instance.tutorial.AppleQuestTutorialStep == AppleQuestTutorialStep.PressArrow)
+				SceneTutorial.instance.tutorialController.NextStepQuest();
 		}
 		
 		public void CloseScroller()

@@ -8,6 +8,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityPT.WeatherData;
 using Zenject;
+using Survival.Interface.Game.Tutorial;
 using TimerChecker = Survival.Timer.TimerChecker;
 
 namespace Survival.Incendent
@@ -142,6 +143,8 @@ namespace Survival.Incendent
 			});
 			UpdateQuestScroll();
 			ClickSound.instance.PlayClick1();
+			if (MyPlayer.instance.tutorial.AppleQuestTutorialStep == AppleQuestTutorialStep.CloseQuest)
+				SceneTutorial.instance.tutorialController.NextStepQuest();
 		}
 
 		public void DeselectQuest()

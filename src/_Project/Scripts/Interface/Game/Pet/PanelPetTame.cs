@@ -88,6 +88,12 @@ namespace Survival.Interface.Game.Pet
             }
             MyPlayer.instance.DeleteItem(npc.name + "Egg", npc.tame.count);
             MyPlayer.instance.petCollection.BuyPet(npc);
+            // приручённый питомец сразу идёт за игроком; в обучении дальше - закрыть меню
+            MyPlayer.instance.petCollection.CallPet(npc.name, NPCColorEnum.NORMAL);
+            if (TutorialController.instance.IsActive && TutorialController.instance.TutorialStep == TutorialController.TutorialSteps.Tame)
+            {
+                TutorialController.instance.SetStep(TutorialController.TutorialSteps.Close);
+            }
             UpdateList();
         }
 

@@ -52,6 +52,8 @@ namespace Survival.Interface.Game.Craft
 			selectType = (ItemInventoryType)type;
 			selectRecipe = null;
 			ShowRecipes();
+			if (selectType == ItemInventoryType.Weapon && MyPlayer.instance.tutorial.TutorialStep == Tutorial.TutorialSteps.SwitchToWeaponCategiry)
+				SceneTutorial.instance.tutorialController.NextStep();
 		}
 
 		// Рецепт выбран игроком (номер ячейки)

@@ -57,6 +57,8 @@ namespace Survival.Interface.Game.Inventory
 			}
 			if (selectItem.itemInfo.is_for_equip) {
 				MyPlayer.instance.EquipItem(selectItem, !selectItem.isEquipped);
+				if (selectItem.itemInfo.itemId == MyPlayer.instance.tutorial.SelectItemId && MyPlayer.instance.tutorial.TutorialStep == Tutorial.TutorialSteps.AxeToFastSlot)
+					WorldEvents.TutorialNextStep();
 			} else if (selectItem.itemInfo.type == WeaponType.Food) {
 				PanelFood.instance.SetCurrentFoodByName(selectItem.itemInfo.itemName);
 			}

@@ -2,7 +2,7 @@ using UnityEngine;
 
 namespace Survival.Interface.Game.Building
 {
-    // Панель выбора постройки: выбранная постройка из рюкзака ставится через BuildScript
+    // Панель выбора постройки в режиме строительства: выбранная постройка из рюкзака ставится через BuildScript
     public class PanelBuilding : MonoBehaviour
     {
         public void Show()
@@ -22,7 +22,6 @@ namespace Survival.Interface.Game.Building
                 return;
             }
             SceneController.instance.buildScript.SetBuildType(itemName);
-            Hide();
         }
     }
 }

@@ -1,0 +1,158 @@
+using System.Linq;
+using Survival.Building;
+using UnityEngine;
+using Xunit;
+
+public class BuildingTests : GameTest
+{
+    // A new game past the tutorial with pieces in the bag, in build mode, the camera looking down ahead.
+    private void BuildMode(string piece, int count)
+    {
+        Boot();
+        Tap("PanelMenu.BtnNewGameClick");
+        Run(6f);
+        Tap("TutorialController.SkipTutorial");
+        MyPlayer.instance.AddItem(piece, count, "Test");
+        Tap("JoystickController.BuildClick");
+        Tap("ThirdPersonCameraController.Rotate", "0", "-150");
+        Run(0.5f);
+    }
+
+    private void Place(string piece)
+    {
+        Tap("PanelBuilding.BtnBuildingClick", piece);
+        Run(0.5f);
+        Tap("BuildScript.AcceptMoveObject");
+        Run(0.5f);
+    }
+
+    private void Walk(string toward, float seconds)
+    {
+        Tap("Joystick.OnDrag", toward);
+        Run(seconds);
+        Tap("Joystick.OnPointerUp", "0,0");
+    }
+
+    private static BuildBlock[] Standing(string piece)
+    {
+        return Object.FindObjectsOfType<BuildBlock>().Where(b => b.name == piece).ToArray();
+    }
+
+    private static int Count(string item)
+    {
+        return MyPlayer.instance.items.GetItemsCountWithName(item);
+    }
+
+    [Fact]
+    public void APieceMovedAndTurnedIsBuiltAtItsCell()
+    {
+        BuildMode("Foundation", 2);
+        Tap("PanelBuilding.BtnBuildingClick", "Foundation");
+        Run(0.5f);
+        Assert.Equal(Vector3.zero, Standing("Foundation").Single().transform.position);
+        Walk("0,100", 0.5f);
+        Run(0.5f);
+        BuildBlock preview = Standing("Foundation").Single();
+        Assert.Equal(new Vector3(0f, 0f, 3f), preview.transform.position);
+        Assert.True(preview.canBuild);
+        Tap("BuildScript.RotateMoveObject");
+        Tap("BuildScript.AcceptMoveObject");
+        Run(0.5f);
+
+        Assert.Equal(1, Count("Foundation"));
+        BuildingTemplate built = MyPlayer.instance.buildings.buildings.Values.Single();
+        Assert.Equal(new Vector3(0f, 0f, 3f), (Vector3)built.pos);
+        Assert.InRange(built.heading, 89, 90);
+        BuildBlock standing = Standing("Foundation").Single();
+        Assert.Equal(new Vector3(0f, 0f, 3f), standing.transform.position);
+        Assert.InRange(standing.transform.eulerAngles.y, 89f, 90.01f);
+        Assert.Empty(EngineLoop.Errors);
+    }
+
+    [Fact]
+    public void ACancelledPreviewLeavesNothing()
+    {
+        BuildMode("Foundation", 1);
+        Tap("PanelBuilding.BtnBuildingClick", "Foundation");
+        Run(0.5f);
+        Tap("BuildScript.CencleMoveObject");
+        Run(0.5f);
+        Assert.Empty(Standing("Foundation"));
+        Assert.Empty(MyPlayer.instance.buildings.buildings);
+        Assert.Equal(1, Count("Foundation"));
+    }
+
+    // The delete button, then the piece tapped twice on the screen: selected, then taken down.
+    [Fact]
+    public void ADeletedBuildingGivesItsItemBack()
+    {
+        BuildMode("Foundation", 1);
+        Place("Foundation");
+        Assert.Equal(0, Count("Foundation"));
+        Tap("BuildScript.SetBuildType", "delete");
+        Tap("PanelInteraction.OnPointerDown", "640,100");
+        Assert.Single(Standing("Foundation"));
+        Tap("PanelInteraction.OnPointerDown", "640,100");
+        Run(0.5f);
+        Assert.Empty(Standing("Foundation"));
+        Assert.Empty(MyPlayer.instance.buildings.buildings);
+        Assert.Equal(1, Count("Foundation"));
+    }
+
+    [Fact]
+    public void BuildingsStandAgainAfterSaveAndLoad()
+    {
+        BuildMode("Foundation", 1);
+        Place("Foundation");
+        Application.Quit();
+        WaitForSave(() => true);
+        Restart();
+        Boot();
+        Assert.Equal(Vector3.zero, Standing("Foundation").Single().transform.position);
+        Assert.Single(MyPlayer.instance.buildings.buildings);
+    }
+
+    // A foundation under the player, a wall with a doorway on its far edge, the door in it: the player stands
+    // at the door, walks away from it and comes back.
+    [Fact]
+    public void ADoorOpensWhenThePlayerComesNearAndClosesAfter()
+    {
+        BuildMode("Foundation", 1);
+        MyPlayer.instance.AddItem("WallDoor", 1, "Test");
+        MyPlayer.instance.AddItem("Door", 1, "Test");
+        Place("Foundation");
+        Tap("ThirdPersonCameraController.Rotate", "0", "-100");
+        Place("WallDoor");
+        Tap("ThirdPersonCameraController.Rotate", "0", "250");
+        Place("Door");
+        Tap("JoystickController.BuildClick");
+        OpenDoorScript door = Standing("Door").Single().GetComponent<OpenDoorScript>();
+        Animator animator = door.GetComponent<Animator>();
+        Assert.True(door.DoorOpen);
+
+        Walk("0,-100", 1.5f);
+        Assert.True(animator.GetCurrentAnimatorStateInfo(0).IsName("CloseDoorIn"));
+        Run(1f);
+        Assert.False(door.DoorOpen);
+
+        Walk("0,100", 1f);
+        Assert.True(door.DoorOpen);
+        Assert.True(animator.GetCurrentAnimatorStateInfo(0).IsName("OpenDoorIn"));
+        Assert.Empty(EngineLoop.Errors);
+    }
+
+    // A wall stands only on a foundation: over bare ground its preview stays red and accepting it builds nothing.
+    [Fact]
+    public void AWallWithoutAFoundationIsRefused()
+    {
+        BuildMode("Wall", 1);
+        Tap("PanelBuilding.BtnBuildingClick", "Wall");
+        Run(0.5f);
+        Assert.False(Standing("Wall").Single().canBuild);
+        Tap("BuildScript.AcceptMoveObject");
+        Run(0.5f);
+        Assert.Empty(Standing("Wall"));
+        Assert.Empty(MyPlayer.instance.buildings.buildings);
+        Assert.Equal(1, Count("Wall"));
+    }
+}

@@ -1,0 +1,130 @@
+using UnityEngine;
+using Xunit;
+
+// Death and what follows it: the death screen's two ways back, the drop box of the hard mode, and the placed chest.
+public class DeathTests : GameTest
+{
+    // A new game with the tutorial skipped: the player stands at the spawn point, stick in hand.
+    private void Play()
+    {
+        Boot();
+        Tap("PanelMenu.BtnNewGameClick");
+        Run(5f);
+        Tap("TutorialController.SkipTutorial");
+        Run(1f);
+    }
+
+    // The player taps the object where the screen shows it: the first tap selects it, the second acts on it.
+    private void TapTwice(string name)
+    {
+        Vector3 at = Camera.main.WorldToScreenPoint(GameObject.Find(name).transform.position + Vector3.up * 0.5f);
+        Tap("PanelInteraction.OnPointerDown", at.x + "," + at.y);
+        Tap("PanelInteraction.OnPointerDown", at.x + "," + at.y);
+        Run(1.5f);
+    }
+
+    private static bool Dead()
+    {
+        return Object.FindObjectOfType<Survival.Interface.Game.Die.PanelDie>() != null;
+    }
+
+    // East of the spawn point the raptor's ground: the player walks there and waits for the end.
+    private void DieByTheRaptor()
+    {
+        Tap("Joystick.OnDrag", "100,0");
+        EngineLoop.RunUntil(() => MyPlayer.instance.stats.GetStatValue(StatEnum.HP) < 100f, 30f);
+        Tap("Joystick.OnPointerUp", "0,0");
+        Assert.True(EngineLoop.RunUntil(Dead, 60f), "the player did not die");
+    }
+
+    [Fact]
+    public void ADeadPlayerComesBackByAVideo()
+    {
+        Play();
+        DieByTheRaptor();
+        Tap("PanelDie.BtnResurrectClick");
+        Assert.Equal(MyPlayer.instance.stats.GetStatValue(StatEnum.MAX_HP), MyPlayer.instance.stats.GetStatValue(StatEnum.HP));
+        Assert.False(Dead());
+    }
+
+    [Fact]
+    public void ADeadPlayerWakesAtTheBed()
+    {
+        Play();
+        Tap("Joystick.OnDrag", "-100,0");
+        Run(0.5f);
+        Tap("Joystick.OnPointerUp", "0,0");
+        TapTwice("Bed");
+        Tap("PanelSavePosition.SaveClick");
+        Vector3 bed = MyPlayer.instance.bedPosition;
+        DieByTheRaptor();
+        Tap("PanelDie.BtnMoveToPointClick");
+        Assert.False(Dead());
+        Assert.True(bed.x < -0.5f);
+        Assert.Equal(bed, SceneIsland.instance.player.position);
+        Assert.Equal(MyPlayer.instance.stats.GetStatValue(StatEnum.MAX_HP), MyPlayer.instance.stats.GetStatValue(StatEnum.HP));
+    }
+
+    [Fact]
+    public void InTheHardModeTheBagIsLeftInABoxWhereThePlayerDied()
+    {
+        Play();
+        // a hard game, as its save holds it (no screen of the game sets it)
+        MyPlayer.instance.difficult.difficult = Difficult.HARD;
+        Assert.True(EngineLoop.RunUntil(Dead, 600f), "the player did not starve");
+        Tap("PanelDie.BtnMoveToPointClick");
+        Assert.Null(MyPlayer.instance.items.GetItemWithName("Primal_Axe"));
+        Tap("PanelAfterResurrect.Hide");
+        Run(1f);
+        Tap("PanelInteraction.BtnActionClick");
+        Run(0.5f);
+        Assert.Contains("PanelLoot/Content/Item_0_0/imgIcon: Image Primal_Pickaxe", Screen());
+        Tap("PanelLoot.BtnTakeAllClick");
+        Run(0.5f);
+        Assert.NotNull(MyPlayer.instance.items.GetItemWithName("Primal_Axe"));
+        Assert.Equal(15, MyPlayer.instance.items.GetItemsCountWithName("Blue_Lychee"));
+        Assert.Null(Object.FindObjectOfType<DropboxController>());
+    }
+
+    [Fact]
+    public void ItemsPutInAChestAreTakenOutAfterASaveAndLoad()
+    {
+        Play();
+        TapTwice("Chest");
+        Tap("PanelPlayerChestLeftSlotTemplate.BtnClick");
+        Assert.Null(MyPlayer.instance.items.GetItemWithName("Primal_Pickaxe"));
+        Assert.Contains("PanelPlayerChest/Right/Content/Item_0_0/imgIcon: Image Primal_Pickaxe", Screen());
+        Tap("PanelPlayerChest.Hide");
+        Application.Quit();
+
+        Restart();
+        Boot();
+        Tap("PanelMenu.BtnContinueClick");
+        Run(1f);
+        TapTwice("Chest");
+        Assert.Contains("PanelPlayerChest/Right/Content/Item_0_0/imgIcon: Image Primal_Pickaxe", Screen());
+        Tap("PanelPlayerChestRightSlotTemplate.BtnClick");
+        Assert.NotNull(MyPlayer.instance.items.GetItemWithName("Primal_Pickaxe"));
+        Assert.Equal(0, MyPlayer.instance.playerChest.GetItemsCount(1));
+    }
+
+    [Fact]
+    public void NeitherTheChestNorTheBagTakesMoreThanItHolds()
+    {
+        Play();
+        int bag = MyPlayer.instance.bag.size;
+        MyPlayer.instance.AddItem("Primal_Axe", bag - MyPlayer.instance.items.Items.Count, "Shop");
+        TapTwice("Chest");
+        for (int i = 0; i <= PlayerChestManager.MAX_SIZE; i++)
+        {
+            Tap("PanelPlayerChestLeftSlotTemplate.BtnClick");
+        }
+        Assert.Equal(PlayerChestManager.MAX_SIZE, MyPlayer.instance.playerChest.GetItemsCount(1));
+        Assert.Equal(bag - PlayerChestManager.MAX_SIZE, MyPlayer.instance.items.Items.Count);
+
+        MyPlayer.instance.AddItem("Primal_Axe", PlayerChestManager.MAX_SIZE, "Shop");
+        Tap("PanelPlayerChestRightSlotTemplate.BtnClick");
+        Assert.Equal(PlayerChestManager.MAX_SIZE, MyPlayer.instance.playerChest.GetItemsCount(1));
+        Assert.Equal(bag, MyPlayer.instance.items.Items.Count);
+    }
+}

@@ -1,0 +1,188 @@
+using System;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading.Tasks;
+using Survival;
+using UnityEngine;
+using Xunit;
+
+// Gather and fight from the game's HUD: the player walks with the stick, the HUD picks what is in reach, the
+// action and attack buttons gather, strike and shoot (the player's clips send their events); the daily gift.
+public class FightTests : GameTest
+{
+    // A new game with the tutorial skipped: the player stands at the spawn point, stick in hand.
+    private PanelInteraction Play()
+    {
+        Boot();
+        Tap("PanelMenu.BtnNewGameClick");
+        Run(5f);
+        Tap("TutorialController.SkipTutorial");
+        Run(1f);
+        return SceneController.instance.panelInteraction;
+    }
+
+    // The player pushes the stick that way until the condition holds, then lets it go.
+    private void WalkUntil(string stick, Func<bool> condition)
+    {
+        Tap("Joystick.OnDrag", stick);
+        Assert.True(EngineLoop.RunUntil(condition, 30f), "never got there");
+        Tap("Joystick.OnPointerUp", "0,0");
+    }
+
+    // What the player got elsewhere (a shop, a chest), taken in hand.
+    private static void Equip(string item, int count)
+    {
+        MyPlayer.instance.AddItem(item, count, "Shop");
+        MyPlayer.instance.EquipItem(MyPlayer.instance.items.GetItemWithName(item), true);
+        Run(1f);
+    }
+
+    private static int Count(string item)
+    {
+        return MyPlayer.instance.items.GetItemsCountWithName(item);
+    }
+
+    [Fact]
+    public void ATreeCutDownGivesItsLootAndGrowsAgainInItsTime()
+    {
+        PanelInteraction hud = Play();
+        GameObject tree = GameObject.Find("Tree");
+        WalkUntil("100,0", () => hud.imgAction.sprite.name == "spAxe");
+        for (int i = 0; i < 5 && tree.activeSelf; i++)
+        {
+            Tap("PanelInteraction.BtnActionClick");
+            Run(4f);
+        }
+        Assert.False(tree.activeSelf);
+        Assert.True(Count("Fiber") > 0);
+        Run(300f);
+        Assert.True(tree.activeSelf);
+    }
+
+    // The tree wants an axe: without one the hand strikes it with its own strength, one point a blow.
+    [Fact]
+    public void WithoutAnAxeATreeTakesTheHandsStrength()
+    {
+        PanelInteraction hud = Play();
+        MyPlayer.instance.DeleteItem("Primal_Axe", 1);
+        WalkUntil("100,0", () => hud.imgAction.sprite.name == "spAxe");
+        Tap("PanelInteraction.BtnActionClick");
+        Run(4f);
+        var tree = GameObject.Find("Tree").GetComponent<ResourceObject>();
+        ResourcesTemplateAction left = MyPlayer.instance.resources.GetResourceCount(tree.uniqueId, ParseObjects.instance.resources.GetResource(tree.typeId));
+        Assert.Equal(left.count_max - 1, left.count);
+        Assert.True(tree.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void ARaptorRunsAtThePlayerAndBites()
+    {
+        Play();
+        WalkUntil("100,0", () => MyPlayer.instance.stats.GetStatValue(StatEnum.HP) < 100f);
+        Assert.Contains("Image PlayerAttacked", Screen());
+    }
+
+    [Fact]
+    public void ARaptorFoughtToDeathLeavesItsMeat()
+    {
+        PanelInteraction hud = Play();
+        Equip("Golden_Sword", 1);
+        int despawned = 0;
+        Events.instance.AddListener<EventAnimalDespawn>(e => despawned = e.objectUniqueId);
+        GameObject raptor = GameObject.Find("Raptor");
+        WalkUntil("100,0", () => hud.imgAttack.sprite.name == "spSwordAttack");
+        Tap("PanelInteraction.BtnAttackDown");
+        Assert.True(EngineLoop.RunUntil(() => despawned != 0, 30f));
+        Tap("PanelInteraction.BtnAttackUp");
+        Run(0.5f);
+        Assert.Equal(raptor.GetComponent<AnimalObject>().uniqueId, despawned);
+        Assert.Equal(2, Count("Raw_Meat"));
+        string[] screen = Screen().Split('\n').Select(l => l.Trim()).ToArray();
+        Assert.Contains("TargetHP/textName: Text \"Raptor\"", screen);
+        Assert.Contains("TargetHP/sliderHP: Slider 0", screen);
+        Run(5f);
+        Assert.False(raptor.activeSelf);
+    }
+
+    [Fact]
+    public void ABowShotUsesAnArrow()
+    {
+        Play();
+        Equip("Primal_Bow", 1);
+        Equip("Primal_Arrow", 10);
+        Tap("PanelInteraction.BtnAttackClick");
+        Run(2f);
+        Assert.Equal(9, Count("Primal_Arrow"));
+    }
+
+    // The time server of this machine that SURVIVAL_NTP_SERVER points the game at: it answers Now.
+    private sealed class TimeServer : IDisposable
+    {
+        public DateTime Now;
+        private readonly UdpClient udp = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0));
+
+        public TimeServer(DateTime now)
+        {
+            Now = now;
+            Environment.SetEnvironmentVariable("SURVIVAL_NTP_SERVER", "127.0.0.1:" + ((IPEndPoint)udp.Client.LocalEndPoint).Port);
+            Task.Run(Serve);
+        }
+
+        private async Task Serve()
+        {
+            try
+            {
+                while (true)
+                {
+                    UdpReceiveResult request = await udp.ReceiveAsync();
+                    var answer = new byte[48];
+                    byte[] seconds = BitConverter.GetBytes((uint)(Now - new DateTime(1900, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalSeconds);
+                    Array.Reverse(seconds);
+                    seconds.CopyTo(answer, 40);
+                    await udp.SendAsync(answer, answer.Length, request.RemoteEndPoint);
+                }
+            }
+            catch (ObjectDisposedException)
+            {
+            }
+        }
+
+        public void Dispose()
+        {
+            Environment.SetEnvironmentVariable("SURVIVAL_NTP_SERVER", null);
+            udp.Dispose();
+        }
+    }
+
+    [Fact]
+    public void TheDailyGiftIsGivenOnceAndAgainAfterADay()
+    {
+        using (var time = new TimeServer(new DateTime(2024, 1, 1, 12, 0, 0, DateTimeKind.Utc)))
+        {
+            Boot();
+            Tap("PanelMenu.BtnNewGameClick");
+            Run(5f);
+            Tap("PanelInteraction.OnGiftClick");
+            Tap("RewardPanel.ClaimReward");
+            Run(1.5f);
+            Assert.Equal(100, Count("DodoEgg"));
+            PanelInteraction hud = SceneController.instance.panelInteraction;
+            Assert.False(hud.GiftButton.interactable);
+            Assert.StartsWith("23:59:", hud.GiftTimer.text);
+            Application.Quit();
+
+            time.Now = time.Now.AddHours(24).AddMinutes(1);
+            Restart();
+            Boot();
+            Tap("PanelMenu.BtnContinueClick");
+            Run(1.5f);
+            hud = SceneController.instance.panelInteraction;
+            Assert.True(hud.GiftButton.interactable);
+            float gold = Balance.golds;
+            Tap("PanelInteraction.OnGiftClick");
+            Tap("RewardPanel.ClaimReward");
+            Assert.Equal(gold + 400, Balance.golds);
+        }
+    }
+}

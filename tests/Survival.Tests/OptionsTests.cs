@@ -1,0 +1,135 @@
+using Survival.Interface.Game;
+using Survival.Interface.Game.Offer;
+using UnityEngine;
+using Xunit;
+
+// The options menu and its tabs, the settings kept, the music, the news and the HUD messages.
+public class OptionsTests : GameTest
+{
+    [Fact]
+    public void TheMenuOpensAndEachTabShowsItsGroup()
+    {
+        Play();
+        Tap("PanelSliderMenu.OpenInventory");
+        PanelOption menu = SceneOption.instance.panelOption;
+        Assert.True(menu.gameObject.activeInHierarchy);
+        for (int tab = (int)OptionTabs.Player; tab <= (int)OptionTabs.Settings; tab++)
+        {
+            Tap("PanelOption.ChangeToggle", tab.ToString());
+            for (int i = (int)OptionTabs.Player; i <= (int)OptionTabs.Settings; i++)
+            {
+                Assert.Equal(i == tab, menu.panelGroup[i].activeInHierarchy);
+                Assert.Equal(i == tab, menu.GroupBack[i].activeSelf);
+            }
+        }
+
+        Tap("PanelOption.Close");
+        Assert.False(menu.gameObject.activeInHierarchy);
+        Assert.False(MApplication.pause);
+    }
+
+    [Fact]
+    public void TheVolumesAreKeptAfterARestart()
+    {
+        Play();
+        Tap("PanelSliderMenu.OpenSettings");
+        Tap("PanelSettings.SetMusicVolume", "0.3");
+        Tap("PanelSettings.SetSoundVolume", "0.6");
+
+        Restart();
+        Play();
+        Tap("PanelSliderMenu.OpenSettings");
+        string screen = Screen();
+        Assert.Contains("PanelSettings/sliderMusic: Slider 0.3", screen);
+        Assert.Contains("PanelSettings/sliderSound: Slider 0.6", screen);
+        Assert.Equal(0.3f, MusicController.instance.backMusic[0].clips[0].audio.volume, 3);
+        Assert.Equal(0.6f, MenuSound.instance.sndBagOpen.audio.volume, 3);
+    }
+
+    [Fact]
+    public void BattleMusicPlaysOnAnAttackAndTheCalmMusicReturnsAfterFiveSeconds()
+    {
+        Play();
+        Tap("TutorialController.SkipTutorial");
+        Run(1f);
+        PanelInteraction hud = SceneController.instance.panelInteraction;
+        Tap("Joystick.OnDrag", "100,100");
+        Assert.True(EngineLoop.RunUntil(() => hud.imgAttack.sprite.name == "spSwordAttack", 30f), "no animal in reach");
+        Tap("Joystick.OnPointerUp", "0,0");
+        MyMusic calm = MusicController.instance.backMusic[0].clips[0];
+        MyMusic battle = MusicController.instance.backMusic[1].clips[0];
+
+        Tap("PanelInteraction.BtnAttackClick");
+        Assert.True(EngineLoop.RunUntil(() => battle.audio.isPlaying, 3f), "no battle music");
+        float attacked = Time.time;
+        Assert.False(calm.audio.isPlaying);
+        Assert.True(EngineLoop.RunUntil(() => calm.audio.isPlaying, 6f), "the calm music did not return");
+        Assert.InRange(Time.time - attacked, 4.9f, 5.1f);
+        Assert.True(EngineLoop.RunUntil(() => !battle.audio.isPlaying, 1.5f), "the battle music did not stop");
+    }
+
+    [Fact]
+    public void TheNewsListShowsTheNewsAndMarksTheOneRead()
+    {
+        Play();
+        Tap("PanelSliderMenu.OpenSettings");
+        Tap("PanelOption.ChangeToggle", ((int)OptionTabs.News).ToString());
+        Run(0.5f);
+
+        string screen = Screen();
+        Assert.Contains("NewsName: Text \"New island\"", screen);
+        Assert.Contains("NewsName: Text \"Parachute chests\"", screen);
+        Assert.Contains("NewsName: Text \"Daily rewards\"", screen);
+        Assert.Contains("CanvasNews/PanelNews/InfoName: Text \"New island\"", screen);
+        Assert.Equal(new[] { false, true, true }, ParseObjects.instance.News.Items.ConvertAll(n => n.IsNew).ToArray());
+        Assert.Equal(2, Count(screen, "PanelNewsTemplate(Clone)/New: Image New"));
+
+        Tap("PanelNews.Hide");
+        Assert.True(SceneNews.instance.NewsPanel.NotLoockedIndicators[0].activeSelf);
+        Assert.True(SceneController.instance.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void TheOffersTabStaysClosedWithoutNetworkTime()
+    {
+        Play();
+        Tap("PanelSliderMenu.OpenInventory");
+        Tap("PanelOption.ChangeToggle", ((int)OptionTabs.Offers).ToString());
+        Run(0.5f);
+
+        Assert.False(MyNetworkTime.Instance.isNetworkTime);
+        Assert.True(SceneController.instance.gameObject.activeSelf);
+        Assert.False(SceneOffer.Instance.PanelOffer.gameObject.activeInHierarchy);
+        Assert.True(SceneOption.instance.panelOption.panelGroup[(int)OptionTabs.Bag].activeInHierarchy);
+    }
+
+    [Fact]
+    public void ASystemMessageShowsAndHidesAfterThreeSeconds()
+    {
+        Play();
+        Tap("PanelSliderMenu.OpenShop");
+        Tap("PanelShop.SetSelectType", "SPECIAL");
+        Run(1f);
+        Tap("PanelShopSlotTemplate.ClickItem");
+        Run(0.1f);
+        Assert.Contains("PanelSystemMsg/textMsg: Text \"PurchaseFailed\"", Screen());
+
+        Run(2.8f);
+        Assert.Contains("PanelSystemMsg/textMsg", Screen());
+        Run(0.2f);
+        Assert.DoesNotContain("PanelSystemMsg", Screen());
+    }
+
+    // Boot, then start a new game from the main menu until its game screen shows.
+    private void Play()
+    {
+        Boot();
+        Tap("PanelMenu.BtnNewGameClick");
+        Assert.True(EngineLoop.RunUntil(() => SceneController.instance.panelController.gameObject.activeInHierarchy, 30f), "the game did not start");
+    }
+
+    private static int Count(string text, string part)
+    {
+        return (text.Length - text.Replace(part, "").Length) / part.Length;
+    }
+}

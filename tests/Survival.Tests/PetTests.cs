@@ -1,0 +1,182 @@
+using System.Globalization;
+using UnityEngine;
+using Xunit;
+
+public class PetTests : GameTest
+{
+    private const int Raptor = 1017;
+
+    // A new game's tutorial tames the Dodo: the gift of eggs, the bag, the pet tab, tame, close the menu.
+    private void TameTheDodo()
+    {
+        Boot();
+        Tap("PanelMenu.BtnNewGameClick");
+        Run(6f);
+        Tap("PanelInteraction.OnGiftClick");
+        Tap("RewardPanel.ClaimReward");
+        Tap("PanelInteraction.OpenInventory");
+        Tap("PanelOption.ChangeToggle", "2");
+        Tap("PanelPetTame.TameClick");
+        Tap("PanelOption.Hide");
+        Tap("TutorialController.SkipTutorial");
+        Run(3f);
+    }
+
+    private static GameObject Pet
+    {
+        get { return SceneIsland.instance.tameManager.Pet; }
+    }
+
+    private static Vector3 Player
+    {
+        get { return SceneIsland.instance.player.position; }
+    }
+
+    // The stick pushed toward a place (the camera looks north) until the player is that near, then let go.
+    private void GoTo(Vector3 place, float near, System.Func<bool> until = null)
+    {
+        for (int i = 0; i < 100 && Vector3.Distance(Flat(place), Flat(Player)) > near && (until == null || !until()); i++)
+        {
+            Vector3 d = Flat(place - Player).normalized * 100f;
+            Tap("Joystick.OnDrag", d.x.ToString(CultureInfo.InvariantCulture) + "," + d.z.ToString(CultureInfo.InvariantCulture));
+            Run(0.25f);
+        }
+        Tap("Joystick.OnPointerUp", "0,0");
+    }
+
+    private static Vector3 Flat(Vector3 v)
+    {
+        return new Vector3(v.x, 0f, v.z);
+    }
+
+    private static Transform TheRaptor()
+    {
+        return GameObject.Find("Raptor").transform;
+    }
+
+    private static bool RaptorKilled()
+    {
+        int id = TheRaptor().GetComponent<AnimalObject>().uniqueId;
+        return MyPlayer.instance.animals.GetDespawed().Exists(d => d.id == id);
+    }
+
+    private void OpenPetPage(string pet)
+    {
+        Tap("PanelSliderMenu.OpenPet");
+        Tap("PanelPet.SelectSlotByName", pet);
+    }
+
+    [Fact]
+    public void ATamedDodoJoinsTheCollectionAndFollowsThePlayer()
+    {
+        TameTheDodo();
+        Assert.True(MyPlayer.instance.petCollection.isTame("Dodo"));
+        Assert.Equal(90, MyPlayer.instance.items.GetItemsCountWithName("DodoEgg"));
+        Assert.Equal(1001, MyPlayer.instance.pet.id);
+        GoTo(new Vector3(-20f, 0f, -10f), 1f);
+        Run(3f);
+        Assert.InRange(Vector3.Distance(Pet.transform.position, Player), 0f, 2.5f);
+        Assert.Empty(EngineLoop.Errors);
+    }
+
+    // The guarding Kentrosaurus stays by the player until the raptor bites the player, then kills it.
+    [Fact]
+    public void AGuardingPetAttacksWhatAttacksThePlayer()
+    {
+        TameTheDodo();
+        MyPlayer.instance.AddItem("KentrosaurusEgg", 15, "Test");
+        OpenPetPage("Kentrosaurus");
+        Tap("PanelPetTame.TameClick");
+        Tap("PanelOption.Hide");
+        Assert.Equal(PlayerPetType.GUARD, MyPlayer.instance.pet.type);
+        float hp = MyPlayer.instance.stats.GetStatValue(StatEnum.HP);
+        GoTo(TheRaptor().position, 10f);
+        Assert.False(Pet.GetComponent<PetController>().inBattle);
+        Assert.True(EngineLoop.RunUntil(() => MyPlayer.instance.stats.GetStatValue(StatEnum.HP) < hp, 20f));
+        Assert.True(EngineLoop.RunUntil(RaptorKilled, 20f));
+        Assert.True(MyPlayer.instance.stats.GetStatValue(StatEnum.HP) > 0f);
+    }
+
+    [Fact]
+    public void ThePlayerRidesThePetAndGetsOff()
+    {
+        TameTheDodo();
+        Tap("PanelInteractionTame.BtnSaddleClick");
+        Assert.True(MyPlayer.instance.pet.isRiding);
+        Assert.Equal(Pet.GetComponent<AnimalComponentManager>().ridePositions, SceneIsland.instance.player.parent);
+        GoTo(new Vector3(30f, 0f, 0f), 2f);
+        Assert.InRange(Pet.transform.position.x, 28f, 32f);
+        Tap("PanelInteractionTame.BtnUnSaddleClick");
+        Assert.False(MyPlayer.instance.pet.isRiding);
+        Assert.Null(SceneIsland.instance.player.parent);
+        Assert.Empty(EngineLoop.Errors);
+    }
+
+    // Ridden to the raptor the Dodo takes the bites and dies; it rises again six hours later, then comes when called.
+    [Fact]
+    public void ADeadPetIsCalledAgainWhenItsResurrectionTimerRunsOut()
+    {
+        using (var clock = new LocalNtp())
+        {
+            TameTheDodo();
+            Tap("PanelInteractionTame.BtnSaddleClick");
+            GoTo(TheRaptor().position, 10f);
+            Assert.True(EngineLoop.RunUntil(() => MyPlayer.instance.pet.id == 0, 30f));
+            Assert.False(MyPlayer.instance.pet.isRiding);
+            Assert.True(MyPlayer.instance.petCollection.isDie("Dodo"));
+            OpenPetPage("Dodo");
+            Run(2f);
+            Assert.Contains("PanelResTimer/TimerText: Text \"05:59:5", Screen());
+
+            for (int hours = 1; hours <= 6; hours += 5)
+            {
+                Application.Quit();
+                WaitForSave(() => true);
+                Restart();
+                clock.Now = clock.Now.AddHours(hours);
+                Boot();
+                Tap("PanelMenu.BtnContinueClick");
+                Run(1f);
+                OpenPetPage("Dodo");
+                Tap("PanelPetTame.CallClick");
+                Assert.Equal(hours == 6, MyPlayer.instance.pet.id == 1001);
+            }
+            Assert.NotNull(Pet);
+        }
+    }
+
+    [Fact]
+    public void ThePetPanelListsThePetsAndShowsTheSelectedOne()
+    {
+        TameTheDodo();
+        OpenPetPage("Kentrosaurus");
+        string screen = Screen();
+        Assert.Contains("Content/Item_0/textName: Text \"Dodo\"", screen);
+        Assert.DoesNotContain("Content/Item_0/textEggs", screen);
+        Assert.Contains("Content/Item_2/textEggs: Text \"0/15\"", screen);
+        Assert.Contains("PanelPetTame/textName: Text \"Kentrosaurus\"", screen);
+        Assert.Contains("PanelPetTame/textHp: Text \"300/300\"", screen);
+
+        Tap("PanelPet.SelectSlotByName", "Dodo");
+        screen = Screen();
+        Assert.Contains("PanelPetTame/textName: Text \"Dodo\"", screen);
+        Assert.DoesNotContain("PanelPetTame/textEggs", screen);
+        var page = SceneOption.instance.panelPet.panelPetTame;
+        Assert.True(page.RecallButton.gameObject.activeSelf);
+        Assert.False(page.TameButton.gameObject.activeSelf);
+    }
+
+    // The Dodo cannot swim: ridden into the lake it goes down, says so and leaves the player swimming.
+    [Fact]
+    public void APetThatCannotSwimIsRefusedInTheWater()
+    {
+        TameTheDodo();
+        Tap("PanelInteractionTame.BtnSaddleClick");
+        GoTo(GameObject.Find("Lake").transform.position, 1f, () => Pet == null);
+        Assert.Equal(0, MyPlayer.instance.pet.id);
+        Assert.False(MyPlayer.instance.pet.isRiding);
+        Assert.Contains("Text \"DinoCannotSwimUnderwater\"", Screen());
+        Assert.True(MyPlayer.instance.petCollection.isTame("Dodo"));
+        Assert.False(MyPlayer.instance.petCollection.isDie("Dodo"));
+    }
+}

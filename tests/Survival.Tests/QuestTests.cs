@@ -1,0 +1,247 @@
+using System.Collections.Generic;
+using System.Linq;
+using Survival.Incendent;
+using Survival.Interface.Game.Offer;
+using UnityEngine;
+using Xunit;
+
+// Quests (data/incendent.xml): the engine that starts, completes and fails them from the action log and the
+// timers, and the quest strip and panel that the player works them with.
+public class QuestTests : GameTest
+{
+    private const string Strip = "SceneQuest/IncendentChecker/MenuQuestContainer/";
+    private const string Info = "CanvasQuest/PanelQuest/QuestInfoPanel/";
+
+    private static CurrentIncendentsCollection Quests
+    {
+        get { return ParseObjects.instance.CurrentUserIncendents; }
+    }
+
+    private static string[] Names(IEnumerable<Incendent> quests)
+    {
+        return quests.Select(q => q.Name).ToArray();
+    }
+
+    private static Incendent Started(string name)
+    {
+        return Quests.Started[0].FirstOrDefault(q => q.Name == name);
+    }
+
+    private static Incendent Completed(string name)
+    {
+        return Quests.Completed[0].FirstOrDefault(q => q.Name == name);
+    }
+
+    private void NewGame()
+    {
+        Boot();
+        Tap("PanelMenu.BtnNewGameClick");
+        Run(5f);
+        Tap("TutorialController.SkipTutorial");
+        Run(1f);
+    }
+
+    // The player pushes the stick towards the place until there.
+    private void WalkTo(Vector3 place)
+    {
+        for (int i = 0; i < 200; i++)
+        {
+            Vector3 way = place - SceneIsland.instance.player.position;
+            way.y = 0f;
+            if (way.magnitude < 1.5f) break;
+            Vector3 right = Camera.main.transform.right, forward = Camera.main.transform.forward;
+            right.y = forward.y = 0f;
+            way.Normalize();
+            Tap("Joystick.OnDrag", (int)(100f * Vector3.Dot(way, right.normalized)) + "," + (int)(100f * Vector3.Dot(way, forward.normalized)));
+            Run(0.25f);
+        }
+        Tap("Joystick.OnPointerUp", "0,0");
+    }
+
+    // quest_001 asks for three leaves: the player walks to the bush and picks them.
+    private void GatherLeaves()
+    {
+        WalkTo(GameObject.Find("Bush").transform.position);
+        for (int i = 0; i < 20 && MyPlayer.instance.items.GetItemCountByTemplateId("Leaf") < 3; i++)
+        {
+            Tap("PanelInteraction.BtnActionClick");
+            Run(2f);
+        }
+        Run(2f);
+    }
+
+    // The player opens the strip and taps the quest's box there: the quest panel opens at it (or, for a quest
+    // to repeat or to buy time for, its panel).
+    private void OpenFromStrip(string quest)
+    {
+        Tap(Strip + "OpenScrollButton");
+        Run(1f);
+        Tap(Strip + "MainScroll/[" + quest + "]");
+        Run(1f);
+    }
+
+    private void Claim(string quest)
+    {
+        OpenFromStrip(quest);
+        Tap(Info + "Claim/ClaimButton");
+        Run(1f);
+        Tap("RewardPanel.ClaimReward");
+        Run(1f);
+    }
+
+    private void Skip(string quest)
+    {
+        OpenFromStrip(quest);
+        Tap(Info + "ConditionScroll/[#QuestConditionGet]/Skip/SkipButton");
+        Run(2f);
+    }
+
+    [Fact]
+    public void AQuestStartsWhenItsStartConditionsHold()
+    {
+        NewGame();
+        Assert.Equal(new[] { "quest_001", "quest_004" }, Names(Quests.Started[0]));
+
+        Run(30f);
+        Assert.Contains("quest_002", Names(Quests.Started[0]));
+        Assert.Contains("quest_003", Names(Quests.Started[0]));
+    }
+
+    [Fact]
+    public void GatheringWhatAQuestAsksCompletesIt()
+    {
+        NewGame();
+        GatherLeaves();
+
+        Assert.NotNull(Completed("quest_001"));
+        Assert.Null(Started("quest_001"));
+        Tap(Strip + "OpenScrollButton");
+        Run(1f);
+        Assert.Contains(Strip + "MainScroll/[quest_001]/Indicator: Image indicator-done", Screen());
+    }
+
+    [Fact]
+    public void TheClaimedRewardReachesTheInventoryAndTheBalance()
+    {
+        NewGame();
+        GatherLeaves();
+        int apples = MyPlayer.instance.items.GetItemCountByTemplateId("Apple");
+        float gold = Balance.golds;
+        Claim("quest_001");
+
+        Assert.Equal(apples + 5, MyPlayer.instance.items.GetItemCountByTemplateId("Apple"));
+        Assert.Equal(gold + 50f, Balance.golds);
+        Assert.True(Completed("quest_001").Quest.Claimed);
+    }
+
+    [Fact]
+    public void PayingSkipsACondition()
+    {
+        NewGame();
+        GatherLeaves();
+        Claim("quest_001");
+        float gold = Balance.golds;
+        Skip("quest_004");
+
+        Assert.Equal(gold - 10f, Balance.golds);
+        Assert.NotNull(Completed("quest_004"));
+    }
+
+    [Fact]
+    public void SkippingWithoutEnoughGoldOpensTheShopPromptInstead()
+    {
+        NewGame();
+        Skip("quest_004");
+
+        Assert.True(Balance.golds < 10f);
+        Assert.NotNull(Started("quest_004"));
+        Assert.NotNull(Object.FindObjectOfType<GoToShop>());
+        Assert.Null(Object.FindObjectOfType<QuestInfoPanel>());
+    }
+
+    [Fact]
+    public void ATimedQuestFailsWhenItsTimeEndsOrTimeIsBoughtOrItIsGivenUp()
+    {
+        NewGame();
+        GatherLeaves();
+        Claim("quest_001");
+        Assert.True(EngineLoop.RunUntil(() => Names(Quests.Failed[0]).Contains("quest_003"), 120f));
+
+        // quest_002 can be extended: once its time is over the player buys five more minutes.
+        Assert.True(EngineLoop.RunUntil(() => QuestPresenter.CheckIndicator(Started("quest_002"), Object.FindObjectOfType<Survival.Timer.TimerChecker>()) == QuestIndicatorState.Question, 150f));
+        float gold = Balance.golds;
+        OpenFromStrip("quest_002");
+        Tap("AddTimePanel.AddTime");
+        Assert.Equal(gold - 20f, Balance.golds);
+        Run(60f);
+        Assert.NotNull(Started("quest_002"));
+
+        Run(250f);
+        OpenFromStrip("quest_002");
+        Tap("AddTimePanel.Fail");
+        Run(1f);
+        Assert.Contains("quest_002", Names(Quests.Failed[0]));
+    }
+
+    [Fact]
+    public void ACompletedQuestIsRepeatedForItsPrice()
+    {
+        NewGame();
+        GatherLeaves();
+        Claim("quest_001");
+        float gold = Balance.golds;
+
+        // Claimed once, it started again by itself and, the leaves still in the bag, it is complete again:
+        // now it is repeated for gold.
+        OpenFromStrip("quest_001");
+        Tap("RepeatPanel.RepeatQuest");
+        Assert.Equal(gold - 20f, Balance.golds);
+        Run(2f);
+        Incendent repeated = Completed("quest_001") ?? Started("quest_001");
+        Assert.Equal(2, repeated.Properties.Repeats.Repeats);
+        Assert.Equal(40f, repeated.Properties.Repeats.Cost);
+        Assert.Equal(2, repeated.Properties.Repeats.Count);
+    }
+
+    [Fact]
+    public void QuestStateIsKeptOverASaveAndLoad()
+    {
+        NewGame();
+        GatherLeaves();
+        string[] started = Names(Quests.Started[0]);
+        Application.Quit();
+
+        Restart();
+        Boot();
+        Tap("PanelMenu.BtnContinueClick");
+        Run(1f);
+        Assert.NotNull(Completed("quest_001"));
+        Assert.Equal(started, Names(Quests.Started[0]));
+        Run(30f);
+        Assert.NotNull(Started("quest_002"));
+    }
+
+    [Fact]
+    public void TheStripAndThePanelShowTheQuestsSorted()
+    {
+        NewGame();
+        Run(30f);
+        Tap(Strip + "OpenScrollButton");
+        Run(1f);
+        string strip = Screen();
+        Tap(Strip + "OpenMenuButton");
+        Run(1f);
+        string panel = Screen();
+
+        // Timed with a price first, then repeatable for a price, then timed, then by progress.
+        string[] order = { "quest_002", "quest_001", "quest_003", "quest_004" };
+        Assert.Equal(order, QuestsShown(strip, Strip));
+        Assert.Equal(order, QuestsShown(panel, "CanvasQuest/PanelQuest/"));
+    }
+
+    private static string[] QuestsShown(string screen, string list)
+    {
+        return screen.Split('\n').Where(l => l.StartsWith(list + "MainScroll/["))
+            .Select(l => l.Substring(list.Length + 12, l.IndexOf(']') - list.Length - 12)).Distinct().ToArray();
+    }
+}

@@ -1,0 +1,187 @@
+using System;
+using System.IO;
+using System.Linq;
+using AppodealAds.Unity.Api;
+using PelteTra.Unity.Api;
+using UnityEngine;
+using UnityEngine.Purchasing;
+using UTNotifications;
+using Xunit;
+
+// Ads, analytics, the cross-promo banner, network time and notifications, over their stand-ins.
+public class ServicesTests : GameTest
+{
+    [Fact]
+    public void NotificationsAreScheduledOnStart()
+    {
+        Boot();
+        var scheduled = Manager.Instance.Scheduled.OrderBy(n => n.id).ToList();
+        Assert.Equal(new[] { 0, 1, 2, 3 }, scheduled.Select(n => n.id));
+        Assert.Equal(new[] { 86400, 86400, 86400, 691200 }, scheduled.Select(n => n.intervalSeconds));
+        Assert.All(scheduled, n => Assert.InRange(n.triggerInSeconds, 1, n.intervalSeconds));
+    }
+
+    [Fact]
+    public void NetworkTimeComesFromTheLocalServerElseTheFallback()
+    {
+        using (var clock = new LocalNtp())
+        {
+            Boot();
+            Assert.True(MyNetworkTime.Instance.isNetworkTime);
+            Assert.InRange((MyNetworkTime.Instance.GetTimeUTC() - clock.Now).TotalSeconds, 0, 60);
+        }
+
+        Restart();
+        Boot();
+        Assert.False(MyNetworkTime.Instance.isNetworkTime);
+        Assert.Equal(NISTDate.UTC_TIME, MyNetworkTime.Instance.GetTimeUTC());
+    }
+
+    [Fact]
+    public void TheCrossPromoBannerLoadsIsCachedShowsAndIsClicked()
+    {
+        string folder = Path.Combine(DataPath, "banners");
+        Directory.CreateDirectory(folder);
+        File.WriteAllBytes(Path.Combine(folder, "com.norsavio.dinos.png"), new Texture2D(4, 2).EncodeToPNG());
+        string before = QuariToSettings.BannerFolder;
+        QuariToSettings.BannerFolder = folder;
+        try
+        {
+            Boot();
+            Tap("QuariToExample.LoadAndShowAds");
+            Run(0.2f);
+            Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, "QuariTo/banners/com.norsavio.dinos.jpg")));
+            Assert.Contains("com.norsavio.dinos", File.ReadAllText(Path.Combine(Application.persistentDataPath, "QuariTo/data/cachedBanners.xml")));
+            Assert.Contains("QuariTo/QuariToCanvas/Banner: Image", Screen());
+            Assert.Equal(0f, Time.timeScale);
+
+            string opened = Console(() =>
+            {
+                Tap("QuariToCanvasBanner.Click");
+                Run(0.2f);
+            });
+            Assert.Equal(new[] { "com.norsavio.dinos#1" }, QuariToServer.Shows);
+            Assert.Single(QuariToServer.Clicks);
+            Assert.Contains("OpenURL: https://play.google.com/store/apps/details?id=com.norsavio.dinos", opened);
+            Assert.DoesNotContain("QuariToCanvas", Screen());
+            Assert.Equal(1f, Time.timeScale);
+        }
+        finally
+        {
+            QuariToSettings.BannerFolder = before;
+        }
+    }
+
+    [Fact]
+    public void AnInterstitialPausesAndResumesTheGame()
+    {
+        Boot();
+        Assert.True(EngineLoop.RunUntil(() => MApplication.pause, 60f), "no interstitial was shown");
+        MyMusic[] paused = MyMusic.musicsResume.ToArray();
+        Assert.NotEmpty(paused);
+        Assert.All(paused, m => Assert.False(m.audio.isPlaying));
+        Assert.Contains("ADS_VIEWED type=No Ads Offer", DevToDev.Analytics.Events);
+
+        Assert.True(EngineLoop.RunUntil(() => !MApplication.pause, 1f), "the game was not resumed");
+        Assert.All(paused, m => Assert.True(m.audio.isPlaying));
+    }
+
+    [Fact]
+    public void ARewardedVideoRestoresTheHP()
+    {
+        Play();
+        Tap("TutorialController.SkipTutorial");
+        MyPlayer.instance.AddHP("Enemy_Raptor", -60f);
+        Tap("SlidersController.AddHPButton");
+        Tap("SlidersController.BtnAddStatYes");
+        Run(0.5f);
+
+        Assert.Equal(MyPlayer.instance.stats.GetStatValue(StatEnum.MAX_HP), MyPlayer.instance.stats.GetStatValue(StatEnum.HP));
+        Assert.Contains("ADS_REWARDED type=Add_HP", DevToDev.Analytics.Events);
+    }
+
+    [Fact]
+    public void AVideoThatIsNotLoadedShowsThePopupAndGivesNothing()
+    {
+        Play();
+        Tap("TutorialController.SkipTutorial");
+        Appodeal.SetNoFill(Appodeal.REWARDED_VIDEO, true);
+        MyPlayer.instance.AddHP("Enemy_Raptor", -60f);
+        Tap("SlidersController.AddHPButton");
+        Tap("SlidersController.BtnAddStatYes");
+        Run(0.5f);
+
+        Assert.True(SceneOther.instance.panelRewardNotLoad.gameObject.activeSelf);
+        Assert.Equal(40f, MyPlayer.instance.stats.GetStatValue(StatEnum.HP));
+        Assert.DoesNotContain(DevToDev.Analytics.Events, e => e.StartsWith("ADS_"));
+    }
+
+    [Fact]
+    public void AnalyticsRecordATutorialStepAndAPurchase()
+    {
+        Play();
+        Assert.Contains("LAUNCH_SESSION_START session=0", DevToDev.Analytics.Events);
+        Assert.Contains("tutorial step=1", DevToDev.Analytics.Events);
+        Assert.Contains("Tutorial {\"V1\":\"Step_1\"}", AppMetrica.Events);
+
+        Assert.True(UnityPurchasing.CompletePurchaseForTests("gold_pack_1"));
+        Assert.Contains("BANK_PACK_BUY id=gold_pack_1", DevToDev.Analytics.Events);
+        Assert.Contains(DevToDev.Analytics.Events, e => e.StartsWith("payment id=test-1 ") && e.Contains("name=gold_pack_1"));
+        Assert.Contains("Shop and bank {\"Bank\":{\"Buy\":\"gold_pack_1\"}}", AppMetrica.Events);
+    }
+
+    [Fact]
+    public void RatingTheGameOpensTheReviewOnceAndIsNotAskedAgain()
+    {
+        Play();
+        // the tutorial's dodo, tamed, and the first ride in its saddle
+        foreach (string control in new[] { "PanelInteraction.OnGiftClick", "RewardPanel.ClaimReward", "PanelInteraction.OpenInventory", "PanelOption.ChangeToggle 2", "PanelPetTame.TameClick", "PanelOption.Hide" })
+        {
+            string[] words = control.Split(' ');
+            Tap(words[0], words.Skip(1).ToArray());
+            Run(0.5f);
+        }
+        Run(2f);
+        Tap("PanelInteractionTame.BtnSaddleClick");
+        Assert.True(SceneOther.instance.panelRateUs.gameObject.activeSelf);
+
+        string opened = Console(() =>
+        {
+            Tap("PanelRateUs.StarButtonClick", "4");
+            Tap("PanelRateUs.RateButtonClick");
+            Run(0.1f);
+        });
+        Assert.Equal(5, MyGameManager.rateUs);
+        Assert.Single(opened.Split('\n'), l => l.StartsWith("OpenURL: market://details?id=com.norsavio.survival"));
+        Assert.DoesNotContain("PanelRateUs", Screen());
+
+        Tap("PanelInteractionTame.BtnUnSaddleClick");
+        Tap("PanelInteractionTame.BtnSaddleClick");
+        Assert.DoesNotContain("PanelRateUs", Screen());
+    }
+
+    // Boot, then start a new game from the main menu until its game screen shows.
+    private void Play()
+    {
+        Boot();
+        Tap("PanelMenu.BtnNewGameClick");
+        Assert.True(EngineLoop.RunUntil(() => SceneController.instance.panelController.gameObject.activeInHierarchy, 30f), "the game did not start");
+    }
+
+    // What the game printed (Debug.Log, Application.OpenURL) while the action ran.
+    private static string Console(Action action)
+    {
+        TextWriter before = System.Console.Out;
+        var printed = new StringWriter();
+        System.Console.SetOut(printed);
+        try
+        {
+            action();
+        }
+        finally
+        {
+            System.Console.SetOut(before);
+        }
+        return printed.ToString();
+    }
+}
