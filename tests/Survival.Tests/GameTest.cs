@@ -88,17 +88,16 @@ public abstract class GameTest : IDisposable
         return Output.ToString().Substring(before);
     }
 
+    // The game's save threads may still write when a test ends (an exception on one would end the run), so the
+    // folders stay until the next run starts.
+    static GameTest()
+    {
+        string root = Path.Combine(Path.GetTempPath(), "survival-tests");
+        if (Directory.Exists(root)) Directory.Delete(root, true);
+    }
+
     public virtual void Dispose()
     {
         EngineLoop.Reset(null);
-        // saves still on their threads end before their folder goes (a thread's exception would end the run)
-        if (Directory.Exists(DataPath)) WaitForSave(() => true);
-        try
-        {
-            Directory.Delete(DataPath, true);
-        }
-        catch (IOException)
-        {
-        }
     }
 }
