@@ -6,14 +6,6 @@ using Xunit;
 public class CharacterTests : GameTest
 {
     // A new game with the tutorial skipped: the player at the spawn point, the game screen's controls shown.
-    private void StartGame()
-    {
-        Boot();
-        Tap("PanelMenu.BtnNewGameClick");
-        Run(6);
-        Tap("TutorialController.SkipTutorial");
-        Run(1);
-    }
 
     private static Vector3 Position
     {
@@ -28,7 +20,7 @@ public class CharacterTests : GameTest
     [Fact]
     public void WalksWithTheStickAndJumps()
     {
-        StartGame();
+        NewGame(true);
         Tap("Joystick.OnDrag", "0,100");
         Run(2);
         Assert.True(Position.z > 2f, "walked " + Position);
@@ -43,7 +35,7 @@ public class CharacterTests : GameTest
     [Fact]
     public void UnderWaterOxygenFallsThenHp()
     {
-        StartGame();
+        NewGame(true);
         Tap("UserControlPerson.RunClick");
         Tap("Joystick.OnDrag", "0,100");
         Run(8);
@@ -67,7 +59,7 @@ public class CharacterTests : GameTest
     [Fact]
     public void HungerDrainsFoodThenHp()
     {
-        StartGame();
+        NewGame(true);
         float food = Stat(StatEnum.FOOD);
         Run(30);
         Assert.InRange(Stat(StatEnum.FOOD), food - 11f, food - 9f);
@@ -82,7 +74,7 @@ public class CharacterTests : GameTest
     [Fact]
     public void EquipsAWeaponFromTheBagAndTakesItOff()
     {
-        StartGame();
+        NewGame(true);
         ThirdPersonCharacter character = UserControlPerson.instance.m_Character;
         Tap("PanelSliderMenu.OpenInventory");
         int axe = MyPlayer.instance.items.Items.FindIndex(i => i.itemInfo.itemName == "Primal_Axe");
@@ -103,7 +95,7 @@ public class CharacterTests : GameTest
     [Fact]
     public void CraftsAtTheTannery()
     {
-        StartGame();
+        NewGame(true);
         MyPlayer.instance.AddItem("Rope", 2, "test");
         MyPlayer.instance.AddItem("Leaf", 5, "test");
         Tap("Joystick.OnDrag", "0,-100");
@@ -125,7 +117,7 @@ public class CharacterTests : GameTest
     [Fact]
     public void CraftingWithoutAnIngredientIsRefused()
     {
-        StartGame();
+        NewGame(true);
         MyPlayer.instance.AddItem("Fiber", 3, "test");
         Tap("PanelSliderMenu.OpenCraft");
         int pickaxe = System.Array.FindIndex(ParseObjects.instance.recipes.Recipes, r => r.recipe_name == "Primal_Pickaxe");
@@ -139,7 +131,7 @@ public class CharacterTests : GameTest
     [Fact]
     public void QuickUsesAnAppleFromTheHpBar()
     {
-        StartGame();
+        NewGame(true);
         MyPlayer.instance.AddItem("Apple", 2, "test");
         MyPlayer.instance.AddHP("hit", -60f);
         Assert.Contains("PanelSliders/HPBar: Image HPBar 0.4", Screen());

@@ -1,8 +1,5 @@
 using System;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
-using System.Threading.Tasks;
 using Survival;
 using UnityEngine;
 using Xunit;
@@ -14,11 +11,7 @@ public class FightTests : GameTest
     // A new game with the tutorial skipped: the player stands at the spawn point, stick in hand.
     private PanelInteraction Play()
     {
-        Boot();
-        Tap("PanelMenu.BtnNewGameClick");
-        Run(5f);
-        Tap("TutorialController.SkipTutorial");
-        Run(1f);
+        NewGame(true);
         return SceneController.instance.panelInteraction;
     }
 
@@ -117,52 +110,12 @@ public class FightTests : GameTest
     }
 
     // The time server of this machine that SURVIVAL_NTP_SERVER points the game at: it answers Now.
-    private sealed class TimeServer : IDisposable
-    {
-        public DateTime Now;
-        private readonly UdpClient udp = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0));
-
-        public TimeServer(DateTime now)
-        {
-            Now = now;
-            Environment.SetEnvironmentVariable("SURVIVAL_NTP_SERVER", "127.0.0.1:" + ((IPEndPoint)udp.Client.LocalEndPoint).Port);
-            Task.Run(Serve);
-        }
-
-        private async Task Serve()
-        {
-            try
-            {
-                while (true)
-                {
-                    UdpReceiveResult request = await udp.ReceiveAsync();
-                    var answer = new byte[48];
-                    byte[] seconds = BitConverter.GetBytes((uint)(Now - new DateTime(1900, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalSeconds);
-                    Array.Reverse(seconds);
-                    seconds.CopyTo(answer, 40);
-                    await udp.SendAsync(answer, answer.Length, request.RemoteEndPoint);
-                }
-            }
-            catch (ObjectDisposedException)
-            {
-            }
-        }
-
-        public void Dispose()
-        {
-            Environment.SetEnvironmentVariable("SURVIVAL_NTP_SERVER", null);
-            udp.Dispose();
-        }
-    }
-
     [Fact]
     public void TheDailyGiftIsGivenOnceAndAgainAfterADay()
     {
-        using (var time = new TimeServer(new DateTime(2024, 1, 1, 12, 0, 0, DateTimeKind.Utc)))
+        using (var time = new LocalNtp())
         {
-            Boot();
-            Tap("PanelMenu.BtnNewGameClick");
-            Run(5f);
+            NewGame(false);
             Tap("PanelInteraction.OnGiftClick");
             Tap("RewardPanel.ClaimReward");
             Run(1.5f);

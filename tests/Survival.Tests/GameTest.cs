@@ -1,6 +1,9 @@
 using System;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
 using System.Reflection;
+using System.Threading;
 using Host;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -56,6 +59,34 @@ public abstract class GameTest : IDisposable
         EngineLoop.Run(1f);
     }
 
+    // The player starts a new game from the menu, and skips its tutorial where the test is not about it.
+    protected void NewGame(bool skipTutorial)
+    {
+        Boot();
+        Tap("PanelMenu.BtnNewGameClick");
+        Run(6f);
+        if (!skipTutorial) return;
+        Tap("TutorialController.SkipTutorial");
+        Run(1f);
+    }
+
+    // The player pushes the stick towards the place until there.
+    protected void WalkTo(Vector3 place)
+    {
+        for (int i = 0; i < 200; i++)
+        {
+            Vector3 way = place - SceneIsland.instance.player.position;
+            way.y = 0f;
+            if (way.magnitude < 1.5f) break;
+            Vector3 right = Camera.main.transform.right, forward = Camera.main.transform.forward;
+            right.y = forward.y = 0f;
+            way.Normalize();
+            Tap("Joystick.OnDrag", (int)(100f * Vector3.Dot(way, right.normalized)) + "," + (int)(100f * Vector3.Dot(way, forward.normalized)));
+            Run(0.25f);
+        }
+        Tap("Joystick.OnPointerUp", "0,0");
+    }
+
     protected static void Run(float seconds)
     {
         EngineLoop.Run(seconds);
@@ -99,5 +130,58 @@ public abstract class GameTest : IDisposable
     public virtual void Dispose()
     {
         EngineLoop.Reset(null);
+    }
+}
+
+// An NTP server on this machine that MyNetworkTime asks at each start (SURVIVAL_NTP_SERVER): it answers a
+// fixed date, which a test moves on to let time pass between two starts.
+public sealed class LocalNtp : IDisposable
+{
+    public DateTime Now = new DateTime(2030, 6, 3, 10, 0, 0, DateTimeKind.Utc);
+    private readonly UdpClient udp = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0));
+    private readonly string before = Environment.GetEnvironmentVariable("SURVIVAL_NTP_SERVER");
+
+    public LocalNtp()
+    {
+        Environment.SetEnvironmentVariable("SURVIVAL_NTP_SERVER", "127.0.0.1:" + ((IPEndPoint)udp.Client.LocalEndPoint).Port);
+        new Thread(Serve) { IsBackground = true }.Start();
+    }
+
+    private void Serve()
+    {
+        try
+        {
+            while (true)
+            {
+                var from = new IPEndPoint(IPAddress.Any, 0);
+                udp.Receive(ref from);
+                double seconds = (Now - new DateTime(1900, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalSeconds;
+                var reply = new byte[48];
+                reply[0] = 0x1C;
+                Put(reply, 40, (uint)seconds);
+                Put(reply, 44, (uint)((seconds % 1) * 4294967296.0));
+                udp.Send(reply, reply.Length, from);
+            }
+        }
+        catch (SocketException)
+        {
+        }
+        catch (ObjectDisposedException)
+        {
+        }
+    }
+
+    private static void Put(byte[] data, int at, uint value)
+    {
+        data[at] = (byte)(value >> 24);
+        data[at + 1] = (byte)(value >> 16);
+        data[at + 2] = (byte)(value >> 8);
+        data[at + 3] = (byte)value;
+    }
+
+    public void Dispose()
+    {
+        Environment.SetEnvironmentVariable("SURVIVAL_NTP_SERVER", before);
+        udp.Close();
     }
 }

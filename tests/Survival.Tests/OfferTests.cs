@@ -34,7 +34,7 @@ public class OfferTests : ShopGameTest
     [Fact]
     public void ATimedOfferAppearsWhenItsTimeComesAndGoesWhenItEnds()
     {
-        NewGame();
+        NewGame(false);
         Assert.False(Presented("weekend_pack"));
 
         Clock.Now = Clock.Now.AddMinutes(3);
@@ -50,7 +50,7 @@ public class OfferTests : ShopGameTest
     [Fact]
     public void TheOfferScreenOpensAndPagesThroughTheOffers()
     {
-        NewGame();
+        NewGame(false);
         OpenOffers();
         Assert.Equal("starter_pack", Selected);
         Assert.Contains("Variant_0/TextOffer: Text \"Offer_Starter\"", Screen());
@@ -69,7 +69,7 @@ public class OfferTests : ShopGameTest
     [Fact]
     public void AnOfferBoughtForGoldGivesItsRewardsAndAOneTimeOfferDoesNotComeBack()
     {
-        NewGame();
+        NewGame(false);
         Balance.golds = 150;
         int axes = MyPlayer.instance.items.GetItemCountByTemplateId("Primal_Axe");
         OpenOffers("starter_pack");
@@ -88,7 +88,7 @@ public class OfferTests : ShopGameTest
     [Fact]
     public void WatchingAVideoForAnOfferGivesItsReward()
     {
-        NewGame();
+        NewGame(false);
         OpenOffers("video_gold");
         Assert.Equal("video_gold", Selected);
 
@@ -103,7 +103,7 @@ public class OfferTests : ShopGameTest
     [Fact]
     public void ACardGivesItsIntervalOncePerDay()
     {
-        NewGame();
+        NewGame(false);
         Balance.crystalEgg = 50;
         OpenOffers("gold_card");
         Tap("PanelOfferBuy.BtnBuy");
@@ -131,7 +131,7 @@ public class OfferTests : ShopGameTest
     [Fact]
     public void TheNoAdsOfferOpensFromItsNag()
     {
-        NewGame();
+        NewGame(false);
         var nag = Object.FindObjectOfType<NoAdsOffer>();
         Assert.True(EngineLoop.RunUntil(() => nag.panel.activeSelf, 20f));
 
@@ -144,7 +144,7 @@ public class OfferTests : ShopGameTest
     [Fact]
     public void TheOffersStateIsKeptOverASaveAndLoad()
     {
-        NewGame();
+        NewGame(false);
         System.DateTime firstLaunch = Offers.FirstTimeLaunch;
         Balance.golds = 100;
         OpenOffers("starter_pack");
@@ -165,7 +165,7 @@ public class OfferTests : ShopGameTest
     [Fact]
     public void ARealMoneyOfferDeclinedByTheBillingGivesNothing()
     {
-        NewGame();
+        NewGame(false);
         OpenOffers("gold_chest");
 
         Tap("PanelOfferBuy.BtnBuy");

@@ -32,31 +32,7 @@ public class QuestTests : GameTest
         return Quests.Completed[0].FirstOrDefault(q => q.Name == name);
     }
 
-    private void NewGame()
-    {
-        Boot();
-        Tap("PanelMenu.BtnNewGameClick");
-        Run(5f);
-        Tap("TutorialController.SkipTutorial");
-        Run(1f);
-    }
 
-    // The player pushes the stick towards the place until there.
-    private void WalkTo(Vector3 place)
-    {
-        for (int i = 0; i < 200; i++)
-        {
-            Vector3 way = place - SceneIsland.instance.player.position;
-            way.y = 0f;
-            if (way.magnitude < 1.5f) break;
-            Vector3 right = Camera.main.transform.right, forward = Camera.main.transform.forward;
-            right.y = forward.y = 0f;
-            way.Normalize();
-            Tap("Joystick.OnDrag", (int)(100f * Vector3.Dot(way, right.normalized)) + "," + (int)(100f * Vector3.Dot(way, forward.normalized)));
-            Run(0.25f);
-        }
-        Tap("Joystick.OnPointerUp", "0,0");
-    }
 
     // quest_001 asks for three leaves: the player walks to the bush and picks them.
     private void GatherLeaves()
@@ -99,7 +75,7 @@ public class QuestTests : GameTest
     [Fact]
     public void AQuestStartsWhenItsStartConditionsHold()
     {
-        NewGame();
+        NewGame(true);
         Assert.Equal(new[] { "quest_001", "quest_004" }, Names(Quests.Started[0]));
 
         Run(30f);
@@ -110,7 +86,7 @@ public class QuestTests : GameTest
     [Fact]
     public void GatheringWhatAQuestAsksCompletesIt()
     {
-        NewGame();
+        NewGame(true);
         GatherLeaves();
 
         Assert.NotNull(Completed("quest_001"));
@@ -123,7 +99,7 @@ public class QuestTests : GameTest
     [Fact]
     public void TheClaimedRewardReachesTheInventoryAndTheBalance()
     {
-        NewGame();
+        NewGame(true);
         GatherLeaves();
         int apples = MyPlayer.instance.items.GetItemCountByTemplateId("Apple");
         float gold = Balance.golds;
@@ -137,7 +113,7 @@ public class QuestTests : GameTest
     [Fact]
     public void PayingSkipsACondition()
     {
-        NewGame();
+        NewGame(true);
         GatherLeaves();
         Claim("quest_001");
         float gold = Balance.golds;
@@ -150,7 +126,7 @@ public class QuestTests : GameTest
     [Fact]
     public void SkippingWithoutEnoughGoldOpensTheShopPromptInstead()
     {
-        NewGame();
+        NewGame(true);
         Skip("quest_004");
 
         Assert.True(Balance.golds < 10f);
@@ -162,7 +138,7 @@ public class QuestTests : GameTest
     [Fact]
     public void ATimedQuestFailsWhenItsTimeEndsOrTimeIsBoughtOrItIsGivenUp()
     {
-        NewGame();
+        NewGame(true);
         GatherLeaves();
         Claim("quest_001");
         Assert.True(EngineLoop.RunUntil(() => Names(Quests.Failed[0]).Contains("quest_003"), 120f));
@@ -186,7 +162,7 @@ public class QuestTests : GameTest
     [Fact]
     public void ACompletedQuestIsRepeatedForItsPrice()
     {
-        NewGame();
+        NewGame(true);
         GatherLeaves();
         Claim("quest_001");
         float gold = Balance.golds;
@@ -206,7 +182,7 @@ public class QuestTests : GameTest
     [Fact]
     public void QuestStateIsKeptOverASaveAndLoad()
     {
-        NewGame();
+        NewGame(true);
         GatherLeaves();
         string[] started = Names(Quests.Started[0]);
         Application.Quit();
@@ -224,7 +200,7 @@ public class QuestTests : GameTest
     [Fact]
     public void TheStripAndThePanelShowTheQuestsSorted()
     {
-        NewGame();
+        NewGame(true);
         Run(30f);
         Tap(Strip + "OpenScrollButton");
         Run(1f);

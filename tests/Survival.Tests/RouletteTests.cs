@@ -63,7 +63,7 @@ public class RouletteTests : ShopGameTest
     [Fact]
     public void OneAndTenSpinsTakeTheirPriceGiveTheirDrawsAndCountForTheDay()
     {
-        NewGame();
+        NewGame(false);
         Balance.golds = 1000;
         OpenRoulette();
 
@@ -87,7 +87,7 @@ public class RouletteTests : ShopGameTest
     [Fact]
     public void ADayMilestoneAwardIsTakenOnceReached()
     {
-        NewGame();
+        NewGame(false);
         Balance.golds = 900;
         OpenRoulette();
         Tap("PanelRouletteEgg.BtnCrash10Egg");
@@ -109,7 +109,7 @@ public class RouletteTests : ShopGameTest
     [Fact]
     public void SpinningWithoutEnoughGoldOpensTheShop()
     {
-        NewGame();
+        NewGame(false);
         Balance.golds = 99;
         OpenRoulette();
 
@@ -124,7 +124,7 @@ public class RouletteTests : ShopGameTest
     [Fact]
     public void TheDailyRewardIsTakenOnceADayAndTheNextDayGivesTheNext()
     {
-        NewGame();
+        NewGame(false);
         EndTheTutorials();
         Assert.False(SceneOther.instance.dailyRewardManager.gameObject.activeSelf);
 
@@ -146,7 +146,7 @@ public class RouletteTests : ShopGameTest
 
     private void CatchTheParachuteChest()
     {
-        NewGame();
+        NewGame(false);
         EndTheTutorials();
         Run(300f);
         Assert.True(RewardedVideoChecker.Instance.RewardChest.gameObject.activeInHierarchy);

@@ -1,8 +1,5 @@
 using System;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
-using System.Threading;
 using Survival.Interface.Game.Offer;
 using Survival.Interface.Game.Sales;
 using Survival.Interface.Game.Shop;
@@ -14,12 +11,6 @@ public abstract class ShopGameTest : GameTest
 {
     protected readonly LocalNtp Clock = new LocalNtp();
 
-    protected void NewGame()
-    {
-        Boot();
-        Tap("PanelMenu.BtnNewGameClick");
-        Run(5f);
-    }
 
     // Quit as the player does, then a new start of the program on the same save, continuing the game.
     protected void QuitAndContinue()
@@ -52,59 +43,6 @@ public abstract class ShopGameTest : GameTest
     }
 }
 
-// An NTP server on this machine that MyNetworkTime asks at each start (SURVIVAL_NTP_SERVER): it answers a
-// fixed date, which a test moves on to let time pass between two starts.
-public sealed class LocalNtp : IDisposable
-{
-    public DateTime Now = new DateTime(2030, 6, 3, 10, 0, 0, DateTimeKind.Utc);
-    private readonly UdpClient udp = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0));
-    private readonly string before = Environment.GetEnvironmentVariable("SURVIVAL_NTP_SERVER");
-
-    public LocalNtp()
-    {
-        Environment.SetEnvironmentVariable("SURVIVAL_NTP_SERVER", "127.0.0.1:" + ((IPEndPoint)udp.Client.LocalEndPoint).Port);
-        new Thread(Serve) { IsBackground = true }.Start();
-    }
-
-    private void Serve()
-    {
-        try
-        {
-            while (true)
-            {
-                var from = new IPEndPoint(IPAddress.Any, 0);
-                udp.Receive(ref from);
-                double seconds = (Now - new DateTime(1900, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalSeconds;
-                var reply = new byte[48];
-                reply[0] = 0x1C;
-                Put(reply, 40, (uint)seconds);
-                Put(reply, 44, (uint)((seconds % 1) * 4294967296.0));
-                udp.Send(reply, reply.Length, from);
-            }
-        }
-        catch (SocketException)
-        {
-        }
-        catch (ObjectDisposedException)
-        {
-        }
-    }
-
-    private static void Put(byte[] data, int at, uint value)
-    {
-        data[at] = (byte)(value >> 24);
-        data[at + 1] = (byte)(value >> 16);
-        data[at + 2] = (byte)(value >> 8);
-        data[at + 3] = (byte)value;
-    }
-
-    public void Dispose()
-    {
-        Environment.SetEnvironmentVariable("SURVIVAL_NTP_SERVER", before);
-        udp.Close();
-    }
-}
-
 public class ShopTests : ShopGameTest
 {
     private const string Slot = "PageScroller/Item_";
@@ -112,7 +50,7 @@ public class ShopTests : ShopGameTest
     [Fact]
     public void TheShopOpensOnAPageAndPagesThroughIt()
     {
-        NewGame();
+        NewGame(false);
         OpenShop(ShopItemType.ITEM);
         Assert.Contains("Item_0/textCurrencyAdd: Text \"#Primal_Axe\"", Shown(Slot));
         Assert.Contains("Item_2/textCurrencyAdd: Text \"#Torch\"", Shown(Slot));
@@ -131,7 +69,7 @@ public class ShopTests : ShopGameTest
     [Fact]
     public void BuyingForGoldTakesTheGoldAndTheClaimedRewardGoesToTheBag()
     {
-        NewGame();
+        NewGame(false);
         Balance.golds = 150;
         int axes = MyPlayer.instance.items.GetItemCountByTemplateId("Primal_Axe");
         OpenShop(ShopItemType.ITEM);
@@ -150,7 +88,7 @@ public class ShopTests : ShopGameTest
     [Fact]
     public void WithoutEnoughGoldTheShopTurnsToItsGoldPageAndGivesNothing()
     {
-        NewGame();
+        NewGame(false);
         Balance.golds = 99;
         int axes = MyPlayer.instance.items.GetItemCountByTemplateId("Primal_Axe");
         OpenShop(ShopItemType.ITEM);
@@ -167,7 +105,7 @@ public class ShopTests : ShopGameTest
     [Fact]
     public void ARealMoneyPurchaseIsDeclinedByTheBillingAndGivesNothing()
     {
-        NewGame();
+        NewGame(false);
         OpenShop(ShopItemType.SPECIAL);
         Assert.Contains("Item_0/textCurrencyAdd: Text \"Shop_NoAds\"", Shown(Slot));
 
@@ -181,7 +119,7 @@ public class ShopTests : ShopGameTest
     [Fact]
     public void AFreeSlotGivesItsGoldAfterTheVideoAndThenWaitsItsTime()
     {
-        NewGame();
+        NewGame(false);
         OpenShop(ShopItemType.GOLD);
         Assert.Contains("Item_0/textCost: Text \"Free\"", Shown(Slot));
 
@@ -196,7 +134,7 @@ public class ShopTests : ShopGameTest
     [Fact]
     public void ATimedSaleShowsItsBonusOnTheSlotsAndEndsAfterItsTime()
     {
-        NewGame();
+        NewGame(false);
         UnityEngine.Random.InitState(0); // the next sale drawn by weight is gold_bonus (x1.5 on the gold page)
         OpenShop(ShopItemType.GOLD);
         Assert.Equal("gold_bonus", SalesChecker.Instance.CurrentSale.ActiveSale.Name);
@@ -213,7 +151,7 @@ public class ShopTests : ShopGameTest
     [Fact]
     public void PurchasesAreKeptOverASaveAndLoad()
     {
-        NewGame();
+        NewGame(false);
         OpenShop(ShopItemType.GOLD);
         Tap("PanelShopSlotTemplate.ClickItem");
         Run(2f);

@@ -6,17 +6,11 @@ using Xunit;
 
 public class StartTests : GameTest
 {
-    private void NewGame()
-    {
-        Boot();
-        Tap("PanelMenu.BtnNewGameClick");
-        Run(6f);
-    }
 
     // A new game past the tutorial, walking back to the gate 20 m behind the spawn point.
     private void WalkToTheGate()
     {
-        NewGame();
+        NewGame(false);
         Tap("TutorialController.SkipTutorial");
         Tap("Joystick.OnDrag", "0,-100");
         EngineLoop.Errors.Clear();
@@ -39,7 +33,7 @@ public class StartTests : GameTest
     [Fact]
     public void NewGameStartsTheTutorialOnTheBedPosition()
     {
-        NewGame();
+        NewGame(false);
         Assert.False(MyPlayer.instance.inMenu);
         Assert.True(SceneController.instance.panelController.gameObject.activeSelf);
         Assert.True(TutorialController.instance.IsActive);

@@ -17,29 +17,10 @@ public class TutorialTests : GameTest
         return MyPlayer.instance.items.GetItemsCountWithName(item);
     }
 
-    private void NewGame()
-    {
-        Boot();
-        Tap("PanelMenu.BtnNewGameClick");
-        Run(6f);
-    }
 
-    // The player pushes the stick towards the place until there.
     private void WalkTo(string place)
     {
-        Vector3 target = GameObject.Find(place).transform.position;
-        for (int i = 0; i < 200; i++)
-        {
-            Vector3 way = target - SceneIsland.instance.player.position;
-            way.y = 0f;
-            if (way.magnitude < 1.5f) break;
-            Vector3 right = Camera.main.transform.right, forward = Camera.main.transform.forward;
-            right.y = forward.y = 0f;
-            way.Normalize();
-            Tap("Joystick.OnDrag", (int)(100f * Vector3.Dot(way, right.normalized)) + "," + (int)(100f * Vector3.Dot(way, forward.normalized)));
-            Run(0.25f);
-        }
-        Tap("Joystick.OnPointerUp", "0,0");
+        WalkTo(GameObject.Find(place).transform.position);
         Run(0.5f);
     }
 
@@ -101,7 +82,7 @@ public class TutorialTests : GameTest
     [Fact]
     public void ANewGameRunsTheMainTutorialStepByStepToItsEnd()
     {
-        NewGame();
+        NewGame(false);
         PlayToTheTree();
         Assert.Equal(TutorialSteps.CutTree, Tutorial.TutorialStep);
         GatherUntil(() => Tutorial.TutorialStep != TutorialSteps.CutTree);
@@ -122,7 +103,7 @@ public class TutorialTests : GameTest
     [Fact]
     public void WalkingAwayFromTheTreeSendsTheTutorialBackToFindingIt()
     {
-        NewGame();
+        NewGame(false);
         PlayToTheTree();
         Assert.Equal(TutorialSteps.CutTree, Tutorial.TutorialStep);
 
@@ -136,7 +117,7 @@ public class TutorialTests : GameTest
     [Fact]
     public void TheAppleQuestTutorialRunsWhenItsQuestStarts()
     {
-        NewGame();
+        NewGame(false);
         Assert.Equal(AppleQuestTutorialStep.PressQuestMenu, Tutorial.AppleQuestTutorialStep);
         Do("TutorialController.SkipTutorial");
 
@@ -164,7 +145,7 @@ public class TutorialTests : GameTest
     [Fact]
     public void TheGiftTutorialGivesItsGift()
     {
-        NewGame();
+        NewGame(false);
         Assert.Equal(global::TutorialController.TutorialSteps.GiftAndJoystic, global::TutorialController.instance.TutorialStep);
 
         Do("PanelInteraction.OnGiftClick");
@@ -177,7 +158,7 @@ public class TutorialTests : GameTest
     [Fact]
     public void TheTutorialIsSkipped()
     {
-        NewGame();
+        NewGame(false);
         Assert.False(SceneController.instance.tutorialObject.panelJoystick.activeInHierarchy);
 
         Do("TutorialController.SkipTutorial");
@@ -189,7 +170,7 @@ public class TutorialTests : GameTest
     [Fact]
     public void TheTutorialsProgressIsKeptOverASaveAndLoad()
     {
-        NewGame();
+        NewGame(false);
         Do("TutorialController.SkipTutorial");
         Do("SceneQuest/IncendentChecker/MenuQuestContainer/OpenMenuButton");
         Application.Quit();

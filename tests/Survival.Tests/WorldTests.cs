@@ -3,17 +3,11 @@ using Xunit;
 
 public class WorldTests : GameTest
 {
-    private void NewGame()
-    {
-        Boot();
-        Tap("PanelMenu.BtnNewGameClick");
-        Run(5f);
-    }
 
     [Fact]
     public void RainStartsAndStopsWithTheWeatherAndTheFogFollows()
     {
-        NewGame();
+        NewGame(false);
         var admin = Object.FindObjectOfType<WeatherUpdateer>();
         var weather = admin.GetComponent<TOD_Weather>();
         var rain = Object.FindObjectOfType<RainController>();
@@ -38,7 +32,7 @@ public class WorldTests : GameTest
     [Fact]
     public void AltarUnlocksItsSkillKeptOverARestartAndStaysInactive()
     {
-        NewGame();
+        NewGame(false);
         Tap("AltarController.ActivateButton");
         Assert.True(MyPlayer.instance.skills.GetSkillActive(SkillsEnum.Heal));
         Assert.Contains("NewSkillUnlock", Screen());
@@ -59,7 +53,7 @@ public class WorldTests : GameTest
     [Fact]
     public void TheEggsAreCollectedUpToTwenty()
     {
-        NewGame();
+        NewGame(false);
         var eggs = GameObject.Find("NasatoceratopsEggs").transform;
         for (int i = 0; i < Host.Scenes.EggCount; i++)
         {
@@ -76,7 +70,7 @@ public class WorldTests : GameTest
     [Fact]
     public void TheChristmasTreeHeals()
     {
-        NewGame();
+        NewGame(false);
         MyPlayer.instance.AddHP("test", -50f);
         float hurt = MyPlayer.instance.stats.GetStatValue(StatEnum.HP);
         UserControlPerson.instance.SetPosition(Host.Scenes.TreePosition + Vector3.back * 2f, Quaternion.identity);
