@@ -38,7 +38,7 @@ public class RouletteTests : ShopGameTest
     // Claims the shown awards and checks each arrived; answers how many draws of the gold egg's table they make.
     private int ClaimAwards()
     {
-        var per = new Dictionary<string, int> { { "Apple", 5 }, { "Torch", 2 }, { "Primal_Pickaxe", 1 }, { "GOLD", 150 }, { "SAPPHIRE", 1 } };
+        var per = new Dictionary<string, int> { { "Apple", 5 }, { "Torch", 2 }, { "Primal_Pickaxe", 1 }, { "GOLD", 150 }, { "SAPPHIRE", 1 }, { "KentrosaurusEgg", 15 } };
         Dictionary<string, int> awards = ShownAwards();
         Dictionary<string, float> before = awards.Keys.ToDictionary(a => a, Owned);
         Tap("RewardPanel.ClaimReward");
