@@ -161,6 +161,8 @@ namespace Host
             Root<PanelShare>("PanelShare");
             Root<PanelWaitLoading>("PanelWaitLoading").gameObject.SetActive(false);
             Root<PanelBigSystemMsg>("PanelBigSystemMsg").gameObject.SetActive(false);
+            // the administrator's panel of a debug build: hidden in this (release) build
+            Root<PanelAdmin>("PanelAdmin").gameObject.SetActive(false);
         }
 
         // A region's music: a track for each part of the day, and the background music, calm or battle.
