@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using Survival.Interface;
 using Survival.Interface.Game.Craft;
 using Survival.Interface.Game.Inventory;
@@ -31,7 +30,7 @@ namespace Host
                 case "UI_Option":
                     CharacterList<PanelPlayer, PanelPlayerSlotTemplate>("PanelPlayer");
                     var bag = CharacterList<PanelInventory, SlotTemplate>("PanelInventory");
-                    bag.btnFastSlot = CharacterPart<Button>(bag.gameObject, "BtnFastSlot");
+                    bag.btnFastSlot = Part<Button>(bag.gameObject, "BtnFastSlot");
                     CraftTab();
                     break;
                 default:
@@ -57,14 +56,14 @@ namespace Host
             character.CameraPaviotFirst.localPosition = new Vector3(0f, 1.7f, 0.2f);
 
             // on land the capsule; swimming, the box lying along the body and the swim collider
-            character.CapsuleCollider = CharacterPart<CapsuleCollider>(player, "CapsuleCollider").transform;
+            character.CapsuleCollider = Part<CapsuleCollider>(player, "CapsuleCollider").transform;
             character.CapsuleCollider.GetComponent<CapsuleCollider>().center = Vector3.up;
-            var box = CharacterPart<BoxCollider>(player, "BoxCollider");
+            var box = Part<BoxCollider>(player, "BoxCollider");
             box.center = Vector3.up;
             box.size = new Vector3(0.6f, 0.6f, 1.6f);
             box.gameObject.SetActive(false);
             character.BoxCollider = box.transform;
-            character.SwimCollider = CharacterPart<SphereCollider>(player, "SwimCollider").gameObject;
+            character.SwimCollider = Part<SphereCollider>(player, "SwimCollider").gameObject;
             character.SwimCollider.GetComponent<SphereCollider>().center = Vector3.up;
             character.SwimCollider.SetActive(false);
 
@@ -93,26 +92,26 @@ namespace Host
             SceneController controller = Object.FindObjectOfType<SceneController>();
             PanelController controls = Object.FindObjectOfType<PanelController>() ?? Root<PanelController>("PanelController");
             TutorialObjectStruct shown = controller.tutorialObject;
-            shown.panelJoystick = CharacterPart<Joystick>(controls.gameObject, "Joystick").gameObject;
+            shown.panelJoystick = Part<Joystick>(controls.gameObject, "Joystick").gameObject;
 
-            var sliders = CharacterPart<SlidersController>(controls.gameObject, "PanelSliders");
+            var sliders = Part<SlidersController>(controls.gameObject, "PanelSliders");
             shown.PanelSliders = sliders.gameObject;
             controller.tutorialObject = shown;
-            sliders.HPBar = CharacterImage(sliders.gameObject, "HPBar");
-            sliders.FoodBar = CharacterImage(sliders.gameObject, "FoodBar");
-            sliders.petHPBar = CharacterImage(sliders.gameObject, "PetHPBar");
+            sliders.HPBar = Picture(sliders.gameObject, "HPBar");
+            sliders.FoodBar = Picture(sliders.gameObject, "FoodBar");
+            sliders.petHPBar = Picture(sliders.gameObject, "PetHPBar");
             sliders.panelAddStat = Child(sliders.gameObject, "PanelAddStat");
             sliders.panelAddStat.SetActive(false);
             var food = Root<PanelFood>("PanelFood");
-            food.imgIcon = CharacterImage(food.gameObject, "Icon");
+            food.imgIcon = Picture(food.gameObject, "Icon");
 
             var underwater = Root<PanelUnderwater>("PanelUnderwater");
             underwater.UnderwaterDarkAlpha = 0.6f;
-            underwater.DarkPanel = CharacterImage(underwater.gameObject, "DarkPanel");
-            underwater.UnderwaterEffect = CharacterImage(underwater.gameObject, "UnderwaterEffect");
-            underwater.OxygenHungryPanel = CharacterImage(underwater.gameObject, "OxygenHungryPanel");
+            underwater.DarkPanel = Picture(underwater.gameObject, "DarkPanel");
+            underwater.UnderwaterEffect = Picture(underwater.gameObject, "UnderwaterEffect");
+            underwater.OxygenHungryPanel = Picture(underwater.gameObject, "OxygenHungryPanel");
             underwater.OxygenHungryPanel.gameObject.SetActive(false);
-            underwater.OxygenSlider = CharacterImage(underwater.gameObject, "OxygenSlider");
+            underwater.OxygenSlider = Picture(underwater.gameObject, "OxygenSlider");
             underwater.gameObject.SetActive(false);
         }
 
@@ -123,16 +122,16 @@ namespace Host
             craft.typeToggles = new Toggle[System.Enum.GetValues(typeof(ItemInventoryType)).Length];
             for (int i = 0; i < craft.typeToggles.Length; i++)
             {
-                craft.typeToggles[i] = CharacterPart<Toggle>(craft.gameObject, "Toggle" + (ItemInventoryType)i);
+                craft.typeToggles[i] = Part<Toggle>(craft.gameObject, "Toggle" + (ItemInventoryType)i);
             }
-            craft.craftIngredients = CharacterPart<PanelCraftIngredients>(craft.gameObject, "Ingredients");
+            craft.craftIngredients = Part<PanelCraftIngredients>(craft.gameObject, "Ingredients");
             GameObject page = craft.craftIngredients.gameObject;
-            craft.craftIngredients.btnCraft = CharacterPart<Button>(page, "BtnCraft");
-            craft.craftIngredients.productSlot = CharacterPart<SlotTemplate>(page, "Product");
+            craft.craftIngredients.btnCraft = Part<Button>(page, "BtnCraft");
+            craft.craftIngredients.productSlot = Part<SlotTemplate>(page, "Product");
             craft.craftIngredients.ingredientSlots = new SlotTemplate[3];
             for (int i = 0; i < 3; i++)
             {
-                craft.craftIngredients.ingredientSlots[i] = CharacterPart<SlotTemplate>(page, "Ingredient" + i);
+                craft.craftIngredients.ingredientSlots[i] = Part<SlotTemplate>(page, "Ingredient" + i);
             }
         }
 
@@ -158,35 +157,16 @@ namespace Host
             surface.size = new Vector3(30f, 0.1f, 30f);
         }
 
-        // A list of slots that fills its grid with copies of its hidden slot, for the menu to take in.
+        // A list of slots at the scene's root, for the menu to take in; a slot is a toggle that marks what is worn.
         private static TList CharacterList<TList, TSlot>(string name) where TList : FillScrollBox where TSlot : SlotTemplate
         {
-            var list = Root<TList>(name);
-            GameObject content = Child(list.gameObject, "Content");
-            content.AddComponent<GridLayoutGroup>().constraintCount = 5;
-            list.panelContentRectTransform = (RectTransform)content.transform;
-            GameObject slot = Child(list.gameObject, "Slot");
-            TSlot template = slot.AddComponent<TSlot>();
+            var list = SlotList<TList, TSlot>(null, name);
+            GameObject slot = list.panelTemplateRectTransform.gameObject;
+            TSlot template = slot.GetComponent<TSlot>();
             template._thisToogle = slot.AddComponent<Toggle>();
-            template.IsEqiped = CharacterImage(slot, "IsEqiped").gameObject;
+            template.IsEqiped = Picture(slot, "IsEqiped").gameObject;
             template.IsEqiped.SetActive(false);
-            slot.SetActive(false);
-            list.panelTemplateRectTransform = (RectTransform)slot.transform;
-            list.childObject = new List<GameObject>();
             return list;
-        }
-
-        private static T CharacterPart<T>(GameObject parent, string name) where T : Component
-        {
-            return parent == null ? Root<T>(name) : Child(parent, name).AddComponent<T>();
-        }
-
-        // An image of the scene with its art.
-        private static Image CharacterImage(GameObject parent, string name)
-        {
-            Image image = CharacterPart<Image>(parent, name);
-            image.sprite = new Sprite { name = name };
-            return image;
         }
     }
 }

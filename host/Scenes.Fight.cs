@@ -76,7 +76,7 @@ namespace Host
         private static void FightWorld()
         {
             var resources = Root<SpawnResourceController>("SpawnResourceController");
-            FightResource(resources, "Tree", 10004, new Vector3(14f, 0f, 0f));
+            FightResource(resources, "Tree", 10004, 0, new Vector3(14f, 0f, 0f));
 
             var animals = Root<SpawnAnimalController>("SpawnAnimalController");
             FightAnimal(animals, "Dodo", new Vector3(20f, 0f, 20f));
@@ -104,7 +104,8 @@ namespace Host
             return house;
         }
 
-        private static void FightResource(SpawnResourceController parent, string name, int typeId, Vector3 position)
+        // A resource of the region, the number-th of its type.
+        private static void FightResource(SpawnResourceController parent, string name, int typeId, int number, Vector3 position)
         {
             Transform t = Place(name, position);
             t.SetParent(parent.transform, true);
@@ -113,7 +114,7 @@ namespace Host
             t.gameObject.AddComponent<BoxCollider>().center = new Vector3(0f, 0.5f, 0f);
             var res = t.gameObject.AddComponent<ResourceObject>();
             res.typeId = typeId;
-            res.uniqueId = SurvivalClient.EditorHelper.SetUniqueIdResources.GetMinValue(typeId);
+            res.uniqueId = SurvivalClient.EditorHelper.SetUniqueIdResources.GetMinValue(typeId) + number;
             res.staticMat = res.dissolvingMat = res.outlineMat = new Material[0];
         }
 
@@ -159,10 +160,10 @@ namespace Host
             GameObject hp = Child(icons.gameObject, "Hp");
             hp.AddComponent<LayoutElement>();
             icons.HpImage = Child(hp, "HpImage").AddComponent<Image>();
-            icons.HpImage.sprite = FightSprite(name + "Hp");
+            icons.HpImage.sprite = Art(name + "Hp");
             foreach (var field in typeof(PanelAnimalIndicators).GetFields())
             {
-                if (field.FieldType == typeof(Sprite)) field.SetValue(icons, FightSprite(field.Name));
+                if (field.FieldType == typeof(Sprite)) field.SetValue(icons, Art(field.Name));
             }
             return dino;
         }
@@ -186,15 +187,15 @@ namespace Host
             attacked.petTemplate = FightFlash(attacked.gameObject, "PetAttacked");
 
             var die = Root<PanelDie>("PanelDie");
-            die.gameObject.AddComponent<Image>().sprite = FightSprite("PanelDie");
+            die.gameObject.AddComponent<Image>().sprite = Art("PanelDie");
             die.GraveImage = Child(die.gameObject, "GraveImage").AddComponent<Image>();
-            die.GraveImage.sprite = FightSprite("Grave");
+            die.GraveImage.sprite = Art("Grave");
             die.objHide = new[] { Child(die.gameObject, "Hardcore") };
             die.DustSprites = new Sprite[0];
             die.gameObject.SetActive(false);
 
             var after = Root<Survival.Interface.Game.AfterResurrect.PanelAfterResurrect>("PanelAfterResurrect");
-            after.gameObject.AddComponent<Image>().sprite = FightSprite("PanelAfterResurrect");
+            after.gameObject.AddComponent<Image>().sprite = Art("PanelAfterResurrect");
             after.gameObject.SetActive(false);
 
             var chest = Root<PanelPlayerChest>("PanelPlayerChest");
@@ -211,35 +212,24 @@ namespace Host
         private static PanelPlayerAttackedImage FightFlash(GameObject parent, string name)
         {
             GameObject flash = Child(parent, name);
-            flash.AddComponent<Image>().sprite = FightSprite(name);
+            flash.AddComponent<Image>().sprite = Art(name);
             flash.SetActive(false);
             return flash.AddComponent<PanelPlayerAttackedImage>();
         }
 
-        // A scroll list of slots: its content with the grid, and the slot it copies (kept hidden).
+        // A list of slots that are buttons with their count.
         private static TList FightList<TList, TSlot>(GameObject parent, string name) where TList : FillScrollBox where TSlot : SlotTemplate
         {
-            TList list = parent == null ? Root<TList>(name) : Child(parent, name).AddComponent<TList>();
-            GameObject content = Child(list.gameObject, "Content");
-            content.AddComponent<GridLayoutGroup>().constraintCount = 5;
-            list.panelContentRectTransform = (RectTransform)content.transform;
-            GameObject slot = Child(list.gameObject, "Slot");
-            TSlot template = slot.AddComponent<TSlot>();
+            TList list = SlotList<TList, TSlot>(parent, name);
+            GameObject slot = list.panelTemplateRectTransform.gameObject;
+            TSlot template = slot.GetComponent<TSlot>();
             template._thisBtn = slot.AddComponent<Button>();
-            template.imgCount = Child(slot, "imgCount").AddComponent<Image>();
-            template.textCount = Child(template.imgCount.gameObject, "textCount").AddComponent<Text>();
+            template.imgCount = Part<Image>(slot, "imgCount");
+            template.textCount = Part<Text>(template.imgCount.gameObject, "textCount");
             GameObject toggle = Child(slot, "Toggle");
             template._thisToogle = toggle.AddComponent<Toggle>();
             toggle.SetActive(false);
-            slot.SetActive(false);
-            list.panelTemplateRectTransform = (RectTransform)slot.transform;
-            list.childObject = new List<GameObject>();
             return list;
-        }
-
-        private static Sprite FightSprite(string name)
-        {
-            return new Sprite { name = name };
         }
     }
 }

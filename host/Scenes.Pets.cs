@@ -162,38 +162,30 @@ namespace Host
 
             GameObject dinoButtons = Child(hud, "DinoButtons");
             var tame = dinoButtons.AddComponent<PanelInteractionTame>();
-            tame.btnSaddle = Control(dinoButtons, "BtnSaddle");
-            tame.btnUnSaddle = Control(dinoButtons, "BtnUnSaddle");
+            tame.btnSaddle = Picture(dinoButtons, "BtnSaddle").gameObject;
+            tame.btnUnSaddle = Picture(dinoButtons, "BtnUnSaddle").gameObject;
             tame.btnUnSaddle.SetActive(false);
             dinoButtons.SetActive(false);
             controller.panelInteractionTame = tame;
             controller.DinoButtonTransform = dinoButtons;
             var ride = Child(hud, "PanelInteractionRide").AddComponent<PanelInteractionRide>();
-            ride.rideGroup = Control(ride.gameObject, "RideGroup");
+            ride.rideGroup = Picture(ride.gameObject, "RideGroup").gameObject;
             ride.rideGroup.SetActive(false);
             controller.panelInteractionRide = ride;
 
             JoystickController joystick = hud.AddComponent<JoystickController>();
             GameObject build = Child(hud, "BuildScript");
             var buildScript = build.AddComponent<BuildScript>();
-            buildScript.btnAccept = Control(build, "BtnAccept").AddComponent<UnityEngine.UI.Button>();
-            buildScript.btnRotate = Control(build, "BtnRotate").AddComponent<UnityEngine.UI.Button>();
-            buildScript.btnDelete = Control(build, "BtnDelete").AddComponent<UnityEngine.UI.Button>();
+            buildScript.btnAccept = Picture(build, "BtnAccept").gameObject.AddComponent<UnityEngine.UI.Button>();
+            buildScript.btnRotate = Picture(build, "BtnRotate").gameObject.AddComponent<UnityEngine.UI.Button>();
+            buildScript.btnDelete = Picture(build, "BtnDelete").gameObject.AddComponent<UnityEngine.UI.Button>();
             build.SetActive(false);
             joystick.buildScript = controller.buildScript = buildScript;
             controller.panelBuilding = Child(build, "PanelBuilding").AddComponent<Survival.Interface.Game.Building.PanelBuilding>();
             TutorialObjectStruct shown = controller.tutorialObject;
-            shown.bntbuild = Control(hud, "BtnBuild");
+            shown.bntbuild = Picture(hud, "BtnBuild").gameObject;
             shown.MountButton = tame.btnSaddle;
             controller.tutorialObject = shown;
-        }
-
-        // A button of the game screen, drawn with its image.
-        private static GameObject Control(GameObject parent, string name)
-        {
-            GameObject control = Child(parent, name);
-            control.AddComponent<UnityEngine.UI.Image>().sprite = new Sprite { name = name };
-            return control;
         }
     }
 }

@@ -36,21 +36,9 @@ namespace Host
         // the region's resources.
         private static void QuestResources()
         {
-            QuestResource("Bush", 10008, 0, new Vector3(-8f, 0f, 6f));
-            QuestResource("Oak", 10004, 1, new Vector3(-8f, 0f, -4f));
-        }
-
-        private static void QuestResource(string name, int typeId, int number, Vector3 position)
-        {
-            Transform t = Place(name, position);
-            t.SetParent(Object.FindObjectOfType<SpawnResourceController>().transform, true);
-            t.gameObject.tag = "Resources";
-            t.gameObject.layer = LayerMask.NameToLayer("Resources");
-            t.gameObject.AddComponent<BoxCollider>().center = new Vector3(0f, 0.5f, 0f);
-            var resource = t.gameObject.AddComponent<ResourceObject>();
-            resource.typeId = typeId;
-            resource.uniqueId = SurvivalClient.EditorHelper.SetUniqueIdResources.GetMinValue(typeId) + 1 + number;
-            resource.staticMat = resource.dissolvingMat = resource.outlineMat = new Material[0];
+            var resources = Object.FindObjectOfType<SpawnResourceController>();
+            FightResource(resources, "Bush", 10008, 1, new Vector3(-8f, 0f, 6f));
+            FightResource(resources, "Oak", 10004, 2, new Vector3(-8f, 0f, -4f));
         }
 
         private static void QuestEngine()
@@ -71,20 +59,20 @@ namespace Host
         {
             GameObject strip = Child(GameObject.Find("SceneQuest").transform.Find("IncendentChecker").gameObject, "MenuQuestContainer");
             var container = strip.AddComponent<MenuQuestContainer>();
-            container.AddTimePanel = QuestItem<AddTimePanel>(strip, "AddTimePanel");
+            container.AddTimePanel = Part<AddTimePanel>(strip, "AddTimePanel");
             container.AddTimePanel.CurrencySprites = new Sprite[2];
             container.AddTimePanel.gameObject.SetActive(false);
-            container.RepeatPanel = QuestItem<RepeatPanel>(strip, "RepeatPanel");
+            container.RepeatPanel = Part<RepeatPanel>(strip, "RepeatPanel");
             container.RepeatPanel.CurrencySprites = new Sprite[2];
             container.RepeatPanel.gameObject.SetActive(false);
-            var scroll = QuestItem<MainScreenQuestScroll>(strip, "MainScroll");
+            var scroll = Part<MainScreenQuestScroll>(strip, "MainScroll");
             scroll.adapterParams = new MainScreenQuestScroll.MyParams { scrollRect = scroll.gameObject.AddComponent<ScrollRect>() };
 
             GameObject box = EngineLoop.NewPrefab("MainScreenQuestBox");
             box.AddComponent<ObservablePointerClickTrigger>();
             var questBox = box.AddComponent<MainScreenQuestBox>();
             questBox.ImagePath = new StringReactiveProperty();
-            questBox.Alarm = QuestItem<TimerAlarm>(box, "Alarm");
+            questBox.Alarm = Part<TimerAlarm>(box, "Alarm");
             questBox.Alarm.GlowSprites = new Sprite[] { null };
             scroll.adapterParams.prefab = (RectTransform)box.transform;
         }
@@ -92,24 +80,23 @@ namespace Host
         // The quest panel: its own canvas, off until the strip switches it on.
         private static void QuestPanel()
         {
-            GameObject canvas = new GameObject("CanvasQuest");
-            canvas.AddComponent<Canvas>();
+            GameObject canvas = CanvasRoot("CanvasQuest");
             canvas.SetActive(false);
-            var panel = QuestItem<PanelQuest>(canvas, "PanelQuest");
+            var panel = Part<PanelQuest>(canvas, "PanelQuest");
             panel.ButtonFolderToggles = new List<Image>();
             panel.ButtonFolderIcons = new List<Image>();
             panel.ButtonIconActiveSprites = new List<Sprite>();
             panel.ButtonIconInActiveSprites = new List<Sprite>();
             for (int i = 0; i < 3; i++)
             {
-                Image tab = QuestItem<Image>(panel.gameObject, "Tab" + i);
+                Image tab = Part<Image>(panel.gameObject, "Tab" + i);
                 panel.ButtonFolderToggles.Add(tab);
-                panel.ButtonFolderIcons.Add(QuestItem<Image>(tab.gameObject, "Icon"));
+                panel.ButtonFolderIcons.Add(Part<Image>(tab.gameObject, "Icon"));
                 panel.ButtonIconActiveSprites.Add(null);
                 panel.ButtonIconInActiveSprites.Add(null);
             }
 
-            var scroll = QuestItem<QuestMainScroll>(panel.gameObject, "MainScroll");
+            var scroll = Part<QuestMainScroll>(panel.gameObject, "MainScroll");
             scroll.gameObject.AddComponent<ObservableBeginDragTrigger>();
             scroll.gameObject.AddComponent<ObservableEndDragTrigger>();
             scroll.gameObject.AddComponent<ObservableDragTrigger>();
@@ -118,31 +105,31 @@ namespace Host
             box.AddComponent<ObservablePointerClickTrigger>();
             var questBox = box.AddComponent<QuestBox>();
             questBox.ImagePath = new StringReactiveProperty();
-            questBox.Alarm = QuestItem<TimerAlarm>(box, "Alarm");
+            questBox.Alarm = Part<TimerAlarm>(box, "Alarm");
             questBox.Alarm.GlowSprites = new Sprite[] { null };
-            questBox.ClaimButton = QuestItem<ObservablePointerClickTrigger>(box, "ClaimButton");
-            questBox.ImageClickTrigger = QuestItem<ObservablePointerClickTrigger>(box, "ImageClickTrigger");
-            questBox.ProgressClickTrigger = QuestItem<ObservablePointerClickTrigger>(box, "ProgressClickTrigger");
+            questBox.ClaimButton = Part<ObservablePointerClickTrigger>(box, "ClaimButton");
+            questBox.ImageClickTrigger = Part<ObservablePointerClickTrigger>(box, "ImageClickTrigger");
+            questBox.ProgressClickTrigger = Part<ObservablePointerClickTrigger>(box, "ProgressClickTrigger");
             questBox.RewardImages = QuestRewardSlots(box, 8);
             questBox.ProgressContainer = Child(box, "ProgressContainer");
-            questBox.ProgressBar = QuestItem<Image>(questBox.ProgressContainer, "ProgressBar");
-            questBox.ProgressPercent = QuestItem<Text>(questBox.ProgressContainer, "ProgressPercent");
+            questBox.ProgressBar = Part<Image>(questBox.ProgressContainer, "ProgressBar");
+            questBox.ProgressPercent = Part<Text>(questBox.ProgressContainer, "ProgressPercent");
             scroll.adapterParams.prefab = (RectTransform)box.transform;
 
-            var info = QuestItem<QuestInfoPanel>(panel.gameObject, "QuestInfoPanel");
+            var info = Part<QuestInfoPanel>(panel.gameObject, "QuestInfoPanel");
             info.gameObject.SetActive(false);
             info.RewardImages = QuestRewardSlots(info.gameObject, 6);
             info.RewardCountText = new Text[6];
             for (int i = 0; i < 6; i++)
             {
-                info.RewardCountText[i] = QuestItem<Text>(info.RewardImages[i].transform.parent.gameObject, "Count");
+                info.RewardCountText[i] = Part<Text>(info.RewardImages[i].transform.parent.gameObject, "Count");
             }
-            info.ClaimButton = QuestItem<Button>(Child(info.gameObject, "Claim"), "ClaimButton");
-            info.Glow = QuestItem<ChestGlow>(info.gameObject, "Glow");
-            info.Glow.Stars = new List<Image> { QuestItem<Image>(info.Glow.gameObject, "Star") };
-            info.Alarm = QuestItem<TimerAlarm>(info.gameObject, "Alarm");
+            info.ClaimButton = Part<Button>(Child(info.gameObject, "Claim"), "ClaimButton");
+            info.Glow = Part<ChestGlow>(info.gameObject, "Glow");
+            info.Glow.Stars = new List<Image> { Part<Image>(info.Glow.gameObject, "Star") };
+            info.Alarm = Part<TimerAlarm>(info.gameObject, "Alarm");
             info.Alarm.GlowSprites = new Sprite[] { null };
-            var conditions = QuestItem<QuestConditionsScroll>(info.gameObject, "ConditionScroll");
+            var conditions = Part<QuestConditionsScroll>(info.gameObject, "ConditionScroll");
             conditions.adapterParams = new QuestConditionsScroll.MyParams { scrollRect = conditions.gameObject.AddComponent<ScrollRect>() };
             GameObject condition = EngineLoop.NewPrefab("ConditionBox");
             var conditionBox = condition.AddComponent<ConditionBox>();
@@ -150,18 +137,18 @@ namespace Host
             conditionBox.ImagePath = new StringReactiveProperty();
             conditionBox.MainText = new StringReactiveProperty();
             conditionBox.ConditionCount = new StringReactiveProperty();
-            conditionBox.SkipButton = QuestItem<ObservablePointerClickTrigger>(Child(condition, "Skip"), "SkipButton");
-            conditionBox.CheckImage = QuestItem<Image>(Child(condition, "Check"), "CheckImage");
+            conditionBox.SkipButton = Part<ObservablePointerClickTrigger>(Child(condition, "Skip"), "SkipButton");
+            conditionBox.CheckImage = Part<Image>(Child(condition, "Check"), "CheckImage");
             conditions.adapterParams.prefab = (RectTransform)condition.transform;
 
-            panel.AddTimePanel = QuestItem<AddTimePanel>(panel.gameObject, "AddTimePanel");
+            panel.AddTimePanel = Part<AddTimePanel>(panel.gameObject, "AddTimePanel");
             panel.AddTimePanel.CurrencySprites = new Sprite[2];
-            panel.RepeatPanel = QuestItem<RepeatPanel>(panel.gameObject, "RepeatPanel");
+            panel.RepeatPanel = Part<RepeatPanel>(panel.gameObject, "RepeatPanel");
             panel.RepeatPanel.CurrencySprites = new Sprite[2];
             panel.AddTimePanel.gameObject.SetActive(false);
             panel.RepeatPanel.gameObject.SetActive(false);
 
-            var admin = QuestItem<PanelQuestAdmin>(canvas, "PanelQuestAdmin");
+            var admin = Part<PanelQuestAdmin>(canvas, "PanelQuestAdmin");
             admin.gameObject.SetActive(false);
             admin.QuestPagesList = new List<GameObject>();
             admin.QuestAdminPrefab = EngineLoop.NewPrefab("PanelAdminQuestPrefab").AddComponent<PanelAdminQuestPrefab>();
@@ -174,8 +161,8 @@ namespace Host
         {
             var controller = Object.FindObjectOfType<SceneController>();
             var hud = Object.FindObjectOfType<PanelInteraction>();
-            if (hud.btnAction == null) hud.btnAction = QuestItem<Button>(hud.gameObject, "btnAction");
-            if (hud.Inventory == null) hud.Inventory = QuestItem<Button>(hud.gameObject, "Inventory");
+            if (hud.btnAction == null) hud.btnAction = Part<Button>(hud.gameObject, "btnAction");
+            if (hud.Inventory == null) hud.Inventory = Part<Button>(hud.gameObject, "Inventory");
             TutorialObjectStruct shown = controller.tutorialObject;
             shown.BtnAction = hud.btnAction.gameObject;
             Child(shown.BtnAction, "Icon");
@@ -201,36 +188,35 @@ namespace Host
             var gift = Root<global::TutorialController>("GiftTutorial");
             gift.TutorialBack = (RectTransform)Child(gift.gameObject, "TutorialBack").transform;
 
-            var canvas = new GameObject("CanvasTutorial");
-            canvas.AddComponent<Canvas>();
+            var canvas = CanvasRoot("CanvasTutorial");
             GameObject main = Child(canvas, "TutorialController");
             main.SetActive(false);
             ((RectTransform)main.transform).sizeDelta = new Vector2(1920f, 1080f);
             var tutorial = main.AddComponent<Survival.Interface.Game.Tutorial.TutorialController>();
             Object.FindObjectOfType<SceneTutorial>().tutorialController = tutorial;
-            tutorial.Back = (RectTransform)QuestItem<Image>(main, "Back").transform;
-            tutorial.GlowEffectGameObject = QuestItem<Image>(main, "GlowEffect").gameObject;
+            tutorial.Back = (RectTransform)Part<Image>(main, "Back").transform;
+            tutorial.GlowEffectGameObject = Part<Image>(main, "GlowEffect").gameObject;
             tutorial.GlowEffectGameObject.SetActive(false);
-            tutorial.Hand = QuestItem<Survival.Interface.Game.Tutorial.HandTween>(main, "Hand");
-            tutorial.TextBack = QuestItem<Image>(main, "TextBack").gameObject;
-            tutorial.Description = QuestItem<Text>(tutorial.TextBack, "Description");
-            tutorial.TextBackButton = QuestItem<Button>(tutorial.TextBack, "TextBackButton");
-            tutorial.TextBackNext = QuestItem<TutorialNextStepPanel>(main, "TextBackNext");
+            tutorial.Hand = Part<Survival.Interface.Game.Tutorial.HandTween>(main, "Hand");
+            tutorial.TextBack = Part<Image>(main, "TextBack").gameObject;
+            tutorial.Description = Part<Text>(tutorial.TextBack, "Description");
+            tutorial.TextBackButton = Part<Button>(tutorial.TextBack, "TextBackButton");
+            tutorial.TextBackNext = Part<TutorialNextStepPanel>(main, "TextBackNext");
             tutorial.TextBackNext.RectTransform = (RectTransform)tutorial.TextBackNext.transform;
-            tutorial.DescriptionNext = QuestItem<Text>(tutorial.TextBackNext.gameObject, "DescriptionNext");
+            tutorial.DescriptionNext = Part<Text>(tutorial.TextBackNext.gameObject, "DescriptionNext");
             tutorial.TextBackNext.gameObject.SetActive(false);
             tutorial.MessagePanel = TutorialMessage(main, "MessagePanel");
             tutorial.SmallMessagePanel = TutorialMessage(main, "SmallMessagePanel");
-            tutorial.GoalSlider = QuestItem<Slider>(main, "GoalSlider");
-            tutorial.GoalText = QuestItem<Text>(tutorial.GoalSlider.gameObject, "GoalText");
-            tutorial.GiftTutorial = QuestItem<YesNoDinoTutorial>(main, "GiftTutorial").gameObject;
+            tutorial.GoalSlider = Part<Slider>(main, "GoalSlider");
+            tutorial.GoalText = Part<Text>(tutorial.GoalSlider.gameObject, "GoalText");
+            tutorial.GiftTutorial = Part<YesNoDinoTutorial>(main, "GiftTutorial").gameObject;
             tutorial.GiftTutorial.SetActive(false);
         }
 
         private static TutorialMessagePanel TutorialMessage(GameObject parent, string name)
         {
-            var panel = QuestItem<TutorialMessagePanel>(parent, name);
-            panel.Message = QuestItem<Text>(panel.gameObject, "Message");
+            var panel = Part<TutorialMessagePanel>(parent, name);
+            panel.Message = Part<Text>(panel.gameObject, "Message");
             panel.gameObject.SetActive(false);
             return panel;
         }
@@ -241,14 +227,9 @@ namespace Host
             var images = new Image[count];
             for (int i = 0; i < count; i++)
             {
-                images[i] = QuestItem<Image>(QuestItem<Image>(parent, "Reward" + i).gameObject, "Icon");
+                images[i] = Part<Image>(Part<Image>(parent, "Reward" + i).gameObject, "Icon");
             }
             return images;
-        }
-
-        private static T QuestItem<T>(GameObject parent, string name) where T : Component
-        {
-            return Child(parent, name).AddComponent<T>();
         }
     }
 }

@@ -102,17 +102,9 @@ namespace Host
             news.NewsPanel.Template = Child(news.NewsPanel.Content.gameObject, "PanelNewsTemplate").AddComponent<PanelNewsTemplate>();
             news.NewsPanel.Template.BackTransform = Child(news.NewsPanel.Template.gameObject, "Back").transform;
             news.NewsPanel.Template.BackTransform.gameObject.AddComponent<Image>();
-            news.NewsPanel.Template.Indicator = Mark(news.NewsPanel.Template.gameObject, "New").transform;
-            news.NewsPanel.NotLoockedIndicators = new[] { Mark(option.TogglesMenu, "NewsIndicator") };
+            news.NewsPanel.Template.Indicator = Picture(news.NewsPanel.Template.gameObject, "New").transform;
+            news.NewsPanel.NotLoockedIndicators = new[] { Picture(option.TogglesMenu, "NewsIndicator").gameObject };
             panel.SetActive(false);
-        }
-
-        // A marker image with its art.
-        private static GameObject Mark(GameObject parent, string name)
-        {
-            GameObject mark = Child(parent, name);
-            mark.AddComponent<Image>().sprite = new Sprite { name = name };
-            return mark;
         }
 
         // The scene's object of that type that another area's part made (active or not), else a new root.
@@ -152,7 +144,7 @@ namespace Host
             rate.starsDescription = new string[5];
             for (int i = 0; i < 5; i++)
             {
-                rate.stars[i] = Mark(rate.gameObject, "Star" + (i + 1));
+                rate.stars[i] = Picture(rate.gameObject, "Star" + (i + 1)).gameObject;
                 rate.starsDescription[i] = "#RateUsStar" + (i + 1);
             }
             rate.ThanksPanel = Child(rate.gameObject, "ThanksPanel");

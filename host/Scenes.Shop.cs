@@ -37,7 +37,7 @@ namespace Host
             }
         }
 
-        // Kept apart from the other areas' helpers of this partial class.
+        // Kept apart from the other areas' helpers of this partial class (the shared ones are in Scenes.cs).
         private static class ShopScenes
         {
             // ---- UI_Offer: the offer screen, the reward panel, the offer scheduler, the no-ads nag ----
@@ -194,7 +194,7 @@ namespace Host
             public static void Shop()
             {
                 var option = Object.FindObjectOfType<SceneOption>();
-                PanelOption menu = Existing<PanelOption>("UI_Option", "PanelOption");
+                PanelOption menu = InScene<PanelOption>("UI_Option", "PanelOption");
                 menu.gameObject.SetActive(false);
                 if (menu.panelGroup == null || menu.panelGroup.Length < 10)
                 {
@@ -331,29 +331,6 @@ namespace Host
 
             // ---- helpers ----
 
-            private static GameObject CanvasRoot(string name)
-            {
-                var canvas = new GameObject(name);
-                canvas.AddComponent<Canvas>();
-                return canvas;
-            }
-
-            // The scene's one object of a kind that another area's part may have made already.
-            private static T Existing<T>(string scene, string name) where T : Component
-            {
-                foreach (GameObject root in UnityEngine.SceneManagement.SceneManager.GetSceneByName(scene).GetRootGameObjects())
-                {
-                    T found = root.GetComponentInChildren<T>(true);
-                    if (found != null) return found;
-                }
-                return Root<T>(name);
-            }
-
-            private static T Part<T>(GameObject parent, string name) where T : Component
-            {
-                return Child(parent, name).AddComponent<T>();
-            }
-
             private static T[] Parts<T>(GameObject parent, string name, int count) where T : Component
             {
                 var parts = new T[count];
@@ -370,11 +347,6 @@ namespace Host
                 GameObject template = Child(panel, name);
                 template.SetActive(false);
                 return template.AddComponent<T>();
-            }
-
-            private static Sprite Art(string name)
-            {
-                return new Sprite { name = name };
             }
 
             private static Sprite[] Arts(string name, int count)

@@ -1,5 +1,7 @@
 using System.Collections.Generic;
+using Survival.Interface;
 using UnityEngine;
+using UnityEngine.UI;
 
 namespace Host
 {
@@ -125,6 +127,48 @@ namespace Host
             Transform t = new GameObject(name).transform;
             t.position = position;
             return t;
+        }
+
+        // A child with the component.
+        private static T Part<T>(GameObject parent, string name) where T : Component
+        {
+            return Child(parent, name).AddComponent<T>();
+        }
+
+        // A child image of the scene with its art.
+        private static Image Picture(GameObject parent, string name)
+        {
+            Image image = Part<Image>(parent, name);
+            image.sprite = Art(name);
+            return image;
+        }
+
+        private static Sprite Art(string name)
+        {
+            return new Sprite { name = name };
+        }
+
+        private static GameObject CanvasRoot(string name)
+        {
+            var canvas = new GameObject(name);
+            canvas.AddComponent<Canvas>();
+            return canvas;
+        }
+
+        // A scroll list of slots (under the parent, else a root): its content with the grid, and the slot it
+        // copies (kept hidden).
+        private static TList SlotList<TList, TSlot>(GameObject parent, string name) where TList : FillScrollBox where TSlot : SlotTemplate
+        {
+            TList list = parent == null ? Root<TList>(name) : Part<TList>(parent, name);
+            GameObject content = Child(list.gameObject, "Content");
+            content.AddComponent<GridLayoutGroup>().constraintCount = 5;
+            list.panelContentRectTransform = (RectTransform)content.transform;
+            GameObject slot = Child(list.gameObject, "Slot");
+            slot.AddComponent<TSlot>();
+            slot.SetActive(false);
+            list.panelTemplateRectTransform = (RectTransform)slot.transform;
+            list.childObject = new List<GameObject>();
+            return list;
         }
     }
 }

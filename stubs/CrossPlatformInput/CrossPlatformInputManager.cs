@@ -1,6 +1,6 @@
-// Replacement for Unity Standard Assets' CrossPlatformInput: a registry of named virtual axes and buttons
-// that the game's on-screen controls (and the host or tests, standing in for a stick or a button) set and
-// the game reads. A name with nothing virtual behind it answers from UnityEngine.Input.
+// Replacement for Unity Standard Assets' CrossPlatformInput: a registry of named virtual axes that the
+// game's on-screen controls (and the host or tests, standing in for a stick) set and the game reads. A name
+// with nothing virtual behind it, and every button, answers from UnityEngine.Input.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -9,16 +9,10 @@ namespace UnityStandardAssets.CrossPlatformInput
     public static class CrossPlatformInputManager
     {
         private static readonly Dictionary<string, VirtualAxis> axes = new Dictionary<string, VirtualAxis>();
-        // The frame in which each virtual button was last pressed.
-        private static readonly Dictionary<string, int> pressedFrames = new Dictionary<string, int>();
 
         static CrossPlatformInputManager()
         {
-            EngineLoop.Resetting += () =>
-            {
-                axes.Clear();
-                pressedFrames.Clear();
-            };
+            EngineLoop.Resetting += () => axes.Clear();
         }
 
         public static void RegisterVirtualAxis(VirtualAxis axis)
@@ -54,16 +48,8 @@ namespace UnityStandardAssets.CrossPlatformInput
             axis.Update(value);
         }
 
-        public static void SetButtonDown(string name)
-        {
-            pressedFrames[name] = Time.frameCount;
-        }
-
-        // True during the frame after the press: a press between frames shows in the next frame's Update.
         public static bool GetButtonDown(string name)
         {
-            int frame;
-            if (pressedFrames.TryGetValue(name, out frame)) return frame == Time.frameCount - 1;
             return Input.GetButtonDown(name);
         }
 

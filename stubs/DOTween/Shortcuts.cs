@@ -58,22 +58,12 @@ namespace DG.Tweening
 
         public static Tweener DOMoveX(this Transform target, float endValue, float duration)
         {
-            return new ValueTweener<float>(target, () => target.position.x, v =>
-            {
-                Vector3 p = target.position;
-                p.x = v;
-                target.position = p;
-            }, endValue, duration, Mathf.LerpUnclamped);
+            return Axis(target, () => target.position, v => target.position = v, 0, endValue, duration);
         }
 
         public static Tweener DOMoveY(this Transform target, float endValue, float duration)
         {
-            return new ValueTweener<float>(target, () => target.position.y, v =>
-            {
-                Vector3 p = target.position;
-                p.y = v;
-                target.position = p;
-            }, endValue, duration, Mathf.LerpUnclamped);
+            return Axis(target, () => target.position, v => target.position = v, 1, endValue, duration);
         }
 
         public static Tweener DOScale(this Transform target, Vector3 endValue, float duration)
@@ -88,12 +78,7 @@ namespace DG.Tweening
 
         public static Tweener DOScaleX(this Transform target, float endValue, float duration)
         {
-            return new ValueTweener<float>(target, () => target.localScale.x, v =>
-            {
-                Vector3 s = target.localScale;
-                s.x = v;
-                target.localScale = s;
-            }, endValue, duration, Mathf.LerpUnclamped);
+            return Axis(target, () => target.localScale, v => target.localScale = v, 0, endValue, duration);
         }
 
         public static Tweener DORotate(this Transform target, Vector3 endValue, float duration, RotateMode mode = RotateMode.Fast)
@@ -191,22 +176,12 @@ namespace DG.Tweening
 
         public static Tweener DOAnchorPosX(this RectTransform target, float endValue, float duration)
         {
-            return new ValueTweener<float>(target, () => target.anchoredPosition.x, v =>
-            {
-                Vector2 p = target.anchoredPosition;
-                p.x = v;
-                target.anchoredPosition = p;
-            }, endValue, duration, Mathf.LerpUnclamped);
+            return Axis(target, () => target.anchoredPosition, v => target.anchoredPosition = v, 0, endValue, duration);
         }
 
         public static Tweener DOAnchorPosY(this RectTransform target, float endValue, float duration)
         {
-            return new ValueTweener<float>(target, () => target.anchoredPosition.y, v =>
-            {
-                Vector2 p = target.anchoredPosition;
-                p.y = v;
-                target.anchoredPosition = p;
-            }, endValue, duration, Mathf.LerpUnclamped);
+            return Axis(target, () => target.anchoredPosition, v => target.anchoredPosition = v, 1, endValue, duration);
         }
 
         public static Tweener DOSizeDelta(this RectTransform target, Vector2 endValue, float duration)
@@ -218,12 +193,7 @@ namespace DG.Tweening
 
         public static Tweener DOFade(this Material target, float endValue, float duration)
         {
-            return new ValueTweener<float>(target, () => target.color.a, v =>
-            {
-                Color c = target.color;
-                c.a = v;
-                target.color = c;
-            }, endValue, duration, Mathf.LerpUnclamped);
+            return Alpha(target, () => target.color, c => target.color = c, endValue, duration);
         }
 
         public static Tweener DOFloat(this Material target, float endValue, string property, float duration)
@@ -232,6 +202,28 @@ namespace DG.Tweening
         }
 
         // ---- value helpers ----
+
+        // One axis (0: x, 1: y, 2: z) of a vector that the tween reads and writes whole.
+        private static Tweener Axis(object target, Func<Vector3> get, Action<Vector3> set, int axis, float endValue, float duration)
+        {
+            return new ValueTweener<float>(target, () => get()[axis], v =>
+            {
+                Vector3 p = get();
+                p[axis] = v;
+                set(p);
+            }, endValue, duration, Mathf.LerpUnclamped);
+        }
+
+        // The alpha of a colour that the tween reads and writes whole.
+        internal static Tweener Alpha(object target, Func<Color> get, Action<Color> set, float endValue, float duration)
+        {
+            return new ValueTweener<float>(target, () => get().a, v =>
+            {
+                Color c = get();
+                c.a = v;
+                set(c);
+            }, endValue, duration, Mathf.LerpUnclamped);
+        }
 
         internal static Vector2 LerpV2(Vector2 a, Vector2 b, float k)
         {

@@ -8,12 +8,7 @@ namespace DG.Tweening
     {
         public static Tweener DOFade(this Graphic target, float endValue, float duration)
         {
-            return new ValueTweener<float>(target, () => target.color.a, v =>
-            {
-                Color c = target.color;
-                c.a = v;
-                target.color = c;
-            }, endValue, duration, Mathf.LerpUnclamped);
+            return ShortcutExtensions.Alpha(target, () => target.color, c => target.color = c, endValue, duration);
         }
 
         public static Tweener DOColor(this Graphic target, Color endValue, float duration)

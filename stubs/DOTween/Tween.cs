@@ -63,7 +63,6 @@ namespace DG.Tweening
         internal bool unscaled;
         internal TweenCallback onStart;
         internal TweenCallback onComplete;
-        internal Sequence parent;
         internal bool active = true;
         internal bool initialized;
         internal bool completed;
@@ -407,7 +406,6 @@ namespace DG.Tweening
         public Sequence Insert(float atPosition, Tween t)
         {
             DOTween.Remove(t);
-            t.parent = this;
             Place(new Item { At = atPosition, Tween = t }, atPosition + (t.loops < 0 ? t.delay + t.duration : t.Full));
             return this;
         }

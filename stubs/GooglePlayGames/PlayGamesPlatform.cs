@@ -112,27 +112,22 @@ namespace GooglePlayGames.BasicApi
 {
     public enum LeaderboardStart
     {
-        TopScores = 1,
         PlayerCentered = 2
     }
 
     public enum LeaderboardCollection
     {
-        Public = 1,
-        Social = 2
+        Public = 1
     }
 
     public enum LeaderboardTimeSpan
     {
-        Daily = 1,
-        Weekly = 2,
         AllTime = 3
     }
 
     public enum DataSource
     {
-        ReadCacheOrNetwork,
-        ReadNetworkOnly
+        ReadCacheOrNetwork
     }
 
     public class LeaderboardScoreData
@@ -167,26 +162,18 @@ namespace GooglePlayGames.BasicApi.SavedGame
     public enum SavedGameRequestStatus
     {
         Success = 1,
-        TimeoutError = -1,
-        InternalError = -2,
-        AuthenticationError = -3,
-        BadInputError = -4
+        AuthenticationError = -3
     }
 
     public enum SelectUIStatus
     {
         SavedGameSelected = 1,
-        UserClosedUI = 2,
-        InternalError = -1,
-        TimeoutError = -2,
         AuthenticationError = -3
     }
 
     public enum ConflictResolutionStrategy
     {
-        UseLongestPlaytime,
-        UseOriginal,
-        UseUnmerged
+        UseLongestPlaytime
     }
 
     public interface ISavedGameMetadata

@@ -13,12 +13,10 @@ namespace PelteTra.Unity.Api
 
     public static class QuariToSettings
     {
-        public static QuariToInitSettings Settings = new QuariToInitSettings();
         public static string BannerFolder = Environment.GetEnvironmentVariable("SURVIVAL_QUARITO_BANNERS");
 
         public static void SetSettings(QuariToInitSettings settings)
         {
-            Settings = settings;
             if (settings.isDebug) Debug.Log("QuariTo: banners from " + (BannerFolder ?? "(no folder)"));
         }
     }

@@ -18,7 +18,6 @@ namespace UTNotifications
     {
         private static Manager instance;
         public readonly List<ScheduledNotification> Scheduled = new List<ScheduledNotification>();
-        public bool Initialized { get; private set; }
 
         static Manager()
         {
@@ -32,7 +31,6 @@ namespace UTNotifications
 
         public bool Initialize(bool willHandleReceivedNotifications, int startId = 0, bool incrementalId = false)
         {
-            Initialized = true;
             return true;
         }
 

@@ -1,5 +1,5 @@
 // Replacement for UniRx.Triggers: components that turn the UI's pointer events on their object (a click,
-// a drag's start, moves and end, as the host or EventSystem delivers them) into streams.
+// a drag's start, moves and end) into streams. The host delivers clicks (`tap PATH`); nothing here drags.
 extern alias Rx;
 using System;
 using UnityEngine;

@@ -15,7 +15,6 @@ namespace UnityEngine.AI
         public bool isStopped;
         private Vector3 target;
         private bool pathSet;
-        private Vector3 moved;
 
         static NavMeshAgent()
         {
@@ -27,12 +26,6 @@ namespace UnityEngine.AI
         {
             base.Attach(go);
             agents.Add(this);
-        }
-
-        public Vector3 destination
-        {
-            get { return pathSet ? target : transform.position; }
-            set { SetDestination(value); }
         }
 
         public bool SetDestination(Vector3 point)
@@ -48,12 +41,6 @@ namespace UnityEngine.AI
             get { return pathSet; }
         }
 
-        // Paths are found at once.
-        public bool pathPending
-        {
-            get { return false; }
-        }
-
         public bool isOnNavMesh
         {
             get { return isActiveAndEnabled; }
@@ -64,15 +51,9 @@ namespace UnityEngine.AI
             get { return pathSet ? Vector3.Distance(transform.position, target) : 0f; }
         }
 
-        public Vector3 velocity
-        {
-            get { return moved; }
-        }
-
         public void ResetPath()
         {
             pathSet = false;
-            moved = Vector3.zero;
         }
 
         public bool Warp(Vector3 newPosition)
@@ -93,13 +74,11 @@ namespace UnityEngine.AI
 
         private void Step()
         {
-            moved = Vector3.zero;
             if (!pathSet || isStopped || !isOnNavMesh || Time.deltaTime <= 0f) return;
             Vector3 from = transform.position;
             Vector3 goal = new Vector3(target.x, from.y, target.z);
             Vector3 to = Vector3.MoveTowards(from, goal, speed * Time.deltaTime);
             transform.position = to;
-            moved = (to - from) / Time.deltaTime;
             Vector3 flat = new Vector3(to.x - from.x, 0f, to.z - from.z);
             if (flat.sqrMagnitude > 1e-8f) transform.rotation = Quaternion.LookRotation(flat);
             if (Vector3.Distance(to, goal) <= Mathf.Max(stoppingDistance, 0.01f)) pathSet = false;

@@ -58,11 +58,17 @@ namespace UnityEngine
                 if (!a.isActiveAndEnabled) continue;
                 float forward = a.applyRootMotion ? a.GetFloat(ForwardHash) : 0f;
                 a.rootDelta = a.transform.forward * (forward * RunSpeed * a.playSpeed * Time.deltaTime);
-                foreach (Component c in a.gameObject.ComponentList.ToArray())
-                {
-                    var mb = c as MonoBehaviour;
-                    if (mb != null && mb.isActiveAndEnabled) EngineLoop.Message(mb, "OnAnimatorMove", null);
-                }
+                a.SendToScripts("OnAnimatorMove");
+            }
+        }
+
+        // To the active scripts on the Animator's object.
+        private void SendToScripts(string message)
+        {
+            foreach (Component c in gameObject.ComponentList.ToArray())
+            {
+                var mb = c as MonoBehaviour;
+                if (mb != null && mb.isActiveAndEnabled) EngineLoop.Message(mb, message, null);
             }
         }
 
@@ -96,12 +102,7 @@ namespace UnityEngine
                 playing[s.layer] = new KeyValuePair<AnimatorState, float>(s, to);
                 foreach (AnimationEvent e in s.clip.events)
                 {
-                    if (e.time < from || e.time >= to || !isActiveAndEnabled) continue;
-                    foreach (Component c in gameObject.ComponentList.ToArray())
-                    {
-                        var mb = c as MonoBehaviour;
-                        if (mb != null && mb.isActiveAndEnabled) EngineLoop.Message(mb, e.functionName, null);
-                    }
+                    if (e.time >= from && e.time < to && isActiveAndEnabled) SendToScripts(e.functionName);
                 }
                 if (to >= s.clip.length) playing.Remove(s.layer);
             }
@@ -251,17 +252,8 @@ namespace UnityEngine
 
         public AnimationCurve(params Keyframe[] keys)
         {
-            this.keys = keys;
-        }
-
-        public Keyframe[] keys
-        {
-            get { return (Keyframe[])curveKeys.Clone(); }
-            set
-            {
-                curveKeys = value == null ? new Keyframe[0] : (Keyframe[])value.Clone();
-                Array.Sort(curveKeys, (a, b) => a.time.CompareTo(b.time));
-            }
+            curveKeys = keys == null ? new Keyframe[0] : (Keyframe[])keys.Clone();
+            Array.Sort(curveKeys, (a, b) => a.time.CompareTo(b.time));
         }
 
         public float Evaluate(float time)

@@ -8,6 +8,17 @@ namespace UnityEngine
     {
         public int width;
         public int height;
+        internal Color32[] pixels;
+
+        // Row 0 at the bottom; blank at the texture's size until something is put there.
+        internal Color32[] Pixels
+        {
+            get
+            {
+                if (pixels == null || pixels.Length != width * height) pixels = new Color32[width * height];
+                return pixels;
+            }
+        }
     }
 
     public partial class Texture2D : Texture

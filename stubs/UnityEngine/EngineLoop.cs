@@ -100,7 +100,7 @@ namespace UnityEngine
                 if (mb.State.Started || !mb.State.Enabled || !mb) continue;
                 mb.State.Started = true;
                 object r = Call(mb, "Start", null);
-                if (r is IEnumerator) StartCoroutine(mb, (IEnumerator)r, "Start");
+                if (r is IEnumerator) StartCoroutine(mb, (IEnumerator)r);
             }
             foreach (MonoBehaviour mb in behaviours.ToArray())
             {
@@ -429,13 +429,6 @@ namespace UnityEngine
             Call(target, name, arg);
         }
 
-        internal static object CallByName(MonoBehaviour mb, string name, object arg)
-        {
-            MethodInfo m = FindMethod(mb.GetType(), name);
-            if (m == null) throw new MissingMethodException(mb.GetType().Name, name);
-            return m.Invoke(mb, m.GetParameters().Length == 0 ? null : new[] { arg });
-        }
-
         private static void Guard(Action a)
         {
             try
@@ -471,11 +464,6 @@ namespace UnityEngine
             timers.RemoveAll(t => t.Owner == (object)mb && (method == null || t.Method == method));
         }
 
-        internal static bool IsInvoking(MonoBehaviour mb, string method)
-        {
-            return timers.Any(t => t.Owner == (object)mb && (method == null || t.Method == method));
-        }
-
         private static void RunTimers()
         {
             foreach (Timer t in timers.Where(x => x.At <= time).OrderBy(x => x.At).ToArray())
@@ -500,7 +488,7 @@ namespace UnityEngine
 
         // ---- coroutines ----
 
-        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
+        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
             if (routine == null) return null;
             if (!owner.gameObject.activeInHierarchy)
@@ -508,7 +496,7 @@ namespace UnityEngine
                 Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
                 return null;
             }
-            var c = new Coroutine(owner, routine, methodName);
+            var c = new Coroutine(owner, routine);
             Advance(c);
             if (!c.Done) coroutines.Add(c);
             return c;

@@ -30,11 +30,6 @@ namespace UnityEngine.Events
             listeners.Clear();
         }
 
-        public int GetListenerCount()
-        {
-            return listeners.Count;
-        }
-
         public void Invoke()
         {
             foreach (UnityAction a in listeners.ToArray())
@@ -52,16 +47,6 @@ namespace UnityEngine.Events
         public void AddListener(UnityAction<T0> call)
         {
             listeners.Add(call);
-        }
-
-        public void RemoveListener(UnityAction<T0> call)
-        {
-            listeners.Remove(call);
-        }
-
-        public void RemoveAllListeners()
-        {
-            listeners.Clear();
         }
 
         public void Invoke(T0 arg0)

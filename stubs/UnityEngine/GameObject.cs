@@ -30,14 +30,6 @@ namespace UnityEngine
         {
         }
 
-        public GameObject(string name, params Type[] components) : this(name, false)
-        {
-            foreach (Type t in components)
-            {
-                if (!typeof(Transform).IsAssignableFrom(t)) AddComponent(t);
-            }
-        }
-
         internal GameObject(string name, bool asset)
         {
             this.name = name;
@@ -156,10 +148,7 @@ namespace UnityEngine
         {
             foreach (RequireComponent req in componentType.GetCustomAttributes(typeof(RequireComponent), true))
             {
-                foreach (Type needed in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
-                {
-                    if (needed != null && GetComponent(needed) == null) AddComponent(needed);
-                }
+                if (GetComponent(req.m_Type0) == null) AddComponent(req.m_Type0);
             }
             return AddComponentRaw(componentType);
         }
@@ -187,20 +176,9 @@ namespace UnityEngine
             return null;
         }
 
-        public Component GetComponent(string type)
-        {
-            return ComponentList.FirstOrDefault(c => c.GetType().Name == type && !c.destroyed);
-        }
-
         public T[] GetComponents<T>()
         {
             return ComponentList.Where(c => c is T && !c.destroyed).Cast<T>().ToArray();
-        }
-
-        public void GetComponents<T>(List<T> results)
-        {
-            results.Clear();
-            results.AddRange(GetComponents<T>());
         }
 
         public Component[] GetComponents(Type type)
@@ -216,11 +194,6 @@ namespace UnityEngine
         public T GetComponentInChildren<T>(bool includeInactive)
         {
             return GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
-        }
-
-        public Component GetComponentInChildren(Type type)
-        {
-            return GetComponentsInChildren(type, false).FirstOrDefault();
         }
 
         public T[] GetComponentsInChildren<T>()
@@ -263,20 +236,6 @@ namespace UnityEngine
                 if (includeInactive || t.gameObject.activeInHierarchy || IsAsset) list.AddRange(t.gameObject.GetComponents<T>());
             }
             return list.ToArray();
-        }
-
-        public void SendMessage(string methodName)
-        {
-            SendMessage(methodName, null);
-        }
-
-        public void SendMessage(string methodName, object value)
-        {
-            foreach (Component c in ComponentList.ToArray())
-            {
-                var mb = c as MonoBehaviour;
-                if (mb != null) EngineLoop.Message(mb, methodName, value);
-            }
         }
 
         // By name, or by a path of names from a root, among the active objects.

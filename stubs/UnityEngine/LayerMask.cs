@@ -13,24 +13,6 @@ namespace UnityEngine
             "Terrain", "NPC", "Buildings", "Resources", "ResourcesBig", "StaticBig", "StaticSmall"
         };
 
-        private int mask;
-
-        public int value
-        {
-            get { return mask; }
-            set { mask = value; }
-        }
-
-        public static implicit operator int(LayerMask m)
-        {
-            return m.mask;
-        }
-
-        public static implicit operator LayerMask(int intVal)
-        {
-            return new LayerMask { mask = intVal };
-        }
-
         public static int NameToLayer(string layerName)
         {
             return string.IsNullOrEmpty(layerName) ? -1 : Array.IndexOf(names, layerName);

@@ -12,8 +12,6 @@ namespace UnityEngine
         private readonly int instanceId = ++nextId;
         private string objectName;
         internal bool destroyed;
-        internal bool destroyPending;
-        public HideFlags hideFlags;
 
         public virtual string name
         {
@@ -24,11 +22,6 @@ namespace UnityEngine
         public int GetInstanceID()
         {
             return instanceId;
-        }
-
-        internal bool Alive
-        {
-            get { return !destroyed; }
         }
 
         public static implicit operator bool(Object o)
@@ -80,7 +73,6 @@ namespace UnityEngine
                 EngineLoop.After(t, () => Destroy(obj));
                 return;
             }
-            obj.destroyPending = true;
             EngineLoop.QueueDestroy(obj);
         }
 
@@ -88,11 +80,6 @@ namespace UnityEngine
         {
             if (!obj) return;
             obj.DestroyNow();
-        }
-
-        public static void DestroyImmediate(Object obj, bool allowDestroyingAssets)
-        {
-            DestroyImmediate(obj);
         }
 
         internal virtual void DestroyNow()
@@ -128,19 +115,9 @@ namespace UnityEngine
             return (T)Cloner.Clone(original, null, true, position, rotation);
         }
 
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-        {
-            return (T)Cloner.Clone(original, parent, true, position, rotation);
-        }
-
         public static Object Instantiate(Object original)
         {
             return Cloner.Clone(original, null, true, null, null);
-        }
-
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-        {
-            return Cloner.Clone(original, null, true, position, rotation);
         }
 
         public static T FindObjectOfType<T>() where T : Object
@@ -180,15 +157,5 @@ namespace UnityEngine
             }
             return found.ToArray();
         }
-    }
-
-    [Flags]
-    public enum HideFlags
-    {
-        None = 0,
-        HideInHierarchy = 1,
-        HideInInspector = 2,
-        DontSave = 52,
-        HideAndDontSave = 61
     }
 }

@@ -50,10 +50,5 @@ namespace UnityEngine
                 }
             }
         }
-
-        public static Quaternion rotation
-        {
-            get { return Quaternion.Euler(Range(0f, 360f), Range(0f, 360f), Range(0f, 360f)); }
-        }
     }
 }

@@ -10,7 +10,6 @@ namespace UnityEngine
         // Which renderer made each material instance, so that a copied renderer makes its own.
         private static readonly ConditionalWeakTable<Material, Renderer> instances = new ConditionalWeakTable<Material, Renderer>();
         private Material[] shared;
-        public bool enabled = true;
 
         private Material[] Shared
         {
@@ -49,7 +48,6 @@ namespace UnityEngine
                 Shared[0] = instance;
                 return instance;
             }
-            set { sharedMaterial = value; }
         }
     }
 
@@ -95,8 +93,6 @@ namespace UnityEngine
 
     public enum FogMode
     {
-        Linear = 1,
-        Exponential = 2,
         ExponentialSquared = 3
     }
 

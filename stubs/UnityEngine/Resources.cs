@@ -57,13 +57,6 @@ namespace UnityEngine
             return Placeholder(path, systemTypeInstance == typeof(Object) ? typeof(GameObject) : systemTypeInstance);
         }
 
-        public static T[] LoadAll<T>(string path) where T : Object
-        {
-            string dir = Path.Combine(RootPath, path);
-            if (typeof(T) != typeof(TextAsset) || !Directory.Exists(dir)) return new T[0];
-            return Directory.GetFiles(dir).OrderBy(f => f).Select(f => (T)(Object)new TextAsset(File.ReadAllBytes(f)) { name = Path.GetFileNameWithoutExtension(f) }).ToArray();
-        }
-
         private static string FindFile(string path)
         {
             string full = Path.Combine(RootPath, path);
@@ -117,10 +110,6 @@ namespace UnityEngine
         {
         }
 
-        public TextAsset(string text) : this(System.Text.Encoding.UTF8.GetBytes(text))
-        {
-        }
-
         internal TextAsset(byte[] data)
         {
             this.data = data;
@@ -133,11 +122,6 @@ namespace UnityEngine
                 string s = System.Text.Encoding.UTF8.GetString(data);
                 return s.Length > 0 && s[0] == '\uFEFF' ? s.Substring(1) : s;
             }
-        }
-
-        public byte[] bytes
-        {
-            get { return data; }
         }
     }
 }

@@ -34,11 +34,6 @@ namespace UnityEngine.SceneManagement
             get { return data == null ? null : data.Name; }
         }
 
-        public bool isLoaded
-        {
-            get { return data != null && data.Loaded; }
-        }
-
         public int handle
         {
             get { return data == null ? 0 : data.Handle; }
@@ -54,8 +49,6 @@ namespace UnityEngine.SceneManagement
             return data == null ? new GameObject[0] : data.Roots().ToArray();
         }
 
-        public static bool operator ==(Scene a, Scene b) { return a.data == b.data; }
-        public static bool operator !=(Scene a, Scene b) { return a.data != b.data; }
         public override bool Equals(object other) { return other is Scene && ((Scene)other).data == data; }
         public override int GetHashCode() { return handle; }
     }
@@ -155,11 +148,6 @@ namespace UnityEngine.SceneManagement
             LoadSceneAsync(sceneName, mode);
         }
 
-        public static AsyncOperation LoadSceneAsync(string sceneName)
-        {
-            return LoadSceneAsync(sceneName, LoadSceneMode.Single);
-        }
-
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
         {
             if (!EngineLoop.HasScene(sceneName))
@@ -192,7 +180,6 @@ namespace UnityEngine.SceneManagement
             var batch = queue.ToArray();
             foreach (Request r in batch)
             {
-                if (!r.Operation.allowSceneActivation) break;
                 queue.Remove(r);
                 if (r.Unload != null) Unload(r.Unload);
                 else Load(r.Name, r.Mode);

@@ -9,8 +9,7 @@ namespace UnityEngine
 {
     public enum TextureFormat
     {
-        RGB24 = 3,
-        RGBA32 = 4
+        RGB24 = 3
     }
 
     public enum RenderTextureFormat
@@ -20,19 +19,8 @@ namespace UnityEngine
 
     public partial class Texture2D
     {
-        private Color32[] pixels;
-
         public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain) : this(width, height)
         {
-        }
-
-        internal Color32[] Pixels
-        {
-            get
-            {
-                if (pixels == null || pixels.Length != width * height) pixels = new Color32[width * height];
-                return pixels;
-            }
         }
 
         // Coordinates wrap, as a texture repeats by default.
@@ -128,21 +116,11 @@ namespace UnityEngine
     public class RenderTexture : Texture
     {
         public static RenderTexture active;
-        private Color32[] pixels;
 
         public RenderTexture(int width, int height, int depth, RenderTextureFormat format)
         {
             this.width = width;
             this.height = height;
-        }
-
-        internal Color32[] Pixels
-        {
-            get
-            {
-                if (pixels == null || pixels.Length != width * height) pixels = new Color32[width * height];
-                return pixels;
-            }
         }
     }
 

@@ -5,11 +5,9 @@ namespace UnityEngine
     {
         public static float time { get { return EngineLoop.time; } }
         public static float unscaledTime { get { return EngineLoop.unscaledTime; } }
-        public static float realtimeSinceStartup { get { return EngineLoop.unscaledTime; } }
-        public static float timeSinceLevelLoad { get { return EngineLoop.time; } }
         public static float deltaTime { get { return EngineLoop.deltaTime; } }
         public static float unscaledDeltaTime { get { return EngineLoop.FrameStep; } }
-        public static float fixedDeltaTime { get { return EngineLoop.FrameStep; } set { } }
+        public static float fixedDeltaTime { get { return EngineLoop.FrameStep; } }
         public static int frameCount { get { return EngineLoop.frameCount; } }
 
         public static float timeScale

@@ -15,38 +15,27 @@ namespace UnityEngine.Purchasing
 
     public enum InitializationFailureReason
     {
-        PurchasingUnavailable,
-        NoProductsAvailable,
-        AppNotKnown
+        NoProductsAvailable
     }
 
     public enum PurchaseProcessingResult
     {
-        Complete,
-        Pending
+        Complete
     }
 
     public enum PurchaseFailureReason
     {
-        PurchasingUnavailable,
-        ExistingPurchasePending,
         ProductUnavailable,
-        SignatureInvalid,
-        UserCancelled,
-        PaymentDeclined,
-        DuplicateTransaction,
-        Unknown
+        PaymentDeclined
     }
 
     public class ProductDefinition
     {
         public readonly string id;
-        public readonly ProductType type;
 
-        public ProductDefinition(string id, ProductType type)
+        public ProductDefinition(string id)
         {
             this.id = id;
-            this.type = type;
         }
     }
 
@@ -64,12 +53,6 @@ namespace UnityEngine.Purchasing
         public ProductMetadata metadata = new ProductMetadata();
         public bool availableToPurchase = true;
         public string transactionID;
-        public string receipt;
-
-        public bool hasReceipt
-        {
-            get { return !string.IsNullOrEmpty(receipt); }
-        }
     }
 
     public class ProductCollection
@@ -85,7 +68,6 @@ namespace UnityEngine.Purchasing
     public interface IStoreController
     {
         ProductCollection products { get; }
-        void InitiatePurchase(Product product);
         void InitiatePurchase(string productId);
     }
 
@@ -136,7 +118,7 @@ namespace UnityEngine.Purchasing
         {
             if (products.All(p => p.id != id))
             {
-                products.Add(new ProductDefinition(id, type));
+                products.Add(new ProductDefinition(id));
             }
             return this;
         }
@@ -168,7 +150,6 @@ namespace UnityEngine.Purchasing
                 return false;
             }
             product.transactionID = "test-" + (++_transactions);
-            product.receipt = "{\"Store\":\"fake\",\"TransactionID\":\"" + product.transactionID + "\"}";
             _store.Listener.ProcessPurchase(new PurchaseEventArgs(product));
             return true;
         }
@@ -193,15 +174,11 @@ namespace UnityEngine.Purchasing
                 get { return _products; }
             }
 
-            public void InitiatePurchase(Product product)
-            {
-                Debug.Log("Billing stand-in: purchase of " + (product == null ? "unknown product" : product.definition.id) + " declined (no store)");
-                Listener.OnPurchaseFailed(product, product == null ? PurchaseFailureReason.ProductUnavailable : PurchaseFailureReason.PaymentDeclined);
-            }
-
             public void InitiatePurchase(string productId)
             {
-                InitiatePurchase(_products.WithID(productId));
+                Product product = _products.WithID(productId);
+                Debug.Log("Billing stand-in: purchase of " + (product == null ? "unknown product" : product.definition.id) + " declined (no store)");
+                Listener.OnPurchaseFailed(product, product == null ? PurchaseFailureReason.ProductUnavailable : PurchaseFailureReason.PaymentDeclined);
             }
         }
     }

@@ -8,10 +8,7 @@ public class BuildingTests : GameTest
     // A new game past the tutorial with pieces in the bag, in build mode, the camera looking down ahead.
     private void BuildMode(string piece, int count)
     {
-        Boot();
-        Tap("PanelMenu.BtnNewGameClick");
-        Run(6f);
-        Tap("TutorialController.SkipTutorial");
+        NewGame(true);
         MyPlayer.instance.AddItem(piece, count, "Test");
         Tap("JoystickController.BuildClick");
         Tap("ThirdPersonCameraController.Rotate", "0", "-150");
@@ -26,21 +23,9 @@ public class BuildingTests : GameTest
         Run(0.5f);
     }
 
-    private void Walk(string toward, float seconds)
-    {
-        Tap("Joystick.OnDrag", toward);
-        Run(seconds);
-        Tap("Joystick.OnPointerUp", "0,0");
-    }
-
     private static BuildBlock[] Standing(string piece)
     {
         return Object.FindObjectsOfType<BuildBlock>().Where(b => b.name == piece).ToArray();
-    }
-
-    private static int Count(string item)
-    {
-        return MyPlayer.instance.items.GetItemsCountWithName(item);
     }
 
     [Fact]

@@ -5,16 +5,9 @@ using Xunit;
 // slot, a craft place, the HP bar's quick use; and the mistake the craft screen checks.
 public class CharacterTests : GameTest
 {
-    // A new game with the tutorial skipped: the player at the spawn point, the game screen's controls shown.
-
     private static Vector3 Position
     {
         get { return SceneIsland.instance.player.position; }
-    }
-
-    private static float Stat(StatEnum stat)
-    {
-        return MyPlayer.instance.stats.GetStatValue(stat);
     }
 
     [Fact]
@@ -98,9 +91,7 @@ public class CharacterTests : GameTest
         NewGame(true);
         MyPlayer.instance.AddItem("Rope", 2, "test");
         MyPlayer.instance.AddItem("Leaf", 5, "test");
-        Tap("Joystick.OnDrag", "0,-100");
-        Run(1.5f);
-        Tap("Joystick.OnPointerUp", "0,0");
+        Walk("0,-100", 1.5f);
         Run(0.5f);
         Tap("PanelInteraction.BtnActionClick");
         Run(0.5f);
@@ -109,9 +100,9 @@ public class CharacterTests : GameTest
 
         Tap("PanelCraft.SelectRecipe", "0");
         Tap("PanelCraft.BtnCraftClick");
-        Assert.Equal(1, MyPlayer.instance.items.GetItemsCountWithName("Leather_Helmet"));
-        Assert.Equal(0, MyPlayer.instance.items.GetItemsCountWithName("Rope"));
-        Assert.Equal(0, MyPlayer.instance.items.GetItemsCountWithName("Leaf"));
+        Assert.Equal(1, Count("Leather_Helmet"));
+        Assert.Equal(0, Count("Rope"));
+        Assert.Equal(0, Count("Leaf"));
     }
 
     [Fact]
@@ -124,8 +115,8 @@ public class CharacterTests : GameTest
         Tap("PanelCraft.SelectRecipe", pickaxe.ToString());
         Assert.False(SceneOption.instance.panelCraft.CraftButton.interactable);
         Tap("PanelCraft.BtnCraftClick");
-        Assert.Equal(1, MyPlayer.instance.items.GetItemsCountWithName("Primal_Pickaxe"));
-        Assert.Equal(3, MyPlayer.instance.items.GetItemsCountWithName("Fiber"));
+        Assert.Equal(1, Count("Primal_Pickaxe"));
+        Assert.Equal(3, Count("Fiber"));
     }
 
     [Fact]
@@ -137,6 +128,6 @@ public class CharacterTests : GameTest
         Assert.Contains("PanelSliders/HPBar: Image HPBar 0.4", Screen());
         Tap("SlidersController.AddHPButton");
         Assert.Equal(45f, Stat(StatEnum.HP));
-        Assert.Equal(1, MyPlayer.instance.items.GetItemsCountWithName("Apple"));
+        Assert.Equal(1, Count("Apple"));
     }
 }

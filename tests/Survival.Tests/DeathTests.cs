@@ -4,16 +4,6 @@ using Xunit;
 // Death and what follows it: the death screen's two ways back, the drop box of the hard mode, and the placed chest.
 public class DeathTests : GameTest
 {
-    // A new game with the tutorial skipped: the player stands at the spawn point, stick in hand.
-    private void Play()
-    {
-        Boot();
-        Tap("PanelMenu.BtnNewGameClick");
-        Run(5f);
-        Tap("TutorialController.SkipTutorial");
-        Run(1f);
-    }
-
     // The player taps the object where the screen shows it: the first tap selects it, the second acts on it.
     private void TapTwice(string name)
     {
@@ -31,29 +21,25 @@ public class DeathTests : GameTest
     // East of the spawn point the raptor's ground: the player walks there and waits for the end.
     private void DieByTheRaptor()
     {
-        Tap("Joystick.OnDrag", "100,0");
-        EngineLoop.RunUntil(() => MyPlayer.instance.stats.GetStatValue(StatEnum.HP) < 100f, 30f);
-        Tap("Joystick.OnPointerUp", "0,0");
+        WalkUntil("100,0", () => Stat(StatEnum.HP) < 100f);
         Assert.True(EngineLoop.RunUntil(Dead, 60f), "the player did not die");
     }
 
     [Fact]
     public void ADeadPlayerComesBackByAVideo()
     {
-        Play();
+        NewGame(true);
         DieByTheRaptor();
         Tap("PanelDie.BtnResurrectClick");
-        Assert.Equal(MyPlayer.instance.stats.GetStatValue(StatEnum.MAX_HP), MyPlayer.instance.stats.GetStatValue(StatEnum.HP));
+        Assert.Equal(Stat(StatEnum.MAX_HP), Stat(StatEnum.HP));
         Assert.False(Dead());
     }
 
     [Fact]
     public void ADeadPlayerWakesAtTheBed()
     {
-        Play();
-        Tap("Joystick.OnDrag", "-100,0");
-        Run(0.5f);
-        Tap("Joystick.OnPointerUp", "0,0");
+        NewGame(true);
+        Walk("-100,0", 0.5f);
         TapTwice("Bed");
         Tap("PanelSavePosition.SaveClick");
         Vector3 bed = MyPlayer.instance.bedPosition;
@@ -62,13 +48,13 @@ public class DeathTests : GameTest
         Assert.False(Dead());
         Assert.True(bed.x < -0.5f);
         Assert.Equal(bed, SceneIsland.instance.player.position);
-        Assert.Equal(MyPlayer.instance.stats.GetStatValue(StatEnum.MAX_HP), MyPlayer.instance.stats.GetStatValue(StatEnum.HP));
+        Assert.Equal(Stat(StatEnum.MAX_HP), Stat(StatEnum.HP));
     }
 
     [Fact]
     public void InTheHardModeTheBagIsLeftInABoxWhereThePlayerDied()
     {
-        Play();
+        NewGame(true);
         // a hard game, as its save holds it (no screen of the game sets it)
         MyPlayer.instance.difficult.difficult = Difficult.HARD;
         Assert.True(EngineLoop.RunUntil(Dead, 600f), "the player did not starve");
@@ -82,14 +68,14 @@ public class DeathTests : GameTest
         Tap("PanelLoot.BtnTakeAllClick");
         Run(0.5f);
         Assert.NotNull(MyPlayer.instance.items.GetItemWithName("Primal_Axe"));
-        Assert.Equal(15, MyPlayer.instance.items.GetItemsCountWithName("Blue_Lychee"));
+        Assert.Equal(15, Count("Blue_Lychee"));
         Assert.Null(Object.FindObjectOfType<DropboxController>());
     }
 
     [Fact]
     public void ItemsPutInAChestAreTakenOutAfterASaveAndLoad()
     {
-        Play();
+        NewGame(true);
         TapTwice("Chest");
         Tap("PanelPlayerChestLeftSlotTemplate.BtnClick");
         Assert.Null(MyPlayer.instance.items.GetItemWithName("Primal_Pickaxe"));
@@ -111,7 +97,7 @@ public class DeathTests : GameTest
     [Fact]
     public void NeitherTheChestNorTheBagTakesMoreThanItHolds()
     {
-        Play();
+        NewGame(true);
         int bag = MyPlayer.instance.bag.size;
         MyPlayer.instance.AddItem("Primal_Axe", bag - MyPlayer.instance.items.Items.Count, "Shop");
         TapTwice("Chest");

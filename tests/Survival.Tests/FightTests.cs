@@ -1,4 +1,3 @@
-using System;
 using System.Linq;
 using Survival;
 using UnityEngine;
@@ -15,14 +14,6 @@ public class FightTests : GameTest
         return SceneController.instance.panelInteraction;
     }
 
-    // The player pushes the stick that way until the condition holds, then lets it go.
-    private void WalkUntil(string stick, Func<bool> condition)
-    {
-        Tap("Joystick.OnDrag", stick);
-        Assert.True(EngineLoop.RunUntil(condition, 30f), "never got there");
-        Tap("Joystick.OnPointerUp", "0,0");
-    }
-
     // What the player got elsewhere (a shop, a chest), taken in hand.
     private static void Equip(string item, int count)
     {
@@ -31,22 +22,11 @@ public class FightTests : GameTest
         Run(1f);
     }
 
-    private static int Count(string item)
-    {
-        return MyPlayer.instance.items.GetItemsCountWithName(item);
-    }
-
     [Fact]
     public void ATreeCutDownGivesItsLootAndGrowsAgainInItsTime()
     {
-        PanelInteraction hud = Play();
-        GameObject tree = GameObject.Find("Tree");
-        WalkUntil("100,0", () => hud.imgAction.sprite.name == "spAxe");
-        for (int i = 0; i < 5 && tree.activeSelf; i++)
-        {
-            Tap("PanelInteraction.BtnActionClick");
-            Run(4f);
-        }
+        Play();
+        GameObject tree = CutTheTree();
         Assert.False(tree.activeSelf);
         Assert.True(Count("Fiber") > 0);
         Run(300f);
@@ -72,7 +52,7 @@ public class FightTests : GameTest
     public void ARaptorRunsAtThePlayerAndBites()
     {
         Play();
-        WalkUntil("100,0", () => MyPlayer.instance.stats.GetStatValue(StatEnum.HP) < 100f);
+        WalkUntil("100,0", () => Stat(StatEnum.HP) < 100f);
         Assert.Contains("Image PlayerAttacked", Screen());
     }
 

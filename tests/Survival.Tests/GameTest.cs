@@ -70,14 +70,14 @@ public abstract class GameTest : IDisposable
         Run(1f);
     }
 
-    // The player pushes the stick towards the place until there.
-    protected void WalkTo(Vector3 place)
+    // The player pushes the stick towards the place until that near (or until the condition holds).
+    protected void WalkTo(Vector3 place, float near = 1.5f, Func<bool> until = null)
     {
         for (int i = 0; i < 200; i++)
         {
             Vector3 way = place - SceneIsland.instance.player.position;
             way.y = 0f;
-            if (way.magnitude < 1.5f) break;
+            if (way.magnitude < near || (until != null && until())) break;
             Vector3 right = Camera.main.transform.right, forward = Camera.main.transform.forward;
             right.y = forward.y = 0f;
             way.Normalize();
@@ -85,6 +85,61 @@ public abstract class GameTest : IDisposable
             Run(0.25f);
         }
         Tap("Joystick.OnPointerUp", "0,0");
+    }
+
+    protected void WalkTo(string place)
+    {
+        WalkTo(GameObject.Find(place).transform.position);
+        Run(0.5f);
+    }
+
+    // The player pushes the stick that way for a while, or until the condition holds, then lets it go.
+    protected void Walk(string stick, float seconds)
+    {
+        Tap("Joystick.OnDrag", stick);
+        Run(seconds);
+        Tap("Joystick.OnPointerUp", "0,0");
+    }
+
+    protected void WalkUntil(string stick, Func<bool> condition)
+    {
+        Tap("Joystick.OnDrag", stick);
+        Assert.True(EngineLoop.RunUntil(condition, 30f), "never got there");
+        Tap("Joystick.OnPointerUp", "0,0");
+    }
+
+    // The action button, pressed until what it gathers is done.
+    protected void GatherUntil(Func<bool> done)
+    {
+        for (int i = 0; i < 20 && !done(); i++)
+        {
+            Tap("PanelInteraction.BtnActionClick");
+            Run(2f);
+        }
+    }
+
+    // The tree east of the spawn point: the player walks to it and cuts it down.
+    protected GameObject CutTheTree()
+    {
+        GameObject tree = GameObject.Find("Tree");
+        WalkUntil("100,0", () => SceneController.instance.panelInteraction.imgAction.sprite.name == "spAxe");
+        GatherUntil(() => !tree.activeSelf);
+        return tree;
+    }
+
+    protected static int Count(string item)
+    {
+        return MyPlayer.instance.items.GetItemsCountWithName(item);
+    }
+
+    protected static float Stat(StatEnum stat)
+    {
+        return MyPlayer.instance.stats.GetStatValue(stat);
+    }
+
+    protected static bool Near(Vector3 a, Vector3 b)
+    {
+        return Vector3.Distance(a, b) < 0.5f;
     }
 
     protected static void Run(float seconds)

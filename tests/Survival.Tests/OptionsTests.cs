@@ -9,7 +9,7 @@ public class OptionsTests : GameTest
     [Fact]
     public void TheMenuOpensAndEachTabShowsItsGroup()
     {
-        Play();
+        NewGame(false);
         Tap("PanelSliderMenu.OpenInventory");
         PanelOption menu = SceneOption.instance.panelOption;
         Assert.True(menu.gameObject.activeInHierarchy);
@@ -31,13 +31,13 @@ public class OptionsTests : GameTest
     [Fact]
     public void TheVolumesAreKeptAfterARestart()
     {
-        Play();
+        NewGame(false);
         Tap("PanelSliderMenu.OpenSettings");
         Tap("PanelSettings.SetMusicVolume", "0.3");
         Tap("PanelSettings.SetSoundVolume", "0.6");
 
         Restart();
-        Play();
+        NewGame(false);
         Tap("PanelSliderMenu.OpenSettings");
         string screen = Screen();
         Assert.Contains("PanelSettings/sliderMusic: Slider 0.3", screen);
@@ -49,13 +49,11 @@ public class OptionsTests : GameTest
     [Fact]
     public void BattleMusicPlaysOnAnAttackAndTheCalmMusicReturnsAfterFiveSeconds()
     {
-        Play();
+        NewGame(false);
         Tap("TutorialController.SkipTutorial");
         Run(1f);
         PanelInteraction hud = SceneController.instance.panelInteraction;
-        Tap("Joystick.OnDrag", "100,100");
-        Assert.True(EngineLoop.RunUntil(() => hud.imgAttack.sprite.name == "spSwordAttack", 30f), "no animal in reach");
-        Tap("Joystick.OnPointerUp", "0,0");
+        WalkUntil("100,100", () => hud.imgAttack.sprite.name == "spSwordAttack");
         MyMusic calm = MusicController.instance.backMusic[0].clips[0];
         MyMusic battle = MusicController.instance.backMusic[1].clips[0];
 
@@ -71,7 +69,7 @@ public class OptionsTests : GameTest
     [Fact]
     public void TheNewsListShowsTheNewsAndMarksTheOneRead()
     {
-        Play();
+        NewGame(false);
         Tap("PanelSliderMenu.OpenSettings");
         Tap("PanelOption.ChangeToggle", ((int)OptionTabs.News).ToString());
         Run(0.5f);
@@ -92,7 +90,7 @@ public class OptionsTests : GameTest
     [Fact]
     public void TheOffersTabStaysClosedWithoutNetworkTime()
     {
-        Play();
+        NewGame(false);
         Tap("PanelSliderMenu.OpenInventory");
         Tap("PanelOption.ChangeToggle", ((int)OptionTabs.Offers).ToString());
         Run(0.5f);
@@ -106,7 +104,7 @@ public class OptionsTests : GameTest
     [Fact]
     public void ASystemMessageShowsAndHidesAfterThreeSeconds()
     {
-        Play();
+        NewGame(false);
         Tap("PanelSliderMenu.OpenShop");
         Tap("PanelShop.SetSelectType", "SPECIAL");
         Run(1f);
@@ -118,14 +116,6 @@ public class OptionsTests : GameTest
         Assert.Contains("PanelSystemMsg/textMsg", Screen());
         Run(0.2f);
         Assert.DoesNotContain("PanelSystemMsg", Screen());
-    }
-
-    // Boot, then start a new game from the main menu until its game screen shows.
-    private void Play()
-    {
-        Boot();
-        Tap("PanelMenu.BtnNewGameClick");
-        Assert.True(EngineLoop.RunUntil(() => SceneController.instance.panelController.gameObject.activeInHierarchy, 30f), "the game did not start");
     }
 
     private static int Count(string text, string part)

@@ -1,4 +1,3 @@
-using System.Globalization;
 using UnityEngine;
 using Xunit;
 
@@ -9,9 +8,7 @@ public class PetTests : GameTest
     // A new game's tutorial tames the Dodo: the gift of eggs, the bag, the pet tab, tame, close the menu.
     private void TameTheDodo()
     {
-        Boot();
-        Tap("PanelMenu.BtnNewGameClick");
-        Run(6f);
+        NewGame(false);
         Tap("PanelInteraction.OnGiftClick");
         Tap("RewardPanel.ClaimReward");
         Tap("PanelInteraction.OpenInventory");
@@ -30,23 +27,6 @@ public class PetTests : GameTest
     private static Vector3 Player
     {
         get { return SceneIsland.instance.player.position; }
-    }
-
-    // The stick pushed toward a place (the camera looks north) until the player is that near, then let go.
-    private void GoTo(Vector3 place, float near, System.Func<bool> until = null)
-    {
-        for (int i = 0; i < 100 && Vector3.Distance(Flat(place), Flat(Player)) > near && (until == null || !until()); i++)
-        {
-            Vector3 d = Flat(place - Player).normalized * 100f;
-            Tap("Joystick.OnDrag", d.x.ToString(CultureInfo.InvariantCulture) + "," + d.z.ToString(CultureInfo.InvariantCulture));
-            Run(0.25f);
-        }
-        Tap("Joystick.OnPointerUp", "0,0");
-    }
-
-    private static Vector3 Flat(Vector3 v)
-    {
-        return new Vector3(v.x, 0f, v.z);
     }
 
     private static Transform TheRaptor()
@@ -71,9 +51,9 @@ public class PetTests : GameTest
     {
         TameTheDodo();
         Assert.True(MyPlayer.instance.petCollection.isTame("Dodo"));
-        Assert.Equal(90, MyPlayer.instance.items.GetItemsCountWithName("DodoEgg"));
+        Assert.Equal(90, Count("DodoEgg"));
         Assert.Equal(1001, MyPlayer.instance.pet.id);
-        GoTo(new Vector3(-20f, 0f, -10f), 1f);
+        WalkTo(new Vector3(-20f, 0f, -10f), 1f);
         Run(3f);
         Assert.InRange(Vector3.Distance(Pet.transform.position, Player), 0f, 2.5f);
         Assert.Empty(EngineLoop.Errors);
@@ -89,12 +69,12 @@ public class PetTests : GameTest
         Tap("PanelPetTame.TameClick");
         Tap("PanelOption.Hide");
         Assert.Equal(PlayerPetType.GUARD, MyPlayer.instance.pet.type);
-        float hp = MyPlayer.instance.stats.GetStatValue(StatEnum.HP);
-        GoTo(TheRaptor().position, 10f);
+        float hp = Stat(StatEnum.HP);
+        WalkTo(TheRaptor().position, 10f);
         Assert.False(Pet.GetComponent<PetController>().inBattle);
-        Assert.True(EngineLoop.RunUntil(() => MyPlayer.instance.stats.GetStatValue(StatEnum.HP) < hp, 20f));
+        Assert.True(EngineLoop.RunUntil(() => Stat(StatEnum.HP) < hp, 20f));
         Assert.True(EngineLoop.RunUntil(RaptorKilled, 20f));
-        Assert.True(MyPlayer.instance.stats.GetStatValue(StatEnum.HP) > 0f);
+        Assert.True(Stat(StatEnum.HP) > 0f);
     }
 
     [Fact]
@@ -104,7 +84,7 @@ public class PetTests : GameTest
         Tap("PanelInteractionTame.BtnSaddleClick");
         Assert.True(MyPlayer.instance.pet.isRiding);
         Assert.Equal(Pet.GetComponent<AnimalComponentManager>().ridePositions, SceneIsland.instance.player.parent);
-        GoTo(new Vector3(30f, 0f, 0f), 2f);
+        WalkTo(new Vector3(30f, 0f, 0f), 2f);
         Assert.InRange(Pet.transform.position.x, 28f, 32f);
         Tap("PanelInteractionTame.BtnUnSaddleClick");
         Assert.False(MyPlayer.instance.pet.isRiding);
@@ -120,7 +100,7 @@ public class PetTests : GameTest
         {
             TameTheDodo();
             Tap("PanelInteractionTame.BtnSaddleClick");
-            GoTo(TheRaptor().position, 10f);
+            WalkTo(TheRaptor().position, 10f);
             Assert.True(EngineLoop.RunUntil(() => MyPlayer.instance.pet.id == 0, 30f));
             Assert.False(MyPlayer.instance.pet.isRiding);
             Assert.True(MyPlayer.instance.petCollection.isDie("Dodo"));
@@ -172,7 +152,7 @@ public class PetTests : GameTest
     {
         TameTheDodo();
         Tap("PanelInteractionTame.BtnSaddleClick");
-        GoTo(GameObject.Find("Lake").transform.position, 1f, () => Pet == null);
+        WalkTo(GameObject.Find("Lake").transform.position, 1f, () => Pet == null);
         Assert.Equal(0, MyPlayer.instance.pet.id);
         Assert.False(MyPlayer.instance.pet.isRiding);
         Assert.Contains("Text \"DinoCannotSwimUnderwater\"", Screen());

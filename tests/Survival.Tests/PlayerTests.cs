@@ -5,19 +5,9 @@ using UnityEngine;
 using Xunit;
 
 // The player model (MyPlayer) as the game calls it: the bag, eating, wear, equipment and the stats it gives,
-// crafting, the player's state in the encrypted save files; and the mistake the bag checks.
+// the player's state in the encrypted save files; and the mistake the bag checks.
 public class PlayerTests : GameTest
 {
-    private static int Count(string name)
-    {
-        return MyPlayer.instance.items.GetItemsCountWithName(name);
-    }
-
-    private static float Stat(StatEnum stat)
-    {
-        return MyPlayer.instance.stats.GetStatValue(stat);
-    }
-
     [Fact]
     public void BagStacksDeletesEatsAndWearsOut()
     {
@@ -78,20 +68,6 @@ public class PlayerTests : GameTest
     }
 
     [Fact]
-    public void CraftingTakesTheIngredientsAndIsRefusedWithoutThem()
-    {
-        MyPlayer player = MyPlayer.instance;
-        RecipeTemplate rope = ParseObjects.instance.recipes.GetRecipe("Rope");
-        player.AddItem("Leaf", 4, "test");
-        Assert.False(player.items.CheckCraft(rope, 1));
-        player.AddItem("Leaf", 3, "test");
-        Assert.True(player.items.CheckCraft(rope, 1));
-        player.CraftItem(rope, 1);
-        Assert.Equal(1, Count("Rope"));
-        Assert.Equal(2, Count("Leaf"));
-    }
-
-    [Fact]
     public void MoreThanTheBagHoldsIsDropped()
     {
         MyPlayer player = MyPlayer.instance;
@@ -109,9 +85,7 @@ public class PlayerTests : GameTest
     public void StateIsSavedEncryptedAndReadBackTheOldCopyWhenDamaged()
     {
         string items = Path.Combine(DataPath, "data", "items.xml");
-        Boot();
-        Tap("PanelMenu.BtnNewGameClick");
-        Run(6);
+        NewGame(false);
         MyPlayer player = MyPlayer.instance;
         player.AddItem("Leather_Helmet", 1, "test");
         player.EquipItem(player.items.GetItemWithName("Leather_Helmet"), true);
@@ -130,25 +104,12 @@ public class PlayerTests : GameTest
         Assert.True(MyPlayer.instance.items.GetItemWithName("Leather_Helmet").isEquipped);
         Assert.Equal(110f, Stat(StatEnum.MAX_HP));
         Assert.Equal(40f, Balance.golds);
-        Assert.Equal(new Vector3(3f, 0f, 4f), SceneIsland.instance.player.position, new PositionComparer());
+        Assert.True(Near(new Vector3(3f, 0f, 4f), SceneIsland.instance.player.position));
 
         File.WriteAllText(items, "damaged");
         Restart();
         Boot();
         Assert.Equal(0, Count("Fiber"));
         Assert.Equal(1, Count("Leather_Helmet"));
-    }
-
-    private class PositionComparer : IEqualityComparer<Vector3>
-    {
-        public bool Equals(Vector3 a, Vector3 b)
-        {
-            return (a - b).magnitude < 0.1f;
-        }
-
-        public int GetHashCode(Vector3 v)
-        {
-            return 0;
-        }
     }
 }

@@ -32,17 +32,11 @@ public class QuestTests : GameTest
         return Quests.Completed[0].FirstOrDefault(q => q.Name == name);
     }
 
-
-
     // quest_001 asks for three leaves: the player walks to the bush and picks them.
     private void GatherLeaves()
     {
-        WalkTo(GameObject.Find("Bush").transform.position);
-        for (int i = 0; i < 20 && MyPlayer.instance.items.GetItemCountByTemplateId("Leaf") < 3; i++)
-        {
-            Tap("PanelInteraction.BtnActionClick");
-            Run(2f);
-        }
+        WalkTo("Bush");
+        GatherUntil(() => Count("Leaf") >= 3);
         Run(2f);
     }
 

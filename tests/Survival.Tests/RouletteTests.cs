@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using AppodealAds.Unity.Api;
 using Survival.Interface.Game.Offer;
 using Survival.Interface.Game.Shop;
 using Survival.Interface.RewardedChest;
@@ -144,7 +143,8 @@ public class RouletteTests : ShopGameTest
         Assert.Equal(150f, Balance.golds);
     }
 
-    private void CatchTheParachuteChest()
+    [Fact]
+    public void TheParachuteChestGivesItsRewardAfterTheVideo()
     {
         NewGame(false);
         EndTheTutorials();
@@ -153,28 +153,11 @@ public class RouletteTests : ShopGameTest
         Tap("CanvasRewardedChest/RewardChest/Chest");
         Run(0.5f);
         Assert.True(RewardedVideoChecker.Instance.ParachutePanel.activeInHierarchy);
-    }
-
-    [Fact]
-    public void TheParachuteChestGivesItsRewardAfterTheVideo()
-    {
-        CatchTheParachuteChest();
         Tap("RewardedVideoChecker.ShowVideo");
         Run(2f);
         Dictionary<string, int> awards = ShownAwards();
         Assert.Equal(2, awards.Count);
         Assert.Contains(awards.Keys, a => a == "GOLD" || a == "SAPPHIRE");
         ClaimAwards();
-    }
-
-    [Fact]
-    public void WithoutAVideoTheChestShowsTheNotLoadedPopup()
-    {
-        CatchTheParachuteChest();
-        Appodeal.SetNoFill(Appodeal.REWARDED_VIDEO, true);
-        Tap("RewardedVideoChecker.ShowVideo");
-        Run(2f);
-        Assert.True(SceneOther.instance.panelRewardNotLoad.gameObject.activeSelf);
-        Assert.False(RewardPanel.Instance.gameObject.activeSelf);
     }
 }

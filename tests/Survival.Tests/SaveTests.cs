@@ -7,32 +7,16 @@ using Xunit;
 
 public class SaveTests : GameTest
 {
-    // A new game past the tutorial: the new game saves to slot 0.
-    private void InGame()
-    {
-        Boot();
-        Tap("PanelMenu.BtnNewGameClick");
-        Run(6f);
-        Tap("TutorialController.SkipTutorial");
-    }
-
     private static SaveLoad Slot(int slot)
     {
         SaveLoad data;
         return SaveController.LoadFromDisk(slot, out data) ? data : null;
     }
 
-    private static bool Near(Vector3 a, Vector3 b)
-    {
-        return Vector3.Distance(a, b) < 0.1f;
-    }
-
     // The bed beside the spawn point, from a metre to its right.
     private Vector3 SetTheBed()
     {
-        Tap("Joystick.OnDrag", "-100,0");
-        Run(0.5f);
-        Tap("Joystick.OnPointerUp", "0,0");
+        Walk("-100,0", 0.5f);
         Tap("PanelInteraction.BtnActionClick");
         Tap("PanelSavePosition.SaveClick");
         return UserControlPerson.instance.position;
@@ -55,15 +39,13 @@ public class SaveTests : GameTest
     [Fact]
     public void SavesWhenTheBalanceChanges()
     {
-        InGame();
+        NewGame(true);
         Application.Quit();
         WaitForSave(() => File.Exists(Path.Combine(DataPath, "data", "temp.xml")));
         Restart();
         Boot();
         Tap("PanelMenu.BtnContinueClick");
-        Tap("Joystick.OnDrag", "0,-100");
-        Run(1f);
-        Tap("Joystick.OnPointerUp", "0,0");
+        Walk("0,-100", 1f);
         Vector3 position = UserControlPerson.instance.position;
         Tap("PanelInteraction.OnGiftClick");
         Tap("RewardPanel.ClaimReward");
@@ -73,7 +55,7 @@ public class SaveTests : GameTest
     [Fact]
     public void ComesBackToTheBedAfterAStartAgain()
     {
-        InGame();
+        NewGame(true);
         Vector3 bed = SetTheBed();
         WaitForSave(() => Near((Vector3)SaveTemp.LoadFromPersistentData().bedPosition, bed));
         Tap("Joystick.OnDrag", "0,-100");
@@ -90,7 +72,7 @@ public class SaveTests : GameTest
     [Fact]
     public void ADamagedSlotLeavesItsOldCopy()
     {
-        InGame();
+        NewGame(true);
         WaitForSave(() => Slot(0) != null);
         Vector3 bed = SetTheBed();
         WaitForSave(() => Near((Vector3)Slot(0).bedPosition, bed));
@@ -106,7 +88,7 @@ public class SaveTests : GameTest
     {
         Social.SignInForTests();
         SaveController.SetCloudFileName(0, "slot0");
-        InGame();
+        NewGame(true);
         Assert.True(PlayGamesPlatform.SavedGames.ContainsKey("slot0"));
         SaveLoad cloud = null;
         SaveController.LoadFromCloud(0, data => cloud = data, url => { });
@@ -117,7 +99,7 @@ public class SaveTests : GameTest
     public void ARefusedSignInLeavesTheLocalSave()
     {
         SaveController.SetCloudFileName(0, "slot0");
-        InGame();
+        NewGame(true);
         WaitForSave(() => Slot(0) != null);
         SaveLoad cloud = new SaveLoad();
         SaveController.LoadFromCloud(0, data => cloud = data, url => { });
@@ -130,16 +112,8 @@ public class SaveTests : GameTest
     [Fact]
     public void ACutTreeStaysDownAfterAStartAgain()
     {
-        InGame();
-        GameObject tree = GameObject.Find("Tree");
-        Tap("Joystick.OnDrag", "100,0");
-        EngineLoop.RunUntil(() => SceneController.instance.panelInteraction.imgAction.sprite.name == "spAxe", 30f);
-        Tap("Joystick.OnPointerUp", "0,0");
-        for (int i = 0; i < 5 && tree.activeSelf; i++)
-        {
-            Tap("PanelInteraction.BtnActionClick");
-            Run(4f);
-        }
+        NewGame(true);
+        GameObject tree = CutTheTree();
         int id = tree.GetComponent<ResourceObject>().uniqueId;
         Application.Quit();
         WaitForSave(() => SaveDespawnedResources.LoadFromPersistentData().despawnResource.Any(r => r.id == id));

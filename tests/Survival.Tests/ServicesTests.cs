@@ -89,21 +89,21 @@ public class ServicesTests : GameTest
     [Fact]
     public void ARewardedVideoRestoresTheHP()
     {
-        Play();
+        NewGame(false);
         Tap("TutorialController.SkipTutorial");
         MyPlayer.instance.AddHP("Enemy_Raptor", -60f);
         Tap("SlidersController.AddHPButton");
         Tap("SlidersController.BtnAddStatYes");
         Run(0.5f);
 
-        Assert.Equal(MyPlayer.instance.stats.GetStatValue(StatEnum.MAX_HP), MyPlayer.instance.stats.GetStatValue(StatEnum.HP));
+        Assert.Equal(Stat(StatEnum.MAX_HP), Stat(StatEnum.HP));
         Assert.Contains("ADS_REWARDED type=Add_HP", DevToDev.Analytics.Events);
     }
 
     [Fact]
     public void AVideoThatIsNotLoadedShowsThePopupAndGivesNothing()
     {
-        Play();
+        NewGame(false);
         Tap("TutorialController.SkipTutorial");
         Appodeal.SetNoFill(Appodeal.REWARDED_VIDEO, true);
         MyPlayer.instance.AddHP("Enemy_Raptor", -60f);
@@ -112,14 +112,14 @@ public class ServicesTests : GameTest
         Run(0.5f);
 
         Assert.True(SceneOther.instance.panelRewardNotLoad.gameObject.activeSelf);
-        Assert.Equal(40f, MyPlayer.instance.stats.GetStatValue(StatEnum.HP));
+        Assert.Equal(40f, Stat(StatEnum.HP));
         Assert.DoesNotContain(DevToDev.Analytics.Events, e => e.StartsWith("ADS_"));
     }
 
     [Fact]
     public void AnalyticsRecordATutorialStepAndAPurchase()
     {
-        Play();
+        NewGame(false);
         Assert.Contains("LAUNCH_SESSION_START session=0", DevToDev.Analytics.Events);
         Assert.Contains("tutorial step=1", DevToDev.Analytics.Events);
         Assert.Contains("Tutorial {\"V1\":\"Step_1\"}", AppMetrica.Events);
@@ -133,7 +133,7 @@ public class ServicesTests : GameTest
     [Fact]
     public void RatingTheGameOpensTheReviewOnceAndIsNotAskedAgain()
     {
-        Play();
+        NewGame(false);
         // the tutorial's dodo, tamed, and the first ride in its saddle
         foreach (string control in new[] { "PanelInteraction.OnGiftClick", "RewardPanel.ClaimReward", "PanelInteraction.OpenInventory", "PanelOption.ChangeToggle 2", "PanelPetTame.TameClick", "PanelOption.Hide" })
         {
@@ -158,14 +158,6 @@ public class ServicesTests : GameTest
         Tap("PanelInteractionTame.BtnUnSaddleClick");
         Tap("PanelInteractionTame.BtnSaddleClick");
         Assert.DoesNotContain("PanelRateUs", Screen());
-    }
-
-    // Boot, then start a new game from the main menu until its game screen shows.
-    private void Play()
-    {
-        Boot();
-        Tap("PanelMenu.BtnNewGameClick");
-        Assert.True(EngineLoop.RunUntil(() => SceneController.instance.panelController.gameObject.activeInHierarchy, 30f), "the game did not start");
     }
 
     // What the game printed (Debug.Log, Application.OpenURL) while the action ran.

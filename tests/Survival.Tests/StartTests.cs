@@ -16,11 +16,6 @@ public class StartTests : GameTest
         EngineLoop.Errors.Clear();
     }
 
-    private static bool Near(Vector3 a, Vector3 b)
-    {
-        return Vector3.Distance(a, b) < 0.5f;
-    }
-
     [Fact]
     public void BootsToTheMenu()
     {
@@ -37,7 +32,7 @@ public class StartTests : GameTest
         Assert.False(MyPlayer.instance.inMenu);
         Assert.True(SceneController.instance.panelController.gameObject.activeSelf);
         Assert.True(TutorialController.instance.IsActive);
-        Assert.Equal(1, MyPlayer.instance.items.GetItemsCountWithName("Primal_Axe"));
+        Assert.Equal(1, Count("Primal_Axe"));
         Assert.True(Near(Vector3.zero, UserControlPerson.instance.position));
     }
 
@@ -82,6 +77,6 @@ public class StartTests : GameTest
         Boot();
         Assert.Equal("Island_2", SceneIsland.instance.Region);
         Assert.True(Near(position, UserControlPerson.instance.position));
-        Assert.Equal(1, MyPlayer.instance.items.GetItemsCountWithName("Primal_Axe"));
+        Assert.Equal(1, Count("Primal_Axe"));
     }
 }

@@ -12,27 +12,6 @@ public class TutorialTests : GameTest
         get { return MyPlayer.instance.tutorial; }
     }
 
-    private static int Count(string item)
-    {
-        return MyPlayer.instance.items.GetItemsCountWithName(item);
-    }
-
-
-    private void WalkTo(string place)
-    {
-        WalkTo(GameObject.Find(place).transform.position);
-        Run(0.5f);
-    }
-
-    private void GatherUntil(System.Func<bool> done)
-    {
-        for (int i = 0; i < 20 && !done(); i++)
-        {
-            Tap("PanelInteraction.BtnActionClick");
-            Run(2f);
-        }
-    }
-
     private void Do(string target, params string[] args)
     {
         Tap(target, args);

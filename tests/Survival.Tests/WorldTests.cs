@@ -72,10 +72,10 @@ public class WorldTests : GameTest
     {
         NewGame(false);
         MyPlayer.instance.AddHP("test", -50f);
-        float hurt = MyPlayer.instance.stats.GetStatValue(StatEnum.HP);
+        float hurt = Stat(StatEnum.HP);
         UserControlPerson.instance.SetPosition(Host.Scenes.TreePosition + Vector3.back * 2f, Quaternion.identity);
         Run(5f);
-        Assert.True(MyPlayer.instance.stats.GetStatValue(StatEnum.HP) >= hurt + 10f);
+        Assert.True(Stat(StatEnum.HP) >= hurt + 10f);
         Assert.True(SceneIsland.instance.player.Find("Skill_Heal").GetComponent<ParticleSystem>().isPlaying);
     }
 

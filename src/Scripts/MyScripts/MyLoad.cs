@@ -20,12 +20,7 @@ public static class MyLoad
         return sprite("icon/" + name, logMissing);
     }
 
-    public static Sprite GetIcon(Currency currency)
-    {
-        return GetIcon(currency.ToString());
-    }
-
-    // Для других перечислений валют (по имени значения)
+    // Валюта (Currency и другие перечисления валют) - по имени значения
     public static Sprite GetIcon(Enum currency)
     {
         return GetIcon(currency.ToString());

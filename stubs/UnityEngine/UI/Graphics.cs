@@ -84,7 +84,6 @@ namespace UnityEngine.UI
         public int fontSize
         {
             get { return m_FontSize; }
-            set { m_FontSize = value; }
         }
 
         // Height the text needs in its rect's width. Without font metrics, a glyph is taken as half the

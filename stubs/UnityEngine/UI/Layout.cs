@@ -22,13 +22,11 @@ namespace UnityEngine.UI
         public float preferredWidth
         {
             get { return m_PreferredWidth; }
-            set { m_PreferredWidth = value; }
         }
 
         public float preferredHeight
         {
             get { return m_PreferredHeight; }
-            set { m_PreferredHeight = value; }
         }
 
         // A LayoutElement's sizes are the ones set on it, so there is nothing to compute (as in Unity).
@@ -49,13 +47,11 @@ namespace UnityEngine.UI
         public Vector2 cellSize
         {
             get { return m_CellSize; }
-            set { m_CellSize = value; }
         }
 
         public Vector2 spacing
         {
             get { return m_Spacing; }
-            set { m_Spacing = value; }
         }
 
         public int constraintCount

@@ -5,6 +5,5 @@ namespace UnityEngine.UI
     {
         public RectTransform content;
         public bool horizontal;
-        public bool vertical = true;
     }
 }

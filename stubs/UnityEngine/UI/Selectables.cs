@@ -30,7 +30,6 @@ namespace UnityEngine.UI
         public SpriteState spriteState
         {
             get { return m_SpriteState; }
-            set { m_SpriteState = value; }
         }
     }
 
@@ -47,7 +46,6 @@ namespace UnityEngine.UI
         public ButtonClickedEvent onClick
         {
             get { return m_OnClick; }
-            set { m_OnClick = value; }
         }
     }
 
@@ -82,7 +80,6 @@ namespace UnityEngine.UI
         public SliderEvent onValueChanged
         {
             get { return m_OnValueChanged; }
-            set { m_OnValueChanged = value; }
         }
     }
 
@@ -112,7 +109,6 @@ namespace UnityEngine.UI
         public ToggleEvent onValueChanged
         {
             get { return m_OnValueChanged; }
-            set { m_OnValueChanged = value; }
         }
     }
 }

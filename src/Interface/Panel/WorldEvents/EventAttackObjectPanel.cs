@@ -1,15 +1,6 @@
-public class EventAttackObjectPanel : WorldEvents
+public class EventAttackObjectPanel : EventAttackObject
 {
-    public string name;
-
-    public float curValue;
-
-    public float maxValue;
-
-    public EventAttackObjectPanel(string name, float curValue, float maxValue)
+    public EventAttackObjectPanel(string name, float curValue, float maxValue) : base(name, curValue, maxValue)
     {
-        this.name = name;
-        this.curValue = curValue;
-        this.maxValue = maxValue;
     }
 }

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Xml.Serialization;
-using UnityEngine;
 
 namespace Survival.Save
 {
@@ -31,18 +29,7 @@ namespace Survival.Save
 
         public static SavePurchases LoadFromPersistentData()
         {
-            XmlSerializer serializer = new XmlSerializer(typeof(SavePurchases));
-            DirectoryInfo directory = new DirectoryInfo(Application.persistentDataPath + "/data");
-            if (!directory.Exists)
-            {
-                directory.Create();
-            }
-            string path;
-            if (!LoadSaveHelper.CheckCurrentAndOld(SAVE_PATH, out path, serializer))
-            {
-                return new SavePurchases();
-            }
-            return LoadSaveHelper.Load<SavePurchases>(path);
+            return SaveFile.Load<SavePurchases>("purchases", SAVE_PATH);
         }
     }
 }

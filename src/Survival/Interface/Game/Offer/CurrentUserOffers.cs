@@ -1,7 +1,6 @@
 using System;
-using System.IO;
 using System.Xml.Serialization;
-using UnityEngine;
+using Survival.Save;
 
 namespace Survival.Interface.Game.Offer
 {
@@ -61,17 +60,7 @@ namespace Survival.Interface.Game.Offer
 
         public static CurrentUserOffers LoadFromPersistentData(string path)
         {
-            XmlSerializer serializer = new XmlSerializer(typeof(CurrentUserOffers));
-            DirectoryInfo directory = new DirectoryInfo(path);
-            if (!directory.Exists)
-            {
-                directory.Create();
-            }
-            if (!LoadSaveHelper.CheckCurrentAndOld(SAVE_PATH, out path, serializer))
-            {
-                return new CurrentUserOffers();
-            }
-            return LoadSaveHelper.Load<CurrentUserOffers>(path);
+            return SaveFile.Load<CurrentUserOffers>("current_user_offers", SAVE_PATH);
         }
 
         public static void SaveCurrentUserOffers(CurrentUserOffers offers)

@@ -19,7 +19,6 @@ namespace Survival.Interface.Game.Pet
         public Button CallButton;
         public Button RecallButton;
         public Button InfoButton;
-        public Button PlaceButton;
         public Transform _tameArrowPosition;
         private NPCTemplate npc;
 
