@@ -18,11 +18,14 @@ public class DeathTests : GameTest
         return Object.FindObjectOfType<Survival.Interface.Game.Die.PanelDie>() != null;
     }
 
-    // East of the spawn point the raptor's ground: the player walks there and waits for the end.
+    // East of the spawn point the raptor's ground: the player walks there and waits for the end, which comes once.
     private void DieByTheRaptor()
     {
+        int deaths = MyPlayer.instance.statistic.Deads;
         WalkUntil("100,0", () => Stat(StatEnum.HP) < 100f);
         Assert.True(EngineLoop.RunUntil(Dead, 60f), "the player did not die");
+        Run(5f);
+        Assert.Equal(deaths + 1, MyPlayer.instance.statistic.Deads);
     }
 
     [Fact]

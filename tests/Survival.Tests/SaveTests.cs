@@ -34,21 +34,19 @@ public class SaveTests : GameTest
         WaitForSave(() => File.Exists(temp));
     }
 
-    // AutoSave listens from the region's load: a game continued after a start again. The daily gift's gold saves
-    // the game where the player has walked to.
+    // AutoSave listens from the region's load, a new game's too, with no start again. The daily gift's gold (after
+    // the tutorial's eggs) saves the game where the player has walked to.
     [Fact]
     public void SavesWhenTheBalanceChanges()
     {
         NewGame(true);
-        Application.Quit();
-        WaitForSave(() => File.Exists(Path.Combine(DataPath, "data", "temp.xml")));
-        Restart();
-        Boot();
-        Tap("PanelMenu.BtnContinueClick");
         Walk("0,-100", 1f);
         Vector3 position = UserControlPerson.instance.position;
-        Tap("PanelInteraction.OnGiftClick");
-        Tap("RewardPanel.ClaimReward");
+        for (int gift = 0; gift < 2; gift++)
+        {
+            Tap("PanelInteraction.OnGiftClick");
+            Tap("RewardPanel.ClaimReward");
+        }
         WaitForSave(() => Near((Vector3)Slot(0).position, position));
     }
 

@@ -267,6 +267,10 @@ public class AnimalController : MonoBehaviour
 		{
 			navAget.ResetPath();
 		}
+		if (!CheckCanAttack())
+		{
+			return;
+		}
 		LookAtTarget();
 		if (!SetAttack() && state != AnimalState.ATTACK_TARGET)
 		{
@@ -302,8 +306,8 @@ public class AnimalController : MonoBehaviour
 		{
 			return false;
 		}
-		// питомец не бьёт игрока
-		if (CompareTag("PlayerPet") && TargetObject.CompareTag("Player"))
+		// питомец не бьёт игрока, никто не бьёт мёртвого игрока
+		if (TargetObject.CompareTag("Player") && (CompareTag("PlayerPet") || MyPlayer.instance.stats.GetStatValue(StatEnum.HP) <= 0f))
 		{
 			return false;
 		}

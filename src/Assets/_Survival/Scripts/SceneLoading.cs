@@ -158,6 +158,7 @@ public class SceneLoading : MonoBehaviour
 		LoadAdditiveScene();
 
 		SceneIsland.instance.saveManager.SetPlayerOnBedPosition();
+		SceneIsland.instance.saveManager.GetComponent<AutoSave>().Load();
 		SceneIsland.instance.cameraController.settings.StartRotation(StartGameComplete);
 
 		sceneLoading.SetActive(false);
