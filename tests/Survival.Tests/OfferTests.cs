@@ -106,6 +106,8 @@ public class OfferTests : ShopGameTest
         NewGame(false);
         Balance.crystalEgg = 50;
         OpenOffers("gold_card");
+        Assert.Contains("OfferCardBox_0", Screen());
+        Assert.DoesNotContain("OfferCardBox_1", Screen());
         Tap("PanelOfferBuy.BtnBuy");
         Run(3f);
         Tap("RewardPanel.ClaimReward");

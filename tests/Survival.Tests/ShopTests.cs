@@ -70,6 +70,7 @@ public class ShopTests : ShopGameTest
     public void BuyingForGoldTakesTheGoldAndTheClaimedRewardGoesToTheBag()
     {
         NewGame(false);
+        UnityEngine.Random.InitState(0); // the sale drawn is gold_bonus: none on the axe
         Balance.golds = 150;
         int axes = MyPlayer.instance.items.GetItemCountByTemplateId("Primal_Axe");
         OpenShop(ShopItemType.ITEM);
@@ -89,6 +90,7 @@ public class ShopTests : ShopGameTest
     public void WithoutEnoughGoldTheShopTurnsToItsGoldPageAndGivesNothing()
     {
         NewGame(false);
+        UnityEngine.Random.InitState(0); // the sale drawn is gold_bonus: none on the axe
         Balance.golds = 99;
         int axes = MyPlayer.instance.items.GetItemCountByTemplateId("Primal_Axe");
         OpenShop(ShopItemType.ITEM);
@@ -131,8 +133,9 @@ public class ShopTests : ShopGameTest
         Assert.Contains("Item_0/Timer/TimerText: Text \"3:59:5", Shown(Slot));
     }
 
+    // The free slot's video gives the bonus its ribbon shows while the sale runs, and its own amount after.
     [Fact]
-    public void ATimedSaleShowsItsBonusOnTheSlotsAndEndsAfterItsTime()
+    public void ATimedSaleShowsAndGivesItsBonusAndEndsAfterItsTime()
     {
         NewGame(false);
         UnityEngine.Random.InitState(0); // the next sale drawn by weight is gold_bonus (x1.5 on the gold page)
@@ -140,12 +143,46 @@ public class ShopTests : ShopGameTest
         Assert.Equal("gold_bonus", SalesChecker.Instance.CurrentSale.ActiveSale.Name);
         Assert.Contains("Item_0/BonusRibbon/BonusText: Text \"+25\"", Shown(Slot));
         Assert.Contains("Item_1/BonusRibbon/BonusText: Text \"+250\"", Shown(Slot));
+        Tap("PanelShopSlotTemplate.ClickItem");
+        Run(2f);
+        Assert.Contains("OfferRewardBox_0/GoodAmount: Text \"x75\"", Shown("RewardPanel"));
+        Tap("RewardPanel.ClaimReward");
 
-        Clock.Now = Clock.Now.AddMinutes(31);
+        Clock.Now = Clock.Now.AddMinutes(241);
         QuitAndContinue();
         OpenShop(ShopItemType.GOLD);
         Assert.Null(SalesChecker.Instance.CurrentSale.ActiveSale);
         Assert.DoesNotContain("BonusText", Shown(Slot));
+        Tap("PanelShopSlotTemplate.ClickItem");
+        Run(2f);
+        Assert.Contains("OfferRewardBox_0/GoodAmount: Text \"x50\"", Shown("RewardPanel"));
+    }
+
+    // axe_discount: the axe costs 50 instead of 100 while the sale runs, and 100 again after it.
+    [Fact]
+    public void ADiscountSaleChargesItsNewCostWhileItRuns()
+    {
+        NewGame(false);
+        UnityEngine.Random.InitState(1); // the next sale drawn by weight is axe_discount
+        Balance.golds = 60;
+        OpenShop(ShopItemType.ITEM);
+        Assert.Equal("axe_discount", SalesChecker.Instance.CurrentSale.ActiveSale.Name);
+        Assert.Contains("Item_0/textCost: Text \"50\"", Shown(Slot));
+        Tap("PanelShopSlotTemplate.ClickItem");
+        Run(2f);
+        Assert.Equal(10f, Balance.golds);
+        Assert.Contains("OfferRewardBox_0/GoodImage: Image Primal_Axe", Shown("RewardPanel"));
+        Tap("RewardPanel.ClaimReward");
+
+        Clock.Now = Clock.Now.AddMinutes(61);
+        QuitAndContinue();
+        Balance.golds = 60;
+        OpenShop(ShopItemType.ITEM);
+        Assert.Contains("Item_0/textCost: Text \"100\"", Shown(Slot));
+        Tap("PanelShopSlotTemplate.ClickItem");
+        Run(1f);
+        Assert.Equal(60f, Balance.golds);
+        Assert.Equal(ShopItemType.GOLD, SceneOption.instance.panelShop.selectType);
     }
 
     [Fact]

@@ -145,7 +145,7 @@ public class MyIAP : IStoreListener
     {
         SavePurchases.AddPurchase(template);
         GiveSpecial(template.isNoAds, template.isEggMap);
-        ShopTemplate bonusTemplate = EssencesBonusManager.Instance.CheckForBonus(template.items, template.money, template.pet, EssenceSourceEnum.shop);
+        ShopTemplate bonusTemplate = EssencesBonusManager.Instance.CheckForBonus(template);
         RewardPanel.Instance.Show(bonusTemplate.items, bonusTemplate.money, bonusTemplate.pet, Currency.REAL, new ActionEntityWhereFromShop());
     }
 

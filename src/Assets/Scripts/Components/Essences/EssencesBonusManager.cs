@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Survival.Interface.Game.Sales;
 using UnityEngine;
 
 // Добавляет к награде бонус эссенций игрока. Бонус — отдельные действия с Bonus = true (их видно в окне награды)
@@ -50,6 +51,24 @@ public class EssencesBonusManager
         result.money = resultMoney.ToArray();
         result.pet = pets ?? new ShopTemplateActionsPet[0];
         return result;
+    }
+
+    // Товар магазина: его награда с бонусом текущей распродажи (к первому предмету или валюте), затем с бонусом эссенций
+    public ShopTemplate CheckForBonus(ShopTemplate template)
+    {
+        int cost, addAmount;
+        SalesChecker.Instance.GetCurrentCostAmount(template, out cost, out addAmount);
+        List<ShopTemplateActionsItems> items = new List<ShopTemplateActionsItems>(template.items ?? new ShopTemplateActionsItems[0]);
+        List<ShopTemplateActionsMoney> money = new List<ShopTemplateActionsMoney>(template.money ?? new ShopTemplateActionsMoney[0]);
+        if (addAmount > 0 && items.Count > 0)
+        {
+            items[0] = new ShopTemplateActionsItems(items[0].name, items[0].amount + addAmount);
+        }
+        else if (addAmount > 0 && money.Count > 0)
+        {
+            money[0] = new ShopTemplateActionsMoney(money[0].name, money[0].currency, money[0].amount + addAmount);
+        }
+        return CheckForBonus(items.ToArray(), money.ToArray(), template.pet, EssenceSourceEnum.shop);
     }
 
     private static int BonusAmount(int amount, EssenceTemplate essence)

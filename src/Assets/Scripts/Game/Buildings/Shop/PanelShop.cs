@@ -102,7 +102,7 @@ namespace Survival.Interface.Game.Shop
             {
                 return;
             }
-            ShopTemplate bonusTemplate = EssencesBonusManager.Instance.CheckForBonus(template.items, template.money, template.pet, EssenceSourceEnum.shop);
+            ShopTemplate bonusTemplate = EssencesBonusManager.Instance.CheckForBonus(template);
             RewardPanel.Instance.Show(bonusTemplate.items, bonusTemplate.money, bonusTemplate.pet, Currency.ADS, new ActionEntityWhereFromShop());
             MyAnalytics.ViewShowAds(AdsCategory, ShopCategory + template.name);
             shopGold.PageScroller.UpdateShopSlotTemplate();

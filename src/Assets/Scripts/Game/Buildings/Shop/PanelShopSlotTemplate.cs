@@ -120,18 +120,19 @@ namespace Survival.Interface.Game.Shop
                     break;
             }
 
+            SalesChecker.Instance.GetCurrentCostAmount(template, out int cost, out int addAmount);
             switch (template.currency)
             {
                 case Currency.GOLD:
                     SetBtn(true);
                     imgCost.gameObject.SetActive(true);
-                    textCost.text = template.cost.ToString();
+                    textCost.text = cost.ToString();
                     imgCost.sprite = MyLoad.GetIcon(Currency.GOLD);
                     break;
                 case Currency.SAPPHIRE:
                     SetBtn(true);
                     imgCost.gameObject.SetActive(true);
-                    textCost.text = template.cost.ToString();
+                    textCost.text = cost.ToString();
                     imgCost.sprite = MyLoad.GetIcon(Currency.SAPPHIRE);
                     break;
                 case Currency.REAL:
@@ -390,34 +391,35 @@ namespace Survival.Interface.Game.Shop
         public void ClickItem()
         {
             SceneOption.instance.panelShop.SelectedShopTemplate = template;
+            SalesChecker.Instance.GetCurrentCostAmount(template, out int cost, out int addAmount);
 
             switch (template.currency)
             {
 
                 case Currency.GOLD:
-                    if (Balance.golds < template.cost)
+                    if (Balance.golds < cost)
                     {
                         SceneOption.instance.panelShop.SetSelectType(ShopItemType.GOLD);
                         return;
                     }
                     else
                     {
-                        ShopTemplate findBonusTemplate = EssencesBonusManager.Instance.CheckForBonus(template.items, template.money, template.pet, EssenceSourceEnum.shop);
-                        Balance.golds -= template.cost;
+                        ShopTemplate findBonusTemplate = EssencesBonusManager.Instance.CheckForBonus(template);
+                        Balance.golds -= cost;
                         RewardPanel.Instance.Show(findBonusTemplate.items, findBonusTemplate.money, findBonusTemplate.pet, Currency.GOLD, new ActionEntityWhereFromShop());
                         MyAnalytics.BuyInapp(template.name);
                     }
                     break;
                 case Currency.SAPPHIRE:
-                    if (Balance.crystalEgg < template.cost)
+                    if (Balance.crystalEgg < cost)
                     {
                         SceneOption.instance.panelShop.SetSelectType(ShopItemType.SAPPHIRE);
                         return;
                     }
                     else
                     {
-                        ShopTemplate findBonusTemplate = EssencesBonusManager.Instance.CheckForBonus(template.items, template.money, template.pet, EssenceSourceEnum.shop);
-                        Balance.crystalEgg -= template.cost;
+                        ShopTemplate findBonusTemplate = EssencesBonusManager.Instance.CheckForBonus(template);
+                        Balance.crystalEgg -= cost;
                         MyAnalytics.BuyInapp(template.name);
                         RewardPanel.Instance.Show(findBonusTemplate.items, findBonusTemplate.money, findBonusTemplate.pet, Currency.SAPPHIRE, new ActionEntityWhereFromShop());
                     }

@@ -494,7 +494,7 @@ namespace Survival.Interface.Game.Offer {
 
             for (; count < 6; count++)
             {
-                OfferGoodBoxes[count].gameObject.SetActive(false);
+                (OfferChecker.Instance.SelectedOffer.Value.Card == null ? OfferGoodBoxes : OfferCardBoxes)[count].gameObject.SetActive(false);
             }
         }
 

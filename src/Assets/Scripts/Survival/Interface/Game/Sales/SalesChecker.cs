@@ -110,7 +110,9 @@ namespace Survival.Interface.Game.Sales
                 var bonusSale = _bonusCategory.CategoriesSale.ToList().Find(x => x.SaleCategory == shopItem.Category);
                 if (bonusSale != null)
                 {
-                    addAmount = Mathf.FloorToInt(shopItem.items[0].amount * (bonusSale.SaleQuantityCoef - 1));
+                    var amounts = (shopItem.items ?? new ShopTemplateActionsItems[0]).Select(x => x.amount)
+                        .Concat((shopItem.money ?? new ShopTemplateActionsMoney[0]).Select(x => x.amount));
+                    addAmount = Mathf.FloorToInt(amounts.FirstOrDefault() * (bonusSale.SaleQuantityCoef - 1));
                     changedValue = true;
                 }
             }
