@@ -847,6 +847,8 @@ namespace Survival.Incendent
 
             MyAnalytics.QuestStart(incendent.Name);
 
+            if (incendent.Quest != null)
+                incendent.Quest.Claimed = false;
             ParseObjects.instance.CurrentUserIncendents.Started[SaveController.CurrentSlot].Add(incendent);
             if (incendent.Name == "quest_001")
                 SceneTutorial.instance.tutorialController.SetQuestStep(AppleQuestTutorialStep.PressQuestMenu);
@@ -877,6 +879,7 @@ namespace Survival.Incendent
                 for (var j = 0; j < ParseObjects.instance.incendent.Incindents[i].Incindents.Length; j++)
                 {
                     if (ParseObjects.instance.CurrentUserIncendents.Started[SaveController.CurrentSlot].Contains(ParseObjects.instance.incendent.Incindents[i].Incindents[j],
+                        new IncendentNameComparer()) || ParseObjects.instance.CurrentUserIncendents.Completed[SaveController.CurrentSlot].Contains(ParseObjects.instance.incendent.Incindents[i].Incindents[j],
                         new IncendentNameComparer()))
                     {
                        continue;

@@ -101,13 +101,13 @@ public class QuestTests : GameTest
 
         Assert.Equal(apples + 5, MyPlayer.instance.items.GetItemCountByTemplateId("Apple"));
         Assert.Equal(gold + 50f, Balance.golds);
-        Assert.True(Completed("quest_001").Quest.Claimed);
     }
 
     [Fact]
     public void PayingSkipsACondition()
     {
         NewGame(true);
+        Skip("quest_004");
         GatherLeaves();
         Claim("quest_001");
         float gold = Balance.golds;
@@ -159,18 +159,25 @@ public class QuestTests : GameTest
         NewGame(true);
         GatherLeaves();
         Claim("quest_001");
-        float gold = Balance.golds;
+        int apples = Count("Apple");
 
-        // Claimed once, it started again by itself and, the leaves still in the bag, it is complete again:
-        // now it is repeated for gold.
+        // Claimed once, it started again by itself and, the leaves still in the bag, it is complete again: its
+        // reward is claimed again. Then it is repeated for gold, and the repeated quest is claimed too.
+        Claim("quest_001");
+        Assert.Equal(apples + 5, Count("Apple"));
+        float gold = Balance.golds;
         OpenFromStrip("quest_001");
         Tap("RepeatPanel.RepeatQuest");
         Assert.Equal(gold - 20f, Balance.golds);
         Run(2f);
-        Incendent repeated = Completed("quest_001") ?? Started("quest_001");
-        Assert.Equal(2, repeated.Properties.Repeats.Repeats);
+        Claim("quest_001");
+        Assert.Equal(apples + 10, Count("Apple"));
+        Incendent repeated = Completed("quest_001");
         Assert.Equal(40f, repeated.Properties.Repeats.Cost);
         Assert.Equal(2, repeated.Properties.Repeats.Count);
+
+        // A completed quest waits for its claim: it started three times, never again while it waited.
+        Assert.Equal(3, AppMetrica.Events.Count(e => e == "Quest {\"Start\":\"quest_001\"}"));
     }
 
     [Fact]

@@ -33,7 +33,7 @@ namespace Survival.Incendent
             PresentedQuest = ParseObjects.instance.CurrentUserIncendents.Started[SaveController.CurrentSlot]
                 .Where(q => q != null && q.Quest != null)
                .Union(ParseObjects.instance.CurrentUserIncendents.Completed[SaveController.CurrentSlot]
-                .Where(q => q.Quest != null && !q.Quest.Claimed || q.Properties.Repeats != null && (q.Properties.Repeats.Repeats == null || q.Properties.Repeats.Repeats > 0)))
+                .Where(q => q.Quest != null && !q.Quest.Claimed || q.Properties.Repeats != null && (q.Properties.Repeats.Repeats == null || q.Properties.Repeats.Repeats > 0 || q.Properties.Repeats.Cost != null && q.Properties.Repeats.Count != 0)))
                .ToReactiveCollection();
 
             var list = PresentedQuest.ToList();

@@ -81,6 +81,11 @@ namespace Survival.Incendent
 			
 			CheckState = new ReactiveProperty<CheckConditionVisualState>();
 			
+			SkipButton.OnPointerClickAsObservable().Subscribe(y =>
+			{
+				Scroll.QuestPanel.SkipAction(ref Action);
+			});
+			
 			CheckState.Subscribe(x =>
 			{
 				switch (x)
@@ -93,11 +98,6 @@ namespace Survival.Incendent
 					// Set skip button on this box
 					case CheckConditionVisualState.Cost:
 						SkipButton.transform.parent.gameObject.SetActive(true);
-						
-						SkipButton.OnPointerClickAsObservable().Subscribe(y =>
-						{
-							Scroll.QuestPanel.SkipAction(ref Action);
-						});
 						
 						// Set icon for currency
 						switch (Currency.Value)
