@@ -56,8 +56,7 @@ public class EssencesBonusManager
     // Товар магазина: его награда с бонусом текущей распродажи (к первому предмету или валюте), затем с бонусом эссенций
     public ShopTemplate CheckForBonus(ShopTemplate template)
     {
-        int cost, addAmount;
-        SalesChecker.Instance.GetCurrentCostAmount(template, out cost, out addAmount);
+        SalesChecker.Instance.GetCurrentCostAmount(template, out _, out int addAmount);
         List<ShopTemplateActionsItems> items = new List<ShopTemplateActionsItems>(template.items ?? new ShopTemplateActionsItems[0]);
         List<ShopTemplateActionsMoney> money = new List<ShopTemplateActionsMoney>(template.money ?? new ShopTemplateActionsMoney[0]);
         if (addAmount > 0 && items.Count > 0)

@@ -120,7 +120,7 @@ namespace Survival.Interface.Game.Shop
                     break;
             }
 
-            SalesChecker.Instance.GetCurrentCostAmount(template, out int cost, out int addAmount);
+            SalesChecker.Instance.GetCurrentCostAmount(template, out int cost, out _);
             switch (template.currency)
             {
                 case Currency.GOLD:
@@ -391,7 +391,7 @@ namespace Survival.Interface.Game.Shop
         public void ClickItem()
         {
             SceneOption.instance.panelShop.SelectedShopTemplate = template;
-            SalesChecker.Instance.GetCurrentCostAmount(template, out int cost, out int addAmount);
+            SalesChecker.Instance.GetCurrentCostAmount(template, out int cost, out _);
 
             switch (template.currency)
             {
