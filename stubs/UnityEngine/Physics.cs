@@ -2,7 +2,7 @@
 // objects), by their world shapes, honouring layer masks and distances, nearest hit first. Each physics step
 // hands the animators' root motion on, moves the Rigidbodies (Colliders.cs), and sends OnTriggerEnter/
 // OnTriggerExit for the pairs that start or stop overlapping, where one is a trigger and one is carried by a
-// Rigidbody or CharacterController. No collision response but a falling body stopping on what is below it.
+// Rigidbody or CharacterController; as in Unity, no exit when a collider is disabled, deactivated or destroyed. No collision response but a falling body stopping on what is below it.
 using System;
 using System.Collections.Generic;
 
@@ -332,7 +332,7 @@ namespace UnityEngine
             }
             foreach (var pair in before)
             {
-                if (now.ContainsKey(pair.Key)) continue;
+                if (now.ContainsKey(pair.Key) || !pair.Value.Key.Live || !pair.Value.Value.Live) continue;
                 Send(pair.Value.Key, "OnTriggerExit", pair.Value.Value);
                 Send(pair.Value.Value, "OnTriggerExit", pair.Value.Key);
             }

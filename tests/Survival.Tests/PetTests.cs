@@ -89,6 +89,9 @@ public class PetTests : GameTest
         Tap("PanelInteractionTame.BtnUnSaddleClick");
         Assert.False(MyPlayer.instance.pet.isRiding);
         Assert.Null(SceneIsland.instance.player.parent);
+        Run(2f);
+        Tap("PanelInteractionTame.BtnSaddleClick");
+        Assert.True(MyPlayer.instance.pet.isRiding);
         Assert.Empty(EngineLoop.Errors);
     }
 
