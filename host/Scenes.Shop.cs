@@ -323,10 +323,13 @@ namespace Host
                 checker.Chest = checker.ChestTrigger.gameObject.AddComponent<Image>();
                 checker.ParachuteTrigger = Part<ObservablePointerClickTrigger>(chest, "Parachute");
                 checker.Parachute = checker.ParachuteTrigger.gameObject.AddComponent<Image>();
-                checker.ParachutePanel = Child(canvas, "ParachutePanel");
+                // The panel's own canvas, which the checker switches on and off; the falling chest stays on its own.
+                GameObject panelCanvas = CanvasRoot("CanvasParachute");
+                checker.ParachutePanel = Child(panelCanvas, "ParachutePanel");
                 checker.ParachutePanel.SetActive(false);
-                checker.Black = Child(canvas, "Black");
+                checker.Black = Child(panelCanvas, "Black");
                 checker.Black.SetActive(false);
+                panelCanvas.SetActive(false);
             }
 
             // ---- helpers ----

@@ -143,21 +143,26 @@ public class RouletteTests : ShopGameTest
         Assert.Equal(150f, Balance.golds);
     }
 
+    // The player eats after the first chest, so as to live to the next.
     [Fact]
-    public void TheParachuteChestGivesItsRewardAfterTheVideo()
+    public void TheParachuteChestComesEveryFiveMinutesAndGivesItsRewardAfterTheVideo()
     {
         NewGame(false);
         EndTheTutorials();
-        Run(300f);
-        Assert.True(RewardedVideoChecker.Instance.RewardChest.gameObject.activeInHierarchy);
-        Tap("CanvasRewardedChest/RewardChest/Chest");
-        Run(0.5f);
-        Assert.True(RewardedVideoChecker.Instance.ParachutePanel.activeInHierarchy);
-        Tap("RewardedVideoChecker.ShowVideo");
-        Run(2f);
-        Dictionary<string, int> awards = ShownAwards();
-        Assert.Equal(2, awards.Count);
-        Assert.Contains(awards.Keys, a => a == "GOLD" || a == "SAPPHIRE");
-        ClaimAwards();
+        for (int chest = 0; chest < 2; chest++)
+        {
+            Run(300f);
+            Assert.True(RewardedVideoChecker.Instance.RewardChest.gameObject.activeInHierarchy);
+            Tap("CanvasRewardedChest/RewardChest/Chest");
+            Run(0.5f);
+            Assert.True(RewardedVideoChecker.Instance.ParachutePanel.activeInHierarchy);
+            Tap("RewardedVideoChecker.ShowVideo");
+            Run(2f);
+            Dictionary<string, int> awards = ShownAwards();
+            Assert.Equal(2, awards.Count);
+            Assert.Contains(awards.Keys, a => a == "GOLD" || a == "SAPPHIRE");
+            ClaimAwards();
+            for (int lychee = 0; lychee < 15; lychee++) Tap("PanelFood.BtnEatClick");
+        }
     }
 }
