@@ -1,5 +1,6 @@
 // Stand-in for the QuariTo plug-in's banner: the served banner (data, its sprite, the show token) and the
-// callbacks the game sets on it with OnLoad/OnShow/OnClick/OnClose, each replacing the one before.
+// callbacks the game sets on it with OnLoad/OnShow/OnClick/OnClose, each replacing the one before; OnLoad's is
+// called once.
 using System;
 using UnityEngine;
 
@@ -61,7 +62,9 @@ namespace PelteTra.Unity.Api
 
         public void Loaded(bool isLoad)
         {
-            if (onLoad != null) onLoad(isLoad);
+            Action<bool> action = onLoad;
+            onLoad = null;
+            if (action != null) action(isLoad);
         }
 
         public void Show(bool isShow)

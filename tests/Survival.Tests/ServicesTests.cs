@@ -38,7 +38,7 @@ public class ServicesTests : GameTest
     }
 
     [Fact]
-    public void TheCrossPromoBannerLoadsIsCachedShowsAndIsClicked()
+    public void TheCrossPromoBannerLoadsIsCachedShowsIsClickedAndIsClosed()
     {
         string folder = Path.Combine(DataPath, "banners");
         Directory.CreateDirectory(folder);
@@ -63,6 +63,13 @@ public class ServicesTests : GameTest
             Assert.Equal(new[] { "com.norsavio.dinos#1" }, QuariToServer.Shows);
             Assert.Single(QuariToServer.Clicks);
             Assert.Contains("OpenURL: https://play.google.com/store/apps/details?id=com.norsavio.dinos", opened);
+            Assert.DoesNotContain("QuariToCanvas", Screen());
+            Assert.Equal(1f, Time.timeScale);
+
+            Tap("QuariToExample.LoadAndShowAds");
+            Run(0.2f);
+            Tap("QuariToCanvasBanner.Close");
+            Run(0.2f);
             Assert.DoesNotContain("QuariToCanvas", Screen());
             Assert.Equal(1f, Time.timeScale);
         }
