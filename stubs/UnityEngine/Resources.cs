@@ -51,9 +51,10 @@ namespace UnityEngine
                 if (file != null) return new TextAsset(File.ReadAllBytes(file)) { name = Path.GetFileNameWithoutExtension(file) };
                 if (systemTypeInstance == typeof(TextAsset)) return null;
             }
-            // An asset of that name that the host registered in another folder is there, only not at this path.
+            // An asset of that name that the host registered in another folder is there, only not at this path;
+            // a sprite path answers its placeholder all the same.
             string shortName = path.Split('/').Last();
-            if (registered.Keys.Any(k => k.Split('/').Last() == shortName)) return null;
+            if (systemTypeInstance != typeof(Sprite) && registered.Keys.Any(k => k.Split('/').Last() == shortName)) return null;
             return Placeholder(path, systemTypeInstance == typeof(Object) ? typeof(GameObject) : systemTypeInstance);
         }
 

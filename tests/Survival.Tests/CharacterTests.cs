@@ -120,6 +120,20 @@ public class CharacterTests : GameTest
     }
 
     [Fact]
+    public void ACraftedTorchShowsItsIconInTheBag()
+    {
+        NewGame(true);
+        MyPlayer.instance.AddItem("Fiber", 1, "test");
+        MyPlayer.instance.AddItem("Leaf", 1, "test");
+        Tap("PanelSliderMenu.OpenCraft");
+        Tap("PanelCraft.SelectRecipe", "3");
+        Tap("PanelCraft.BtnCraftClick");
+        Tap("PanelOption.Hide");
+        Tap("PanelInteraction.OpenInventory");
+        Assert.Contains("/imgIcon: Image Torch", Screen());
+    }
+
+    [Fact]
     public void QuickUsesAnAppleFromTheHpBar()
     {
         NewGame(true);
