@@ -4,6 +4,7 @@ using Survival.Interface.Game;
 using Survival.Interface.Game.Die;
 using Survival.Interface.Game.PlayerAttacked;
 using Survival.Interface.Game.PlayerChest;
+using UnityEditor.Events;
 using UnityEngine;
 using UnityEngine.AI;
 using UnityEngine.EventSystems;
@@ -200,9 +201,13 @@ namespace Host
 
             var chest = Root<PanelPlayerChest>("PanelPlayerChest");
             chest.left = FightList<PanelPlayerChestLeft, PanelPlayerChestLeftSlotTemplate>(chest.gameObject, "Left");
-            chest.left.panelTemplateRectTransform.GetComponent<PanelPlayerChestLeftSlotTemplate>().panelPlayerChest = chest;
+            var bagSlot = chest.left.panelTemplateRectTransform.GetComponent<PanelPlayerChestLeftSlotTemplate>();
+            bagSlot.panelPlayerChest = chest;
+            UnityEventTools.AddPersistentListener(bagSlot._thisBtn.onClick, bagSlot.BtnClick);
             chest.right = FightList<PanelPlayerChestRight, PanelPlayerChestRightSlotTemplate>(chest.gameObject, "Right");
-            chest.right.panelTemplateRectTransform.GetComponent<PanelPlayerChestRightSlotTemplate>().panelPlayerChest = chest;
+            var chestSlot = chest.right.panelTemplateRectTransform.GetComponent<PanelPlayerChestRightSlotTemplate>();
+            chestSlot.panelPlayerChest = chest;
+            UnityEventTools.AddPersistentListener(chestSlot._thisBtn.onClick, chestSlot.BtnClick);
             chest.gameObject.SetActive(false);
 
             var loot = FightList<PanelLoot, SlotTemplate>(null, "PanelLoot");

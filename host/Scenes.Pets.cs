@@ -1,6 +1,7 @@
 using Survival.Building;
 using Survival.Interface.Game;
 using Survival.Interface.Game.Pet;
+using UnityEditor.Events;
 using UnityEngine;
 
 namespace Host
@@ -139,7 +140,7 @@ namespace Host
             var pet = Child(option.gameObject, "PanelPet").AddComponent<PanelPet>();
             pet.panelContentRectTransform = (RectTransform)Child(pet.gameObject, "Content").transform;
             GameObject row = Child(pet.gameObject, "Item");
-            row.AddComponent<PanelPetTemplate>();
+            UnityEventTools.AddPersistentListener(row.AddComponent<UnityEngine.UI.Button>().onClick, row.AddComponent<PanelPetTemplate>().Click);
             row.SetActive(false);
             pet.panelTemplateRectTransform = (RectTransform)row.transform;
             pet.panelPetTame = Child(pet.gameObject, "PanelPetTame").AddComponent<PanelPetTame>();

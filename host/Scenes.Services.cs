@@ -10,6 +10,7 @@ using Survival.Interface.Game.Pet;
 using Survival.Interface.Game.Player;
 using Survival.Interface.Game.Settings;
 using Survival.Interface.Game.Shop;
+using UnityEditor.Events;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -100,6 +101,7 @@ namespace Host
             GameObject panel = news.NewsPanel.gameObject;
             news.NewsPanel.Content = Child(panel, "Content").transform;
             news.NewsPanel.Template = Child(news.NewsPanel.Content.gameObject, "PanelNewsTemplate").AddComponent<PanelNewsTemplate>();
+            UnityEventTools.AddPersistentListener(news.NewsPanel.Template.gameObject.AddComponent<Button>().onClick, news.NewsPanel.Template.Select);
             news.NewsPanel.Template.BackTransform = Child(news.NewsPanel.Template.gameObject, "Back").transform;
             news.NewsPanel.Template.BackTransform.gameObject.AddComponent<Image>();
             news.NewsPanel.Template.Indicator = Picture(news.NewsPanel.Template.gameObject, "New").transform;

@@ -6,6 +6,7 @@ using Survival.Interface.Game.Shop;
 using Survival.Interface.RewardedChest;
 using UniRx;
 using UniRx.Triggers;
+using UnityEditor.Events;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -237,6 +238,7 @@ namespace Host
                 slot.SetActive(false);
                 slot.AddComponent<Button>();
                 var template = slot.AddComponent<PanelShopSlotTemplate>();
+                UnityEventTools.AddPersistentListener(slot.GetComponent<Button>().onClick, template.ClickItem);
                 template.panelShop = shopGold;
                 GameObject ribbons = Child(slot, "Ribbons");
                 template.bestPurchase = new[] { Child(ribbons, "BestPurchase"), Child(ribbons, "Popular"), Child(ribbons, "Profitable") };

@@ -1,4 +1,5 @@
-// Stand-in for UnityEngine.Events: UnityAction and UnityEvent (the listeners a Button or a scene wires).
+// Stand-in for UnityEngine.Events: UnityAction and UnityEvent (the listeners a Button or a scene wires), and for
+// the editor's UnityEventTools that wires a scene's persistent listeners.
 using System;
 using System.Collections.Generic;
 
@@ -14,6 +15,13 @@ namespace UnityEngine.Events
     public class UnityEvent
     {
         private readonly List<UnityAction> listeners = new List<UnityAction>();
+        // The calls a scene or prefab wires (UnityEventTools): Instantiate points them at the copy's objects.
+        private readonly List<PersistentCall> persistentCalls = new List<PersistentCall>();
+
+        internal void AddPersistentListener(UnityAction call)
+        {
+            persistentCalls.Add(new PersistentCall { target = (Object)call.Target, method = call.Method.Name });
+        }
 
         public void AddListener(UnityAction call)
         {
@@ -32,11 +40,22 @@ namespace UnityEngine.Events
 
         public void Invoke()
         {
+            foreach (PersistentCall c in persistentCalls.ToArray())
+            {
+                ((UnityAction)Delegate.CreateDelegate(typeof(UnityAction), c.target, c.method))();
+            }
             foreach (UnityAction a in listeners.ToArray())
             {
                 a();
             }
         }
+    }
+
+    [Serializable]
+    internal class PersistentCall
+    {
+        public Object target;
+        public string method;
     }
 
     [Serializable]
@@ -55,6 +74,18 @@ namespace UnityEngine.Events
             {
                 a(arg0);
             }
+        }
+    }
+}
+
+namespace UnityEditor.Events
+{
+    // The editor's UnityEventTools: a listener wired as the inspector wires it, for the host's scenes.
+    public static class UnityEventTools
+    {
+        public static void AddPersistentListener(UnityEngine.Events.UnityEvent unityEvent, UnityEngine.Events.UnityAction call)
+        {
+            unityEvent.AddPersistentListener(call);
         }
     }
 }

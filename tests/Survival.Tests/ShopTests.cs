@@ -165,4 +165,16 @@ public class ShopTests : ShopGameTest
         Run(1f);
         Assert.Contains("Item_0/Timer/TimerText: Text \"2:59:", Shown(Slot));
     }
+
+    // Any slot of a page is pressed by its path, as the screen shows it.
+    [Fact]
+    public void TheSecondSlotOfAPageIsBoughtByItsPath()
+    {
+        NewGame(false);
+        Balance.golds = 150;
+        OpenShop(ShopItemType.ITEM);
+        Tap("PanelOption/PanelShop/PanelShopGold/" + Slot + "1");
+        Run(3f);
+        Assert.Contains("OfferRewardBox_0/GoodImage: Image Primal_Pickaxe", Shown("RewardPanel"));
+    }
 }
