@@ -45,9 +45,12 @@ namespace Host
             }
         }
 
-        // The control the scene wires to that public handler of the live component of that type.
+        // The control the scene wires to that public handler of the live component of that type. The finger goes
+        // down in the next frame (mouse button 0), then the control gets its click, as Unity's comes on the lift.
         public void Tap(string target, string[] args)
         {
+            Input.Press();
+            EngineLoop.Frame();
             if (target.Contains("/"))
             {
                 Press(target);

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Input: the device is the host's; with no pointer or keys pressed it answers idle.
+// Stand-in for UnityEngine.Input: the device is the host's; a tap presses mouse button 0, else it answers idle.
 namespace UnityEngine
 {
     public enum TouchPhase
@@ -24,6 +24,13 @@ namespace UnityEngine
     public static class Input
     {
         public static Vector3 mousePosition { get; internal set; }
+        private static int pressedFrame = -1;
+
+        // For the host: the player's tap, mouse button 0 going down in the next frame.
+        public static void Press()
+        {
+            pressedFrame = EngineLoop.frameCount + 1;
+        }
 
         public static Touch[] touches
         {
@@ -33,6 +40,7 @@ namespace UnityEngine
         internal static void Clear()
         {
             mousePosition = Vector3.zero;
+            pressedFrame = -1;
         }
 
         public static bool GetKey(KeyCode key)
@@ -47,7 +55,7 @@ namespace UnityEngine
 
         public static bool GetMouseButtonDown(int button)
         {
-            return false;
+            return button == 0 && EngineLoop.frameCount == pressedFrame;
         }
 
         public static bool GetButtonDown(string buttonName)
