@@ -182,7 +182,6 @@ namespace UnityEngine
             PlayerPrefs.Reload();
             Resources.Clear();
             Input.Clear();
-            Random.InitState(0);
         }
 
         // ---- scenes ----

@@ -1,9 +1,9 @@
-// Stand-in for UnityEngine.Random: seedable, so runs repeat.
+// Stand-in for UnityEngine.Random: seeded per launch, as Unity's; InitState makes the draws repeat.
 namespace UnityEngine
 {
     public static class Random
     {
-        private static System.Random rng = new System.Random(0);
+        private static System.Random rng = new System.Random();
 
         public static void InitState(int seed)
         {

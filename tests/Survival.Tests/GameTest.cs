@@ -28,6 +28,7 @@ public abstract class GameTest : IDisposable
     protected void Restart()
     {
         EngineLoop.Reset(DataPath);
+        UnityEngine.Random.InitState(0); // the same draws at each start, so the tests repeat
         SetStatic(typeof(ParseObjects), "_instance", null);
         SetStatic(typeof(MyPlayer), "_instance", null);
         SetStatic(typeof(Events), "eventsInstance", null);
