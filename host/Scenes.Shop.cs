@@ -6,6 +6,7 @@ using Survival.Interface.Game.Shop;
 using Survival.Interface.RewardedChest;
 using UniRx;
 using UniRx.Triggers;
+using UnityEditor.Events;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -237,6 +238,7 @@ namespace Host
                 slot.SetActive(false);
                 slot.AddComponent<Button>();
                 var template = slot.AddComponent<PanelShopSlotTemplate>();
+                UnityEventTools.AddPersistentListener(slot.GetComponent<Button>().onClick, template.ClickItem);
                 template.panelShop = shopGold;
                 GameObject ribbons = Child(slot, "Ribbons");
                 template.bestPurchase = new[] { Child(ribbons, "BestPurchase"), Child(ribbons, "Popular"), Child(ribbons, "Profitable") };
@@ -323,10 +325,13 @@ namespace Host
                 checker.Chest = checker.ChestTrigger.gameObject.AddComponent<Image>();
                 checker.ParachuteTrigger = Part<ObservablePointerClickTrigger>(chest, "Parachute");
                 checker.Parachute = checker.ParachuteTrigger.gameObject.AddComponent<Image>();
-                checker.ParachutePanel = Child(canvas, "ParachutePanel");
+                // The panel's own canvas, which the checker switches on and off; the falling chest stays on its own.
+                GameObject panelCanvas = CanvasRoot("CanvasParachute");
+                checker.ParachutePanel = Child(panelCanvas, "ParachutePanel");
                 checker.ParachutePanel.SetActive(false);
-                checker.Black = Child(canvas, "Black");
+                checker.Black = Child(panelCanvas, "Black");
                 checker.Black.SetActive(false);
+                panelCanvas.SetActive(false);
             }
 
             // ---- helpers ----
