@@ -33,12 +33,12 @@ namespace Host
         }
 
         // The bush the Apple quest and its tutorial send the player to, and a tree for the tutorial's axe, among
-        // the region's resources.
+        // the region's resources, over 10 m from the houses the host places, so that they grow back.
         private static void QuestResources()
         {
             var resources = Object.FindObjectOfType<SpawnResourceController>();
-            FightResource(resources, "Bush", 10008, 1, new Vector3(-8f, 0f, 6f));
-            FightResource(resources, "Oak", 10004, 2, new Vector3(-8f, 0f, -4f));
+            FightResource(resources, "Bush", 10008, 1, new Vector3(-14f, 0f, 6f));
+            FightResource(resources, "Oak", 10004, 2, new Vector3(-14f, 0f, -6f));
         }
 
         private static void QuestEngine()

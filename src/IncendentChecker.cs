@@ -995,7 +995,7 @@ namespace Survival.Incendent
                 ParseObjects.instance.CurrentUserIncendents.Started[SaveController.CurrentSlot].Remove(incendent);
             }
             
-            CheckStarts();
+            StartIncendent(incendent);
         }
 
         private float DiffEntities<T>(T act, Incendent incendent) where T : Action, new()

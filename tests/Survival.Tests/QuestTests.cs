@@ -178,6 +178,27 @@ public class QuestTests : GameTest
 
         // A completed quest waits for its claim: it started three times, never again while it waited.
         Assert.Equal(3, AppMetrica.Events.Count(e => e == "Quest {\"Start\":\"quest_001\"}"));
+
+        // After a restart the repeat keeps its price and its count: bought at 40, it is offered next at 80, and
+        // after its third purchase no more.
+        Application.Quit();
+        Restart();
+        Boot();
+        Tap("PanelMenu.BtnContinueClick");
+        Run(1f);
+        foreach (float cost in new[] { 40f, 80f })
+        {
+            Balance.golds = 100f;
+            OpenFromStrip("quest_001");
+            Tap("RepeatPanel.RepeatQuest");
+            Assert.Equal(100f - cost, Balance.golds);
+            Run(2f);
+            Claim("quest_001");
+        }
+        Assert.Equal(0, Completed("quest_001").Properties.Repeats.Count);
+        Tap(Strip + "OpenScrollButton");
+        Run(1f);
+        Assert.DoesNotContain("quest_001", QuestsShown(Screen(), Strip));
     }
 
     [Fact]

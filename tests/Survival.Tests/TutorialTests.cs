@@ -21,7 +21,7 @@ public class TutorialTests : GameTest
     // The main tutorial from the first step until the player is to find the tree.
     private void PlayToTheTree()
     {
-        Random.InitState(1); // draws by which the oak gives the axe its fibers and the tree stands till its step
+        Random.InitState(2); // draws by which the oak gives the axe its fibers and the tree stands till its step
         Assert.Equal(TutorialSteps.CameraMovement, Tutorial.TutorialStep);
         Do("ThirdPersonCameraController.Rotate", "30", "0");
         Assert.Equal(TutorialSteps.PlayerMovement, Tutorial.TutorialStep);
