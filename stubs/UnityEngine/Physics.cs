@@ -2,7 +2,8 @@
 // objects), by their world shapes, honouring layer masks and distances, nearest hit first. Each physics step
 // hands the animators' root motion on, moves the Rigidbodies (Colliders.cs), and sends OnTriggerEnter/
 // OnTriggerExit for the pairs that start or stop overlapping, where one is a trigger and one is carried by a
-// Rigidbody or CharacterController; as in Unity, no exit when a collider is disabled, deactivated or destroyed. No collision response but a falling body stopping on what is below it.
+// Rigidbody or CharacterController; as in Unity, no exit when a collider is disabled, deactivated or destroyed.
+// No collision response but a falling body stopping on what is below it.
 using System;
 using System.Collections.Generic;
 
