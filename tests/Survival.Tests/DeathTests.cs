@@ -85,6 +85,7 @@ public class DeathTests : GameTest
         Assert.Contains("PanelPlayerChest/Right/Content/Item_0_0/imgIcon: Image Primal_Pickaxe", Screen());
         Tap("PanelPlayerChest.Hide");
         Application.Quit();
+        WaitForSave(() => true);
 
         Restart();
         Boot();

@@ -182,6 +182,7 @@ public class QuestTests : GameTest
         // After a restart the repeat keeps its price and its count: bought at 40, it is offered next at 80, and
         // after its third purchase no more.
         Application.Quit();
+        WaitForSave(() => true);
         Restart();
         Boot();
         Tap("PanelMenu.BtnContinueClick");
@@ -208,6 +209,7 @@ public class QuestTests : GameTest
         GatherLeaves();
         string[] started = Names(Quests.Started[0]);
         Application.Quit();
+        WaitForSave(() => true);
 
         Restart();
         Boot();
