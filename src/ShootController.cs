@@ -93,12 +93,14 @@ public class ShootController : MonoBehaviour
     bulletObj = PullObjects.Get(quiver.itemInfo.itemName);
     if (bulletObj == null)
     {
+      isShoot = false;
       return;
     }
 
     bulletCmp = bulletObj.GetComponent<Bullet>();
     if (bulletCmp == null)
     {
+      isShoot = false;
       return;
     }
   }

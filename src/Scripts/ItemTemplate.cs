@@ -132,7 +132,7 @@ public class ItemTemplate
                     {
                         if (i != 0) extraText += ", ";
                         var type = ParseObjects.instance.items.GetTemplate(stringList[i]).GetNameLocalization();
-                        extraText += Localization.GetText("#ItemType_" + type);
+                        extraText += type;
                     }
                 }
                 if (extraText.Length > 0)

@@ -110,9 +110,9 @@ namespace SurvivalClient
             }
 			
 			if (!CreateDict.ContainsKey (name)) {
-				CreateDict.Add (name, 1);
+				CreateDict.Add (name, count);
 			} else {
-				CreateDict [name]++;
+				CreateDict [name] += count;
 			}
 			GPGSLogin.UpdateAchivmentCreateItem (CreateDict);
 		}

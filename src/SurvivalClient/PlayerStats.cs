@@ -164,7 +164,7 @@ namespace SurvivalClient
 
 		private void AddValueInDict (Dictionary<StatEnum,float> dict, StatEnum name, float value) {
 			if (!dict.ContainsKey (name)) {
-				dict.Add (name, 0);
+				dict.Add (name, Mathf.Abs(value) <= 1f ? 1f : 0f);
 			}
 			dict [name] = Mathf.Abs(value) <= 1f ? dict [name] * value : dict [name] + value;
 		}

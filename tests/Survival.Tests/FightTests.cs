@@ -48,6 +48,34 @@ public class FightTests : GameTest
         Assert.True(tree.gameObject.activeSelf);
     }
 
+    // At the tree the player drops food from the bag, taps the box it falls in, then the tree: the action strikes the tree.
+    [Fact]
+    public void TheTreeTappedAfterADropBoxIsStruck()
+    {
+        PanelInteraction hud = Play();
+        WalkUntil("100,0", () => hud.imgAction.sprite.name == "spAxe");
+        Tap("PanelSliderMenu.OpenInventory");
+        Tap("PanelInventory.SelectSlot", MyPlayer.instance.items.Items.FindIndex(i => i.itemInfo.itemName == "Blue_Lychee").ToString());
+        Tap("PanelInventory.BtnDropClick");
+        Tap("PanelOption.Hide");
+        Run(1f);
+        TapAt(Object.FindObjectOfType<DropboxController>().transform);
+        Assert.Equal("spDropbox", hud.imgAction.sprite.name);
+        var tree = GameObject.Find("Tree").GetComponent<ResourceObject>();
+        ResourcesTemplateAction left = MyPlayer.instance.resources.GetResourceCount(tree.uniqueId, ParseObjects.instance.resources.GetResource(tree.typeId));
+        TapAt(tree.transform);
+        Assert.Equal("spAxe", hud.imgAction.sprite.name);
+        GatherUntil(() => left.count < left.count_max);
+        Assert.True(left.count < left.count_max);
+    }
+
+    private void TapAt(Transform target)
+    {
+        Vector3 at = Camera.main.WorldToScreenPoint(target.position + Vector3.up * 0.5f);
+        Tap("PanelInteraction.OnPointerDown", at.x + "," + at.y);
+        Run(0.5f);
+    }
+
     [Fact]
     public void ARaptorRunsAtThePlayerAndBites()
     {
@@ -87,6 +115,20 @@ public class FightTests : GameTest
         Tap("PanelInteraction.BtnAttackClick");
         Run(2f);
         Assert.Equal(9, Count("Primal_Arrow"));
+    }
+
+    // A shot whose arrow has no bullet among the game's prefabs does not go off, and nothing breaks.
+    [Fact]
+    public void AShotWithoutItsBulletIsNotFired()
+    {
+        Play();
+        Resources.Register("prefab/Bullet/Primal_Arrow", null);
+        Equip("Primal_Bow", 1);
+        Equip("Primal_Arrow", 10);
+        Tap("PanelInteraction.BtnAttackClick");
+        Run(2f);
+        Assert.Empty(EngineLoop.Errors);
+        Assert.Equal(10, Count("Primal_Arrow"));
     }
 
     // The time server of this machine that SURVIVAL_NTP_SERVER points the game at: it answers Now.

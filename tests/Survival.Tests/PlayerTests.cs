@@ -40,6 +40,15 @@ public class PlayerTests : GameTest
         }
         Assert.DoesNotContain(axe, player.items.Items);
         Assert.True(player.items.GetItemWithName("Primal_Axe").isEquipped);
+
+        // arrows are spent from the stack in the quiver first, though a smaller one lies before it in the bag
+        player.AddItem("Primal_Arrow", 60, "test");
+        List<PlayerItemsTemplate> arrows = player.items.GetItemsWithName("Primal_Arrow");
+        player.EquipItem(arrows[0], true);
+        player.DeleteItem("Primal_Arrow", 45);
+        player.EquipItem(arrows[1], true);
+        player.DeleteItem("Primal_Arrow", 1);
+        Assert.Equal(new[] { 5, 9 }, arrows.Select(i => i.itemCount));
     }
 
     [Fact]
@@ -65,6 +74,38 @@ public class PlayerTests : GameTest
         player.UnEquipAll();
         Assert.Equal(1f, Stat(StatEnum.ATTACK));
         Assert.Equal(0f, Stat(StatEnum.DEFENSE));
+
+        // a value of at most one multiplies the stat; the first item to give the stat gives that value
+        var ring = new PlayerItemsTemplate { itemInfo = new ItemTemplate { stats = new[] { new ItemStat { name = StatEnum.SPEED, value = 0.5f } } } };
+        Assert.Equal(0.5f, player.stats.CalculateStats(new List<PlayerItemsTemplate> { ring })[StatEnum.SPEED]);
+        // an extra for named items names them in the item's info
+        var amulet = new ItemTemplate { stats_modify = new[] { new ItemStatModify { name = StatEnum.DEFENSE, value = 2f, modify = "Leather_Helmet" } } };
+        string helmet = ParseObjects.instance.items.GetTemplate("Leather_Helmet").GetNameLocalization();
+        Assert.EndsWith(" 2 (" + helmet + ")\n", amulet.GetExtraLocalization());
+    }
+
+    // An item whose template the data no longer has (a save of another version) leaves its slot empty.
+    [Fact]
+    public void AnItemWithoutItsTemplateLeavesItsSlotEmpty()
+    {
+        var item = new PlayerItemsTemplate();
+        var slot = Slot<Survival.Interface.Game.Player.PanelPlayerSlotTemplate>();
+        slot.SetTemplate(item);
+        Assert.False(slot.imgIcon.gameObject.activeSelf);
+        var chestSlot = Slot<Survival.Interface.Game.PlayerChest.PanelPlayerChestLeftSlotTemplate>();
+        chestSlot.SetTemplate(item);
+        Assert.False(chestSlot.imgIcon.gameObject.activeSelf);
+    }
+
+    // A slot as the lists make it: a toggle and a button, with its icon.
+    private static T Slot<T>() where T : Survival.Interface.SlotTemplate
+    {
+        var go = new GameObject("Item");
+        go.AddComponent<UnityEngine.UI.Toggle>();
+        go.AddComponent<UnityEngine.UI.Button>();
+        T slot = go.AddComponent<T>();
+        slot.imgIcon = new GameObject("imgIcon").AddComponent<UnityEngine.UI.Image>();
+        return slot;
     }
 
     [Fact]

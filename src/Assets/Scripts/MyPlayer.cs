@@ -374,7 +374,7 @@ public class MyPlayer
         {
             var itemName = add_item[i].name;
             var itemCount = add_item[i].amount;
-            AddItem(PlayerItemsColection.ItemFoSave(itemName, itemCount), place);
+            AddItem(PlayerItemsColection.ItemFoSave(itemName, itemCount), place, ignoreProgress);
         }
     }
 
@@ -982,7 +982,7 @@ public class MyPlayer
                     if (leftItem != null && leftItem.itemInfo.type == resourcesTemplate.type)
                     {
                         equipedSlots.Add(leftItem.itemInfo.slot);
-                        damage += mainItem.itemInfo.getStatValue(StatEnum.ATTACK);
+                        damage += leftItem.itemInfo.getStatValue(StatEnum.ATTACK);
                     }
                 }
             }

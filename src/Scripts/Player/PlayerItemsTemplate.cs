@@ -122,6 +122,6 @@ public class PlayerItemsTemplate
         else if (this.isEquipped)
             return -1;
         else
-            return this.itemCount.CompareTo(other.itemCount);
+            return 1;
     }
 }

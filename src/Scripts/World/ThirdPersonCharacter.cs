@@ -636,7 +636,7 @@ public class ThirdPersonCharacter : MonoBehaviour
 
     public void ApplyFirstRotation(float rot)
     {
-        transform.rotation = Quaternion.Euler(transform.rotation.x, rot, transform.rotation.z);
+        transform.rotation = Quaternion.Euler(transform.rotation.eulerAngles.x, rot, transform.rotation.eulerAngles.z);
     }
 
     public void UpdateAnimator(float moveMagnitude)

@@ -425,6 +425,7 @@ public class PanelInteraction : MonoBehaviour
 		_selectResource = ParseObjects.instance.resources.GetResource(_uniqueObject.typeId);
 		if (_selectResource == null)
 			return false;
+		dropboxController = null;
 
 		_uniqueObject.ResourceObject.OutlineObject();
 
