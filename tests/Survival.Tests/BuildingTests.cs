@@ -140,4 +140,32 @@ public class BuildingTests : GameTest
         Assert.Empty(MyPlayer.instance.buildings.buildings);
         Assert.Equal(1, Count("Wall"));
     }
+
+    // A piece built with a despawn time and taken down: the next piece takes its freed id and must stay.
+    [Fact]
+    public void ATakenDownPiecesDespawnTimeLeavesTheNextPieceStanding()
+    {
+        NewGame(true);
+        MyPlayer.instance.AddItem("Foundation", 2, "Test");
+        ItemTemplate foundation = ParseObjects.instance.items.GetTemplate("Foundation");
+        foundation.properties.despawn_time = 60;
+        MyPlayer.instance.BuildingSpawn(foundation.itemId, 0, Vector3.zero, 0);
+        MyPlayer.instance.BuildingDespawn(MyPlayer.instance.buildings.buildings.Keys.Single());
+        foundation.properties.despawn_time = 0;
+        MyPlayer.instance.BuildingSpawn(foundation.itemId, 0, Vector3.zero, 0);
+        MyPlayer.instance.buildings.CheckDespawn(MyPlayer.instance.statistic.time + 120);
+        Assert.Single(MyPlayer.instance.buildings.buildings);
+    }
+
+    // An interior piece for a wall is of its own type, and a piece pointed at from mostly above goes on top.
+    [Fact]
+    public void PiecesTakeTheirTypeAndSide()
+    {
+        BuildMode("Foundation", 1);
+        Resources.Register("prefab/Buildings/WallInterior", EngineLoop.NewPrefab("WallInterior").AddComponent<BuildBlockType6>().gameObject);
+        Tap("BuildScript.SetBuildType", "WallInterior");
+        Run(0.5f);
+        Assert.Equal(6, Standing("WallInterior").Single().buildType);
+        Assert.Equal(Vector3.up, Standing("WallInterior").Single().FindMaxValue(new Vector3(0.1f, 0.9f, 0.3f)));
+    }
 }

@@ -42,9 +42,14 @@ public class EditorCommandTests : GameTest
         Assert.Equal(10f, onRoof.position.y, 3);
 
         var ground = new GameObject("Stones").AddComponent<SetOnGround>();
+        Transform offMap = Child(ground.transform, "Stone", new Vector3(-80f, 40f, 0f));
         Transform stone = Child(ground.transform, "Stone", new Vector3(-10f, 40f, 0f));
         ground.Set();
         Assert.Equal(4.5f, stone.position.y, 3);
+        Assert.Equal(40f, offMap.position.y);
+        offMap.SetParent(null);
+        offMap.gameObject.AddComponent<SetOnGround>().SetThis();
+        Assert.Equal(40f, offMap.position.y);
     }
 
     [Fact]
@@ -112,13 +117,14 @@ public class EditorCommandTests : GameTest
         island.SwapAround();
 
         Transform parent = island.newTestParent;
-        Assert.Equal(12, parent.childCount);
+        Assert.Equal(27, parent.childCount);
         for (int i = 0; i < parent.childCount; i++)
         {
             Assert.Equal("Grass_1", parent.GetChild(i).name);
             Assert.Equal(5f, parent.GetChild(i).position.y, 3);
             Assert.InRange(parent.GetChild(i).position.x, -30f, 30f);
         }
+        Assert.Contains(Enumerable.Range(0, parent.childCount), i => parent.GetChild(i).position.x > 10f && parent.GetChild(i).position.z > 10f);
     }
 
     [Fact]
@@ -127,6 +133,7 @@ public class EditorCommandTests : GameTest
         var check = new GameObject("Trees").AddComponent<ChechPosition>();
         Child(check.transform, "Tree", new Vector3(0f, 0f, 0f));
         Child(check.transform, "Tree", new Vector3(0.5f, 0f, 0f));
+        Child(check.transform, "Tree", new Vector3(0.8f, 0f, 0f));
         Child(check.transform, "Tree", new Vector3(5f, 0f, 0f));
         check.Check();
         Assert.Equal(2, check.transform.childCount);

@@ -162,4 +162,49 @@ public class PetTests : GameTest
         Assert.True(MyPlayer.instance.petCollection.isTame("Dodo"));
         Assert.False(MyPlayer.instance.petCollection.isDie("Dodo"));
     }
+
+    // A tame event with no pet: the manager lets go of the pet it put back in the pool.
+    [Fact]
+    public void APetPutBackWhenThePlayerHasNoneIsLetGo()
+    {
+        TameTheDodo();
+        MyPlayer.instance.pet.id = 0;
+        WorldEvents.TameNewPet();
+        Assert.Null(Pet);
+        Assert.Null(SceneIsland.instance.tameManager.petController);
+    }
+
+    // An animal bitten twice in a row walks on after, walks to its target again once out of the water, and its
+    // steps sound only while it moves, without a step sound none.
+    [Fact]
+    public void AnAnimalWalksOnAfterItsBitesAndOutOfTheWater()
+    {
+        Boot();
+        var animal = new GameObject("Raptor").AddComponent<AnimalController>();
+        animal.SetTemplate(ParseObjects.instance.npcs.GetTemplateByName("Raptor"));
+        animal.animator.SetWalk();
+        animal.animator.SetAttack();
+        Run(0.5f);
+        animal.animator.SetAttack();
+        Run(2f);
+        Assert.Equal(AnimalAnimator.AnimState.WALK, animal.animator.animState);
+
+        animal.TargetObject = new GameObject("Target").transform;
+        animal.TargetObject.position = new Vector3(20f, 0f, 0f);
+        animal.WalkToTargetInWater();
+        animal.WalkToTarget(1f);
+        Run(1f);
+        Assert.True(animal.transform.position.x > 3f);
+
+        var sound = new GameObject("Sound").AddComponent<NPCSound>();
+        sound.SetRun(true);
+        GameObject step = new GameObject("Step");
+        step.AddComponent<AudioSource>();
+        sound.step = step.AddComponent<MySound>();
+        sound.step.multipleSounds = new System.Collections.Generic.List<AudioClip> { new AudioClip { name = "Step" } };
+        sound.SetRunMove(false, true);
+        Run(1f);
+        Assert.Null(step.GetComponent<AudioSource>().clip);
+        Assert.Empty(EngineLoop.Errors);
+    }
 }

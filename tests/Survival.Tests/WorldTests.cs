@@ -22,6 +22,15 @@ public class WorldTests : GameTest
         Assert.True(rain.sndRain.isPlaying);
         Assert.True(RenderSettings.fogEndDistance < clearFog * 0.6f);
 
+        // under a roof a few metres up no rain falls
+        var roof = new GameObject("Roof").AddComponent<BoxCollider>();
+        roof.size = new Vector3(6f, 0.2f, 6f);
+        roof.transform.position = SceneIsland.instance.player.position + Vector3.up * 3f;
+        Run(2f);
+        Assert.Equal(0f, particles.emission.rate);
+        Object.Destroy(roof.gameObject);
+        Run(2f);
+
         admin.isRainNow = false;
         Run(30f);
         Assert.Equal(0f, particles.emission.rate);

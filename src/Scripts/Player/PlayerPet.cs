@@ -80,7 +80,7 @@ public class PlayerPet
         for (int i = 0; i < 10; i++)
         {
             var randomPosition = position + MSystem.Utility.MyUtils.GetRandomPoint(radius, radius * 4);
-            bool findPosition = NavMesh.SamplePosition(this.position, out var hitNav, template.properties.spawn_radius, NavMesh.AllAreas);
+            bool findPosition = NavMesh.SamplePosition(randomPosition, out var hitNav, template.properties.spawn_radius, NavMesh.AllAreas);
 
             if(findPosition)
             {

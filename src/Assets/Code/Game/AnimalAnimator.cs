@@ -76,7 +76,10 @@ public class AnimalAnimator : MonoBehaviour
 			return;
 		}
 		StopAttack();
-		beforeAttack = animState;
+		if (animState != AnimState.ATTACK)
+		{
+			beforeAttack = animState;
+		}
 		animState = AnimState.ATTACK;
 		UpdateAnimator();
 		if (gameObject.activeInHierarchy)

@@ -222,6 +222,12 @@ public class AnimalController : MonoBehaviour
 			}
 			return;
 		}
+		if (!navAget.enabled)
+		{
+			// назад из воды на навигацию
+			navAget.enabled = true;
+			navAget.Warp(thisTrans.position);
+		}
 		navAget.speed = template.stats.run_speed;
 		navAget.stoppingDistance = stop;
 		animator.AnimPlaySpeed(1f);

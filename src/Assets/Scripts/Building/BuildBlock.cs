@@ -270,7 +270,7 @@ namespace Survival.Building
                 newPos.x = newPos.x / Mathf.Abs(newPos.x);
                 newPos.y = newPos.z = 0;
             }
-            else if ((Mathf.Abs(newPos.y) > Mathf.Abs(newPos.x)) && (Mathf.Abs(newPos.x) > Mathf.Abs(newPos.z)))
+            else if ((Mathf.Abs(newPos.y) > Mathf.Abs(newPos.x)) && (Mathf.Abs(newPos.y) > Mathf.Abs(newPos.z)))
             {
                 newPos.y = newPos.y / Mathf.Abs(newPos.y);
                 newPos.x = newPos.z = 0;

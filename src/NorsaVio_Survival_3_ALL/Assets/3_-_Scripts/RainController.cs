@@ -85,7 +85,7 @@ public class RainController : MonoBehaviour
     {
         while(true)
         {
-            roof = Physics.Raycast(SceneIsland.instance.player.position + Vector3.up * ChechRoofDist, Vector3.up, ChechRoofDist);
+            roof = Physics.Raycast(SceneIsland.instance.player.position + Vector3.up, Vector3.up, ChechRoofDist);
 			
 			if(!roof)
             {

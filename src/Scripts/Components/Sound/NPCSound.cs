@@ -100,7 +100,10 @@ public class NPCSound : MonoBehaviour
 	{
 		this.isRun = isRun;
 		StopAllCoroutines();
-		StartCoroutine(MoveWait());
+		if (isMove && step != null)
+		{
+			StartCoroutine(MoveWait());
+		}
 	}
 
 	public void SetRunMove(bool isMove, bool isRun)

@@ -73,6 +73,7 @@ public class BuildingManager
         WorldEvents.BuildingDespawn(id);
         ClearId(id);
         buildings.Remove(id);
+        despawnList.RemoveAll(d => d.id == id);
     }
 
     //------------------------------------------------------------

@@ -32,6 +32,8 @@ public class TameManager : MonoBehaviour
 		if (Pet != null)
 		{
 			PullObjects.Return(Pet);
+			Pet = null;
+			petController = null;
 		}
 		if (MyPlayer.instance.pet.id == 0)
 		{

@@ -12,7 +12,7 @@ public class SetOnGround : MonoBehaviour {
         {
             var child = transform.GetChild(i);
             RaycastHit hit;
-            Physics.Raycast( child.position, Vector3.down, out hit, Mathf.Infinity );
+            if ( !Physics.Raycast( child.position, Vector3.down, out hit, Mathf.Infinity ) ) continue;
             Debug.Log( hit.transform.name + " " + hit.transform.position.y );
             child.position = new Vector3( child.position.x, hit.point.y - coeff, child.position.z );
         }
@@ -22,7 +22,7 @@ public class SetOnGround : MonoBehaviour {
 	public void SetThis()
 	{
 		RaycastHit hit;
-		Physics.Raycast( transform.position, Vector3.down, out hit, Mathf.Infinity );
+		if ( !Physics.Raycast( transform.position, Vector3.down, out hit, Mathf.Infinity ) ) return;
 		Debug.Log( hit.transform.name + " " + hit.transform.position.y );
 		transform.position = new Vector3( transform.position.x, hit.point.y - coeff, transform.position.z );
 	}

@@ -18,6 +18,7 @@ public class ChechPosition : MonoBehaviour {
 				{
 					count++;
 					Object.DestroyImmediate( child.gameObject );
+					j--;
 				}
 			}
 		}

@@ -173,7 +173,7 @@ public class BuildScript : MonoBehaviour
 		}
 		type = 1;
 		string[] arrWall = {"Wall", "WallDoor", "WallWindow", "HalfWall", "Fence"};
-		if(FindInStringArray(buildingName, arrWall))
+		if(FindInStringArray(buildingName, arrWall) && !buildingName.Contains("WallInterior"))
 		{
 			return type;
 		}

@@ -58,10 +58,10 @@ namespace WelneTo.Helper
 			}
 
 			for ( var ix = 0;
-				ix < cellCount - 1;
+				ix < cellCount;
 				ix++ )
 			{
-				for ( var iz = 0; iz < cellCount - 1; iz++ )
+				for ( var iz = 0; iz < cellCount; iz++ )
 				{
 					var pos = new Vector3( );
 					pos.x = pointLD.x + dX * ix + dX / 2;

@@ -36,7 +36,7 @@ namespace WelneTo.Helper
 				if ( Application.platform != RuntimePlatform.WindowsEditor )
 				{
 					go.name = Template.name;
-					Destroy( child.gameObject );
+					DestroyImmediate( child.gameObject );
 				}
 			}
 		}

@@ -519,7 +519,7 @@ public class PetController : AnimalController
         var actualCenter = transform.TransformPoint(cc.center);
         var hintOffset = (0.5f * cc.height - cc.radius) * Vector3.up;
         var p0 = actualCenter - hintOffset;
-        var p1 = p0 + hintOffset;
+        var p1 = actualCenter + hintOffset;
 
         overlappingCollidersCount = Physics.OverlapCapsuleNonAlloc(
             p0,

@@ -71,6 +71,7 @@ namespace Survival.Interface.Game.Pet
             }
 
             UpdateTimer(_timerChecker.LeftTime(_currenTemplate));
+            _disposables.Clear();
             Observable.Interval(TimeSpan.FromSeconds(1), Scheduler.MainThreadIgnoreTimeScale)
                 .Subscribe(x => { UpdateTimer(_timerChecker.LeftTime(_currenTemplate)); })
                 .AddTo(_disposables);
