@@ -103,7 +103,7 @@ public class ShopCollection
     {
       for (int u = 0, v = shop_items[i].items.Length; u < v; u++)
       {
-        if (shop_items[i].items[u].name.CompareTo(item_name) == 0)
+        if (shop_items[i].items[u].name.CompareTo(item_name) == 0 && shop_items[i].items[u].amount >= minCount)
         {
           return shop_items[i];
         }

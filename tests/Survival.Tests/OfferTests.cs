@@ -85,6 +85,45 @@ public class OfferTests : ShopGameTest
         Assert.NotEqual("starter_pack", Selected);
     }
 
+    // An auto offer comes within its own dates only, also once the offers' delay after the first start has passed.
+    [Fact]
+    public void AnAutoOfferOutsideItsDatesDoesNotCome()
+    {
+        NewGame(false);
+        AutoOffer offer = Offers.CachedAutoOfferLists[0].IndividualAutoOffers.First(o => !Offers.ActiveAutoOffers.Any(a => a.Name == o.Name));
+        System.DateTime later = Offers.FirstTimeLaunch.AddMinutes(5);
+        Assert.True(Offers.AutoOfferConditionsCheck(offer, later));
+        offer.TimeParams.EndTime = later.AddDays(-1);
+        Assert.False(Offers.AutoOfferConditionsCheck(offer, later));
+    }
+
+    // The offer chained to a bought one gets its time drawn once, however long the game has run before.
+    [Fact]
+    public void APurchaseDrawsTheTimeOfItsChainedOfferOnce()
+    {
+        NewGame(false);
+        Run(5f);
+        TimedOffer chained = Offers.CachedTimedOffers.First(o => o.Name == "weekend_pack");
+        chained.ChainParams = new OfferChainParams { ChainName = "starter_pack", TimeMin = 60, TimeMax = 120 };
+        Random.InitState(1);
+        Random.Range(60f, 120f);
+        float next = Random.value;
+        Random.InitState(1);
+        Offers.CheckBuyOffer(Offers.GetOffer("starter_pack"));
+        Assert.Equal(next, Random.value);
+    }
+
+    // Simple rewards with money only: that money is given.
+    [Fact]
+    public void AnOffersSimpleRewardsOfMoneyOnlyAreGiven()
+    {
+        NewGame(false);
+        Offers.SelectedOffer.Value.SimpleRewards = new RewardCollection { Money = new[] { new ShopTemplateActionsMoney("gold", Currency.GOLD, 70) } };
+        Offers.GetGoodsCollections(Offers.SelectedOffer.Value, out var items, out var moneys, out var pets);
+        Assert.Empty(items);
+        Assert.Equal(70, moneys.Single().amount);
+    }
+
     [Fact]
     public void WatchingAVideoForAnOfferGivesItsReward()
     {

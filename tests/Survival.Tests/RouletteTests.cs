@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using DG.Tweening;
 using Survival.Interface.Game.Offer;
 using Survival.Interface.Game.Shop;
 using Survival.Interface.RewardedChest;
@@ -83,6 +84,21 @@ public class RouletteTests : ShopGameTest
         Assert.Contains("sliderTransform/Item_1/imgIcon: Image spCanTake", Screen());
     }
 
+    // Spins counted on an earlier day: each egg's count starts again when that egg is shown.
+    [Fact]
+    public void EachEggsDailyCountStartsAgain()
+    {
+        NewGame(false);
+        PlayerPrefs.SetInt("RouletteCountGOLD", 5);
+        PlayerPrefs.SetInt("RouletteCountSAPPHIRE", 5);
+        OpenRoulette();
+        Assert.Equal(0, Spins);
+
+        Tap("PanelRoulette.BtnClickRight");
+        Run(0.5f);
+        Assert.Equal(0, PlayerPrefs.GetInt("RouletteCountSAPPHIRE"));
+    }
+
     [Fact]
     public void ADayMilestoneAwardIsTakenOnceReached()
     {
@@ -164,5 +180,8 @@ public class RouletteTests : ShopGameTest
             ClaimAwards();
             for (int lychee = 0; lychee < 15; lychee++) Tap("PanelFood.BtnEatClick");
         }
+        // the chest swings and its parachute sways in one loop each, not one per fall
+        Assert.Equal(1, RewardedVideoChecker.Instance.Chest.transform.DOKill());
+        Assert.Equal(1, RewardedVideoChecker.Instance.Parachute.transform.DOKill());
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using AppodealAds.Unity.Api;
@@ -135,6 +136,25 @@ public class ServicesTests : GameTest
         Assert.Contains("BANK_PACK_BUY id=gold_pack_1", DevToDev.Analytics.Events);
         Assert.Contains(DevToDev.Analytics.Events, e => e.StartsWith("payment id=test-1 ") && e.Contains("name=gold_pack_1"));
         Assert.Contains("Shop and bank {\"Bank\":{\"Buy\":\"gold_pack_1\"}}", AppMetrica.Events);
+    }
+
+    // The revenue of a purchase goes to AppsFlyer as it is, with a point, where the locale writes a comma.
+    [Fact]
+    public void APurchasesRevenueIsSentWithAPointInAnyLocale()
+    {
+        CultureInfo before = CultureInfo.CurrentCulture;
+        var comma = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+        comma.NumberFormat.NumberDecimalSeparator = ",";
+        CultureInfo.CurrentCulture = comma;
+        try
+        {
+            Analytics.AppsFlyerLogPurchases(new ProductMetadata { localizedPrice = 1234567.89m, isoCurrencyCode = "RUB" }, "bank", "gold_pack_1");
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = before;
+        }
+        Assert.Contains(AppsFlyer.Events, e => e.StartsWith("Purchase af_revenue=1234567.89 "));
     }
 
     [Fact]

@@ -1,9 +1,11 @@
 using System;
 using System.Linq;
+using AppodealAds.Unity.Api;
 using Survival.Interface.Game.Offer;
 using Survival.Interface.Game.Sales;
 using Survival.Interface.Game.Shop;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 // The shop's game: a new game started with network time from a clock on this machine.
@@ -64,6 +66,32 @@ public class ShopTests : ShopGameTest
         Tap("ShopPageScroller.PrevPage");
         Run(1f);
         Assert.Contains("Item_0/textCurrencyAdd: Text \"#Primal_Axe\"", Shown(Slot));
+        // each slot is placed by its animation, out of the page's layout
+        Assert.All(UnityEngine.Object.FindObjectsOfType<PanelShopSlotTemplate>(), s => Assert.True(Assert.Single(s.GetComponents<LayoutElement>()).ignoreLayout));
+    }
+
+    // The egg map, once bought, is not offered: the pages close up over it and show each item once.
+    [Fact]
+    public void AnItemNotOfferedLeavesNoItemOnTwoPages()
+    {
+        NewGame(false);
+        ParseObjects.instance.shop.GetTemplate("item_primal_axe").isEggMap = true;
+        Balance.eggMap = true;
+        OpenShop(ShopItemType.ITEM);
+        Assert.Contains("Item_0/textCurrencyAdd: Text \"#Primal_Pickaxe\"", Shown(Slot));
+        Assert.Contains("Item_2/textCurrencyAdd: Text \"#Apple\"", Shown(Slot));
+
+        Tap("ShopPageScroller.NextPage");
+        Run(1f);
+        Assert.Contains("Item_0/textCurrencyAdd: Text \"#Blue_Lychee\"", Shown(Slot));
+    }
+
+    [Fact]
+    public void ATemplateAskedForAtLeastACountOfAnItemHasThatMany()
+    {
+        ShopCollection shop = ShopCollection.LoadFromTextAsset("data/shop");
+        Assert.Equal("item_apple", shop.GetTemplateWithItemCount("Apple", 10).name);
+        Assert.Null(shop.GetTemplateWithItemCount("Torch", 5));
     }
 
     [Fact]
@@ -133,6 +161,21 @@ public class ShopTests : ShopGameTest
         Assert.Contains("Item_0/Timer/TimerText: Text \"3:59:5", Shown(Slot));
     }
 
+    [Fact]
+    public void AFreeSlotWithoutAVideoGivesNothingAndDoesNotWait()
+    {
+        NewGame(false);
+        Appodeal.SetNoFill(Appodeal.REWARDED_VIDEO, true);
+        OpenShop(ShopItemType.GOLD);
+
+        Tap("PanelShopSlotTemplate.ClickItem");
+        Run(2f);
+        Assert.True(SceneOther.instance.panelRewardNotLoad.gameObject.activeSelf);
+        Assert.Equal(0f, Balance.golds);
+        Assert.Empty(ParseObjects.instance.PurchasesSave.Items);
+        Assert.DoesNotContain("Item_0/Timer/TimerText", Shown(Slot));
+    }
+
     // The free slot's video gives the bonus its ribbon shows while the sale runs, and its own amount after.
     [Fact]
     public void ATimedSaleShowsAndGivesItsBonusAndEndsAfterItsTime()
@@ -156,6 +199,32 @@ public class ShopTests : ShopGameTest
         Tap("PanelShopSlotTemplate.ClickItem");
         Run(2f);
         Assert.Contains("OfferRewardBox_0/GoodAmount: Text \"x50\"", Shown("RewardPanel"));
+    }
+
+    // The sale ribbons of an entry: a category bonus shows the extra it gives, a good's new price its percent off.
+    [Fact]
+    public void TheSaleRibbonsOfAnEntryShowWhatTheSaleGives()
+    {
+        NewGame(false);
+        OpenShop(ShopItemType.ITEM);
+        SalesPanelAddon addon = SceneOption.instance.panelShop.SalesAddon;
+        ShopTemplate apple = ParseObjects.instance.shop.GetTemplate("item_apple");
+        SalesChecker.Instance.CurrentSale.ActiveSale = new CategoryBonusSale { CategoriesSale = new[]
+        {
+            new CategoryBonusSaleParams { SaleCategory = ShopCategory.Resources, SaleQuantityCoef = 1.5f },
+            new CategoryBonusSaleParams { SaleCategory = ShopCategory.GOLD, SaleQuantityCoef = 1.5f }
+        } };
+        addon.UpdateShopItemSale(apple);
+        Assert.Equal("x10", addon.MainItemsCounText.text);
+        Assert.Equal("+5", addon.AddedItemCountText.text);
+        Assert.Equal(15, EssencesBonusManager.Instance.CheckForBonus(apple).items[0].amount);
+        addon.UpdateShopItemSale(ParseObjects.instance.shop.GetTemplate("gold_pack_1"));
+        Assert.False(addon.NewQuantityRibbon.activeSelf);
+
+        SalesChecker.Instance.CurrentSale.ActiveSale = ParseObjects.instance.Sales.AutoSales.First(s => s.Name == "axe_discount");
+        addon.UpdateShopItemSale(ParseObjects.instance.shop.GetTemplate("item_primal_axe"));
+        Assert.Equal("50", addon.NewPriceText.text);
+        Assert.Equal("-50%", addon.PricePercentCoefText.text);
     }
 
     // axe_discount: the axe costs 50 instead of 100 while the sale runs, and 100 again after it.

@@ -167,11 +167,12 @@ public class MyAppodeal: IInterstitialAdListener, IRewardedVideoAdListener
 	}
 
 	public void onRewardedVideoShown(){
-        GameResume();
+        GamePause();
         MyDebug.Log ("Rewarded Video opened");
 	}
 
 	public void onRewardedVideoClosed(bool IsClosed){
+		if (!IsClosed) GameResume();
 		MyDebug.Log ("CLOSE REWARD");
 	}
 

@@ -39,10 +39,10 @@ namespace PelteTra.Unity.Common
         
             XmlSerializer deserializer = 
                 new XmlSerializer(typeof (ImageCacheCollection), new XmlRootAttribute("cached_banners_collection"));
-            XmlReader reader = XmlReader.Create( path + "/cachedBanners.xml");
-            ImageCacheCollection resources = deserializer.Deserialize( reader ) as ImageCacheCollection;
-            reader.Close();
-            return resources;
+            using (XmlReader reader = XmlReader.Create( path + "/cachedBanners.xml"))
+            {
+                return deserializer.Deserialize( reader ) as ImageCacheCollection;
+            }
         }
 
         public static void SaveCurrentCachedBanners(ImageCacheCollection offers)

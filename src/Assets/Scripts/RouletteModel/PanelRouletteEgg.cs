@@ -28,11 +28,11 @@ namespace Survival.Interface.Game.Roulette
 		{
 			get
 			{
-				return  PlayerPrefsX.GetLong("NextRouletteTime", 0);
+				return  PlayerPrefsX.GetLong("NextRouletteTime" + currency.ToString(), 0);
 			}
 			set
 			{
-                PlayerPrefsX.SetLong("NextRouletteTime", value);
+                PlayerPrefsX.SetLong("NextRouletteTime" + currency.ToString(), value);
 				PlayerPrefs.Save();
 			}
 		}

@@ -33,6 +33,7 @@ namespace Survival.Interface.RewardedChest
         [Zenject.Inject]
         public void Init()
         {
+            if (Instance == this) return;
             Instance = this;
 
             ChestTrigger.OnPointerClickAsObservable().Subscribe(x =>
@@ -74,9 +75,11 @@ namespace Survival.Interface.RewardedChest
                 RewardChest.gameObject.SetActive(false);
             });
 
+            Parachute.transform.DOKill();
             Parachute.transform.DOScaleX(1, 0).SetUpdate(true);
             Parachute.transform.DOScale(new Vector3(1.2f, 1.1f, 1), 0.5f).SetUpdate(true).SetEase(Ease.InOutSine).SetLoops(-1, LoopType.Yoyo);
 
+            Chest.transform.DOKill();
             Chest.transform.DORotate(new Vector3(0, 0, 6), 0).SetUpdate(true);
             Chest.transform.DORotate(new Vector3(0, 0, -6), 1).SetUpdate(true).SetEase(Ease.Linear).SetLoops(-1, LoopType.Yoyo);
         }

@@ -40,6 +40,7 @@ namespace Survival.Interface.Game.Roulette
 
 			gameObject.SetActive(true);
 			
+			CancelInvoke("AnimationEnd");
 			Invoke("AnimationEnd", count);
 		}
 		
@@ -56,6 +57,7 @@ namespace Survival.Interface.Game.Roulette
 				egg.Take();
 			}
 			
+			CancelInvoke("AnimationEnd");
 			gameObject.SetActive(false);
 		}
 

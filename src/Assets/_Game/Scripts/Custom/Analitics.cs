@@ -219,7 +219,7 @@ public class Analytics
     public static void AppsFlyerLogPurchases(ProductMetadata product, string content_type, string content_id)
     {
         var dic = new Dictionary<string, string>();
-        var revenue = ((float) product.localizedPrice).ToString();
+        var revenue = product.localizedPrice.ToString(System.Globalization.CultureInfo.InvariantCulture);
         dic.Add("af_revenue", revenue);
         dic.Add("af_content_type", content_type);
         dic.Add("af_content_id", content_id);

@@ -196,6 +196,7 @@ namespace Survival.Interface.Game.Offer
         }
 
         private readonly CompositeDisposable _disposables = new CompositeDisposable();
+        private IDisposable _buyedOffersAdd;
 
         private BoolReactiveProperty _notLookedOffers;
         public BoolReactiveProperty HasOffers;
@@ -545,9 +546,9 @@ namespace Survival.Interface.Game.Offer
                 return false;
             }
 
-            if (time >= FirstTimeLaunch.AddSeconds(ParseObjects.instance.Offers.AfterStart))
+            if (time < FirstTimeLaunch.AddSeconds(ParseObjects.instance.Offers.AfterStart))
             {
-                return true;
+                return false;
             }
 
             if (StartEndTimesCheck(offer, time))
@@ -812,7 +813,7 @@ namespace Survival.Interface.Game.Offer
             {
                 return false;
             }
-            if (Instance.SelectedOffer.Value.SimpleRewards.Items.Length + Instance.SelectedOffer.Value.SimpleRewards.Money.Length + Instance.SelectedOffer.Value.SimpleRewards.Pet.Length == 0)
+            if ((Instance.SelectedOffer.Value.SimpleRewards.Items?.Length ?? 0) + (Instance.SelectedOffer.Value.SimpleRewards.Money?.Length ?? 0) + (Instance.SelectedOffer.Value.SimpleRewards.Pet?.Length ?? 0) == 0)
             {
                 return false;
             }
@@ -1228,7 +1229,11 @@ namespace Survival.Interface.Game.Offer
             {
                 SetAds(timedOffer, now);
             }
-            BuyedOffers.ObserveAdd().Subscribe(x =>
+            if (_buyedOffersAdd != null)
+            {
+                _buyedOffersAdd.Dispose();
+            }
+            _buyedOffersAdd = BuyedOffers.ObserveAdd().Subscribe(x =>
             {
                 CheckChain(now, x.Value);
             });

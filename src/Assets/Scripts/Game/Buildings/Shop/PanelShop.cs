@@ -52,7 +52,7 @@ namespace Survival.Interface.Game.Shop
             ShopTemplate offerTemplate = ParseObjects.instance.shop.Templates.FirstOrDefault(x => GetSpecialOfferType(x) == type);
             ShopItemType pageType = offerTemplate != null ? offerTemplate.type : ShopItemType.SPECIAL;
             SetSelectType(pageType);
-            int index = ParseObjects.instance.shop.GetTemplatesType(pageType).IndexOf(offerTemplate);
+            int index = ParseObjects.instance.shop.GetTemplatesType(pageType).FindAll(x => x.CanAddInOfferList()).IndexOf(offerTemplate);
             if (index > 0)
             {
                 shopGold.PageScroller.ShowPage(index / shopGold.PageScroller.ItemsToPage);

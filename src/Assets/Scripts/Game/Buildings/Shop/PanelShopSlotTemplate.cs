@@ -178,12 +178,12 @@ namespace Survival.Interface.Game.Shop
 
         private void Start()
         {
-            _layoutElement = gameObject.AddComponent<LayoutElement>();
+            if (_layoutElement == null) _layoutElement = gameObject.AddComponent<LayoutElement>();
         }
 
         public void StartPosition()
         {
-            _layoutElement = gameObject.AddComponent<LayoutElement>();
+            if (_layoutElement == null) _layoutElement = gameObject.AddComponent<LayoutElement>();
             _layoutElement.CalculateLayoutInputHorizontal();
             _position = transform.position;
             _layoutElement.ignoreLayout = true;
@@ -436,12 +436,12 @@ namespace Survival.Interface.Game.Shop
                         SceneOption.instance.panelShop.AdsCategory = "Bank";
                         SceneOption.instance.panelShop.ShopCategory = String.Empty;
                         SceneController.instance.panelInteraction.UpdateIndicator();
+                        SavePurchases.AddPurchase(template);
                     }
                     else
                     {
                         WorldEvents.VideoNotLoad("Free_" + template.name);
                     }
-                    SavePurchases.AddPurchase(template);
                     
                     CheckActive();
                     return;

@@ -83,15 +83,13 @@ public class ShopPageScroller : MonoBehaviour, IBeginDragHandler, IDragHandler {
         _disposable.Clear();
 
         _currentPage = page;
-        int length = _slotItems.Count;
+        List<ShopTemplate> offerItems = _slotItems.FindAll(x => x.CanAddInOfferList());
+        int length = offerItems.Count;
 
         List<ShopTemplate> filteredSlots = new List<ShopTemplate>();
         for (int i = (_currentPage * ItemsToPage); i < length; i++)
         {
-            if (_slotItems[i].CanAddInOfferList())
-            {
-                filteredSlots.Add(_slotItems[i]);
-            }
+            filteredSlots.Add(offerItems[i]);
 
             if (filteredSlots.Count >= ItemsToPage)
             {

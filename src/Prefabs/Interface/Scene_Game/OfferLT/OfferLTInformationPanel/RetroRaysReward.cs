@@ -38,6 +38,7 @@ public class RetroRaysReward : MonoBehaviour
     {
         RayMain.DOKill(false);
         RayBack.DOKill(false);
+        RayBack.GetComponent<Image>().DOKill(false);
         RayFront.DOKill(false);
         RayAditional.DOKill(false);
         

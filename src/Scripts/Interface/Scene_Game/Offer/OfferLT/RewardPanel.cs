@@ -164,7 +164,7 @@ namespace Survival.Interface.Game.Offer
             gameObject.SetActive(true);
             MenuSound.instance.FanfaraStartPlay();
             RewardTable.anchoredPosition = new Vector2(RewardTable.anchoredPosition.x, 40);
-            GetButton.anchoredPosition = new Vector2(RewardTable.anchoredPosition.x, -40);
+            GetButton.anchoredPosition = new Vector2(GetButton.anchoredPosition.x, -40);
 
             itemsSequence.Kill(false);
 

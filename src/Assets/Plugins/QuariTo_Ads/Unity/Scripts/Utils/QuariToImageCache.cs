@@ -50,11 +50,10 @@ namespace PelteTra.Unity.Api {
 			}
 
 			XmlSerializer serializer = new XmlSerializer(typeof(ImageCacheCollection),new XmlRootAttribute("cached_banners_collection"));
-			System.Xml.XmlReader reader = System.Xml.XmlReader.Create(PersistentPathWithFileName);
-			ImageCacheCollection offers = serializer.Deserialize(reader) as ImageCacheCollection;
-			reader.Close();
-
-			return offers;
+			using (System.Xml.XmlReader reader = System.Xml.XmlReader.Create(PersistentPathWithFileName))
+			{
+				return serializer.Deserialize(reader) as ImageCacheCollection;
+			}
 		}
 
 		public static void SaveToPersistentData(ImageCacheCollection offers) {

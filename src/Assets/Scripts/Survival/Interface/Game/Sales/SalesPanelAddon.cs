@@ -124,7 +124,7 @@ namespace Survival.Interface.Game.Sales
 
             if (catSaleParams == null) return;
 
-            if (CastHelper.Cast(catSaleParams, out CategoryBonusSaleParams bonusParams))
+            if (CastHelper.Cast(catSaleParams, out CategoryBonusSaleParams bonusParams) && shopItem.items != null)
             {
                 int addAmount;
                 if (shopItem.items.Length == 1)
@@ -135,7 +135,7 @@ namespace Survival.Interface.Game.Sales
                     if ((amount - shopItem.items[0].amount) < 1)
                         amount = shopItem.items[0].amount + 1;
                     
-                    addAmount = Mathf.FloorToInt(amount);
+                    addAmount = Mathf.FloorToInt(amount - shopItem.items[0].amount);
                 }
                 else
                     addAmount = (int) bonusParams.SaleQuantityCoef;
@@ -162,7 +162,10 @@ namespace Survival.Interface.Game.Sales
             if (CastHelper.Cast(sale, out SoleBonusGoodSale sBonus))
                 SetNewItemAmount(shopItem, sBonus.AddItemsAmount);
             else if (CastHelper.Cast(sale, out SoleDiscountGoodSale sDisc))
+            {
+                PricePercentCoefText.text = "-" + Mathf.RoundToInt((1f - sDisc.ShopNewCost / shopItem.cost) * 100) + "%";
                 SetNewItemPrice(shopItem, sDisc.ShopNewCost);
+            }
         }
 
         private void UpdateGroupSale(Sale groupGoodSale)
