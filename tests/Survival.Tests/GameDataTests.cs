@@ -24,4 +24,14 @@ public class GameDataTests : GameTest
         Assert.NotNull(data.News);
         Assert.NotNull(data.Essences);
     }
+
+    // A table as a spreadsheet exports it: a quoted cell may hold a line break, and the rows go on after it.
+    [Fact]
+    public void ACsvCellInQuotesKeepsItsLineBreak()
+    {
+        string[,] grid = CSVReader.SplitCsvGrid("key,English\n#Hello,\"Hello,\nworld\"\n#Bye,Bye");
+        Assert.Equal("Hello,\nworld", grid[1, 1]);
+        Assert.Equal("#Bye", grid[0, 2]);
+        Assert.Equal("Bye", grid[1, 2]);
+    }
 }

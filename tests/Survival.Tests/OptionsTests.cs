@@ -64,6 +64,14 @@ public class OptionsTests : GameTest
         Assert.True(EngineLoop.RunUntil(() => calm.audio.isPlaying, 6f), "the calm music did not return");
         Assert.InRange(Time.time - attacked, 4.9f, 5.1f);
         Assert.True(EngineLoop.RunUntil(() => !battle.audio.isPlaying, 1.5f), "the battle music did not stop");
+
+        // a fight again while the battle music fades out: it plays on
+        MusicController.instance.SetMusicTypeBATTLE();
+        Run(5.2f);
+        Assert.True(calm.audio.isPlaying);
+        MusicController.instance.SetMusicTypeBATTLE();
+        Run(1.5f);
+        Assert.True(battle.audio.isPlaying);
     }
 
     [Fact]

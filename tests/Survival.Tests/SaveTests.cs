@@ -1,5 +1,7 @@
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using AppodealAds.Unity.Api;
 using GooglePlayGames;
 using Survival.Save;
 using UnityEngine;
@@ -32,6 +34,35 @@ public class SaveTests : GameTest
         Assert.False(File.Exists(temp));
         Run(15f);
         WaitForSave(() => File.Exists(temp));
+    }
+
+    // A minute gone by with nothing else saved (no interstitial's coins either): AutoSave's timer saves the game
+    // where the player stands.
+    [Fact]
+    public void SavesOnTheTimerAfterAMinuteWithoutSaves()
+    {
+        NewGame(true);
+        Appodeal.SetNoFill(Appodeal.INTERSTITIAL, true);
+        Walk("0,-100", 1f);
+        Vector3 position = UserControlPerson.instance.position;
+        typeof(AutoSave).GetField("lastSave", BindingFlags.NonPublic | BindingFlags.Instance)
+            .SetValue(Object.FindObjectOfType<AutoSave>(), MSystem.Utility.MyUtils.getTimeSec() - 60);
+        Run(30f);
+        WaitForSave(() => Near((Vector3)Slot(0).position, position));
+    }
+
+    // Saves in quick succession, each written on its own thread: the slot holds a whole save and no error shows.
+    [Fact]
+    public void SavesInQuickSuccessionReachTheSlotWithoutAnError()
+    {
+        NewGame(true);
+        int errors = 0;
+        Events.instance.AddListener<EventBigSystemMsg>(e => errors++);
+        var data = new SaveLoad(MyPlayer.instance);
+        for (int i = 0; i < 20; i++) SaveController.Save(0, data);
+        WaitForSave(() => Slot(0) != null);
+        Run(0.1f);
+        Assert.Equal(0, errors);
     }
 
     // AutoSave listens from the region's load, a new game's too, with no start again. The daily gift's gold (after

@@ -26,6 +26,6 @@ public class Logo : MonoBehaviour
 
     void LoadScene()
     {
-        SceneManager.LoadScene("SceneLoader");
+        SceneManager.LoadScene(NextScene);
     }
 }

@@ -33,6 +33,7 @@ public class NISTDate : MonoBehaviour
     public static DateTime GetNetworkTimeFromServer(string ntpServer) 
     {
         // NTP message size - 16 bytes of the digest (RFC 2030)
+        Socket socket = null;
         try {
             var ntpData = new byte[48];
 
@@ -46,7 +47,7 @@ public class NISTDate : MonoBehaviour
             var ipEndPoint = new IPEndPoint(addresses[0], hostPort.Length > 1 ? int.Parse(hostPort[1]) : 123);
             //NTP uses UDP
 
-            var socket = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
+            socket = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
             socket.Connect(ipEndPoint);
 
             //Stops code hang if NTP is blocked
@@ -77,6 +78,7 @@ public class NISTDate : MonoBehaviour
 
             return networkDateTime;
         }catch{
+            if (socket != null) socket.Close();
             return UTC_TIME;
         }
     }

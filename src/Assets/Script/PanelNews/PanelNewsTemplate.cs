@@ -73,6 +73,10 @@ public class PanelNewsTemplate : MonoBehaviour
 				.SetEase(Ease.OutExpo)
 				.Play();
 		}
+		else
+		{
+			BackTransform.GetComponent<RectTransform>().anchoredPosition = new Vector3(0f, 0f, 0f);
+		}
 		BackTransform.GetComponent<Image>().sprite = NormalSprite;
 	}
 }

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
 using UnityEngine;
@@ -6,7 +7,14 @@ public class CSVReader
 {
 	public static string[,] SplitCsvGrid(string csvText)
 	{
-		string[] lines = csvText.Split('\n');
+		// строка CSV продолжается, пока в ней открыта кавычка: ячейка в кавычках может содержать перевод строки
+		List<string> rows = new List<string>();
+		foreach (string part in csvText.Split('\n'))
+		{
+			if (rows.Count > 0 && rows[rows.Count - 1].Count(c => c == '"') % 2 == 1) rows[rows.Count - 1] += "\n" + part;
+			else rows.Add(part);
+		}
+		string[] lines = rows.ToArray();
 
 		int width = 0;
 		foreach (string line in lines)

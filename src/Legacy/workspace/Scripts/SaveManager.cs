@@ -22,6 +22,8 @@ public class SaveManager : MonoBehaviour
 
     private AutoSave autoSave;
 
+    private CompositeDisposable _disposables = new CompositeDisposable();
+
     private void Awake()
     {
         autoSave = GetComponent<AutoSave>();
@@ -32,7 +34,7 @@ public class SaveManager : MonoBehaviour
             {
                 MyPlayer.instance.SaveMainData();
                 Debug.Log("Auto SaveMainData");
-            });
+            }).AddTo(_disposables);
 
         Observable.Interval(TimeSpan.FromMinutes(ParseObjects.instance.defaultValue.SAVE_INTERVAL),
                 Scheduler.MainThread)
@@ -40,7 +42,12 @@ public class SaveManager : MonoBehaviour
             {
                 MyPlayer.instance.SaveTrashData();
                 Debug.Log("Auto SaveTrashData");
-            });
+            }).AddTo(_disposables);
+    }
+
+    private void OnDestroy()
+    {
+        _disposables.Clear();
     }
 
     public void SaveOffers()

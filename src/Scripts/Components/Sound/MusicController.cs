@@ -81,6 +81,7 @@ public class BackMusic
 		isPlaying = true;
 		selectTrack = Random.Range(0, clips.Count);
 		var mus = clips[selectTrack];
+		mus.audio.DOKill();
 		mus.play();
 		mus.audio.DOFade(MyMusic.volume * mus.localVolume, 1f);
 	}
@@ -93,8 +94,9 @@ public class BackMusic
 		}
 
 		isPlaying = false;
-		clips[selectTrack].audio.DOFade(0f, 1f).OnComplete(() =>
-			clips[selectTrack].stop());
+		var mus = clips[selectTrack];
+		mus.audio.DOFade(0f, 1f).OnComplete(() =>
+			mus.stop());
 	}
 }
 

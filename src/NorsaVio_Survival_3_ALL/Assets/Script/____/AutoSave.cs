@@ -17,6 +17,7 @@ public class AutoSave : MonoBehaviour
 	{
 		if (isInit) return;
 		isInit = true;
+		StartCoroutine(TimerSave());
 
 	    Events.instance.AddListener<EventTameNewPet>(ActionTameNewPet);
 	    Events.instance.AddListener<EventItemUpdateCount>(ActionItemUpdateCount);

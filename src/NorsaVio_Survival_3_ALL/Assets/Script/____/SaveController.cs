@@ -64,7 +64,7 @@ public class SaveController
             MoveTempSave(tempSavePath, pathData, pathOldData);
         };
 
-        Thread mythread = new Thread(tempSave); mythread.IsBackground = true;
+        Thread mythread = new Thread(() => { lock (_lock) { tempSave(); } }); mythread.IsBackground = true;
         mythread.Start();
 
         PushController.ToastNotification(Localization.GetText("#GameSaved"));

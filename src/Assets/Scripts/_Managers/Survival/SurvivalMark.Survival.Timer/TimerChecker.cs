@@ -176,11 +176,10 @@ namespace Survival.Timer
 
             XmlSerializer serializer = new XmlSerializer(typeof(TimerCollection), new XmlRootAttribute("timers_collection"));
 
-            var stringReader = System.Xml.XmlReader.Create(path + "/timers.xml");
-
-            TimerCollection collection = serializer.Deserialize(stringReader) as TimerCollection;
-            stringReader.Close();
-            return collection;
+            using (var stringReader = System.Xml.XmlReader.Create(path + "/timers.xml"))
+            {
+                return serializer.Deserialize(stringReader) as TimerCollection;
+            }
         }
 
 
