@@ -82,7 +82,7 @@ namespace Survival.Incendent
 
         public bool CheckTime(DateTime startTime, DateTime endTime, DateTime actTime)
         {
-            var time = MyNetworkTime.Instance.GetTimeUTC();
+            var time = actTime;
             if (time <= endTime && startTime <= time)
                 return true;
             return false;
@@ -590,7 +590,7 @@ namespace Survival.Incendent
             if (act.Check) return true;
             var entityList = FillAtomicActionList(list, act, incendent);
 
-            return act.Check = CheckWhatAmount(entityList, act.Amount);
+            return act.Check = CheckWhatAmount(entityList, Mathf.Max(act.Amount, act.CurrentAmount));
         }
 
         bool CheckDeathInZone<T>(List<T> list, Incendent incendent) where T : AtomicAction
@@ -621,8 +621,8 @@ namespace Survival.Incendent
 
         bool CheckTimer<T>(List<T> list, Time time, Incendent incendent) where T : AtomicAction
         {
-            var check = _timerChecker.CheckTimer(time.TimerGuid, time.Amount) ??
-                        _timerChecker.CheckTimer(_timerChecker.Timers.GamestartTimers[SaveController.CurrentSlot], time.Amount) 
+            var check = _timerChecker.CheckTimer(time.TimerGuid, Mathf.Max(time.Amount, time.CurrentAmount)) ??
+                        _timerChecker.CheckTimer(_timerChecker.Timers.GamestartTimers[SaveController.CurrentSlot], Mathf.Max(time.Amount, time.CurrentAmount)) 
                         ?? throw new ArgumentOutOfRangeException();
 
             if (time.Accumulate && CheckDeathInZone(list, incendent))
@@ -655,7 +655,7 @@ namespace Survival.Incendent
                     }
                 }
             }
-            return sum / get.Amount;
+            return sum / Mathf.Max(get.Amount, get.CurrentAmount);
         }
 
         public bool CheckInventory(Get get)
@@ -675,7 +675,7 @@ namespace Survival.Incendent
                     }
                 }
             }
-            return sum >= get.Amount;
+            return sum >= Mathf.Max(get.Amount, get.CurrentAmount);
         }
 
         public bool CheckIncendentAction(List<AtomicAction> list, Action action, Incendent incendent)
@@ -1004,7 +1004,7 @@ namespace Survival.Incendent
             float difference;
             float sum;
 
-            CheckWhatAmount(entityList, act.Amount, out difference, out sum);
+            CheckWhatAmount(entityList, Mathf.Max(act.Amount, act.CurrentAmount), out difference, out sum);
             return difference;
         }
 
@@ -1060,6 +1060,8 @@ namespace Survival.Incendent
                 return PercentGenericEntities(resurrect, incendent, out sum);
             if (action.Cast(out CallPet callPet))
                 return PercentGenericEntities(callPet, incendent, out sum);
+            if (action.Cast(out ButtonAction buttonAction))
+                return PercentGenericEntities(buttonAction, incendent, out sum);
             
             action.Cast(out Time time);
             return PercentTimer(time, out sum);
@@ -1073,7 +1075,7 @@ namespace Survival.Incendent
         public float PercentTimer(Time time, out float sum)
         {
             sum = _timerChecker.ProceedTimer(time.TimerGuid);
-            return sum / time.Amount;
+            return sum / Mathf.Max(time.Amount, time.CurrentAmount);
         }
 
         public float PercentGenericEntities<T>(T act, Incendent incendent) where T : Action, new()
@@ -1087,7 +1089,7 @@ namespace Survival.Incendent
             float difference;
             
             CheckWhatAmount(entityList, act.Amount, out difference, out sum);
-            return sum / act.Amount;
+            return sum / Mathf.Max(act.Amount, act.CurrentAmount);
         }
 
         public void SkipAction<T>(ref T act, Incendent incendent) where T : Action, new()
@@ -1163,6 +1165,7 @@ namespace Survival.Incendent
         {
             Incendent failed = ParseObjects.instance.CurrentUserIncendents.Started[SaveController.CurrentSlot].ToList().
                 Find(x => x.Name == incendent.Name);
+            if (failed == null) return;
             if (failed.Properties.Repeats != null)
                 if (failed.Properties.Repeats.Repeats != null)
                     failed.Properties.Repeats.Repeats -= 1;
@@ -1483,7 +1486,11 @@ namespace Survival.Incendent
             for (var i = ParseObjects.instance.CurrentUserIncendents.Started[SaveController.CurrentSlot].Count - 1; i > -1; i--)
             {
                 Incendent res = ParseObjects.instance.CurrentUserIncendents.Started[SaveController.CurrentSlot][i];
-                if (CheckIncendentComplete(_atomicChecker.Log.AtomicActionsSlot[SaveController.CurrentSlot], ref res))
+                bool complete = CheckIncendentComplete(_atomicChecker.Log.AtomicActionsSlot[SaveController.CurrentSlot], ref res);
+                // условие на время могло провалить квест и убрать его из списка
+                if (ParseObjects.instance.CurrentUserIncendents.Started[SaveController.CurrentSlot].ElementAtOrDefault(i) != res)
+                    continue;
+                if (complete)
                 {
                     CompleteIncendent(i);
                 }

@@ -4,6 +4,7 @@ using Survival.Incendent;
 using Survival.Interface.Game.Offer;
 using UnityEngine;
 using Xunit;
+using Time = Survival.Incendent.Time;
 
 // Quests (data/incendent.xml): the engine that starts, completes and fails them from the action log and the
 // timers, and the quest strip and panel that the player works them with.
@@ -237,6 +238,128 @@ public class QuestTests : GameTest
         string[] order = { "quest_002", "quest_001", "quest_003", "quest_004" };
         Assert.Equal(order, QuestsShown(strip, Strip));
         Assert.Equal(order, QuestsShown(panel, "CanvasQuest/PanelQuest/"));
+    }
+
+    // The panel's strip scrolls to a quest over the time asked, then says it is there.
+    [Fact]
+    public void ThePanelScrollsToAQuestAndThenCallsBack()
+    {
+        NewGame(true);
+        OpenFromStrip("quest_004");
+        bool scrolled = false;
+        Object.FindObjectOfType<PanelQuest>().MainScroll.ScrollTo(1, 0.5f, () => scrolled = true);
+        Run(0.25f);
+        Assert.False(scrolled);
+        Run(0.5f);
+        Assert.True(scrolled);
+    }
+
+    [Fact]
+    public void ThePanelTakesInEveryConditionOfAQuest()
+    {
+        NewGame(true);
+        // quest_001 asked in four conditions of three leaf actions: all done, their shares sum to a hair under
+        // one, and the claim opens all the same.
+        Incendent leaves = Started("quest_001");
+        leaves.Completes = Enumerable.Range(0, 4)
+            .Select(c => new Condition { Actions = Enumerable.Repeat(leaves.Completes[0].Actions[0], 3).ToList() }).ToList();
+        GatherLeaves();
+        int apples = Count("Apple");
+        Claim("quest_001");
+        Assert.Equal(apples + 5, Count("Apple"));
+
+        // quest_004's description names what each of its conditions asks, the rope of the second one too.
+        Incendent hunt = Started("quest_004");
+        hunt.Quest.Properties.Description = "&what&";
+        hunt.Completes.Add(new Condition { Actions = new List<Action> { new Get { Amount = 1, Whats = new ActionEntityWhat[] { new ActionEntityWhatItem { Name = "Rope" } } } } });
+        OpenFromStrip("quest_004");
+        Assert.Contains(Info + "QuestDescriptionText: Text \"GameIconRaw_MeatInfoGameIconRopeInfo\"", Screen());
+    }
+
+    // quest_001 as a quest with no properties, and quest_004 with a button to press besides its meat: the strip and
+    // the panel show them, and quest_001 is claimed.
+    [Fact]
+    public void AQuestWithoutPropertiesOrWithAButtonConditionIsShown()
+    {
+        NewGame(true);
+        Started("quest_001").Properties = null;
+        Started("quest_004").Completes[0].Actions.Add(new ButtonAction { Amount = 1, Text = "#QuestConditionButton" });
+        GatherLeaves();
+        int apples = Count("Apple");
+        Claim("quest_001");
+        Assert.Equal(apples + 5, Count("Apple"));
+
+        OpenFromStrip("quest_004");
+        Assert.Contains(Info + "ProgressPercent: Text \"0%\"", Screen());
+        Assert.DoesNotContain("quest_001", QuestsShown(Screen(), "CanvasQuest/PanelQuest/"));
+    }
+
+    // quest_004 counts the raw meat got since it started, up to the amount drawn for it between its amount and
+    // its maximum (here 7 of 5 to 8, as its save keeps it).
+    [Fact]
+    public void AHuntCountsTheMeatGotSinceItStartedUpToItsDrawnAmount()
+    {
+        using (new LocalNtp())
+        {
+            NewGame(true);
+            Action hunt = Started("quest_004").Completes[0].Actions[0];
+            hunt.MaxAmount = 8f;
+            hunt.CurrentAmount = 7f;
+
+            GetMeat(5, Started("quest_004").Properties.StartTime.AddMinutes(-1));
+            GetMeat(5, MyNetworkTime.Instance.GetTimeUTC());
+            Run(2f);
+            Assert.NotNull(Started("quest_004"));
+            GetMeat(3, MyNetworkTime.Instance.GetTimeUTC());
+            Run(2f);
+            Assert.NotNull(Completed("quest_004"));
+        }
+    }
+
+    private static void GetMeat(int amount, System.DateTime time)
+    {
+        AtomicActionChecker.AddAction(new AtomicGet { Time = time, Position = new Coordinate(),
+            What = new ActionEntityWhatItem { Name = "Raw_Meat", Amount = amount }, From = new ActionEntityWhereFromDino { Name = "Dodo" } });
+    }
+
+    // A quest that starts after 30 s lived without dying and asks to hold out 1000 s more: a death fails it as it
+    // starts, and leaves the other quests as they were.
+    [Fact]
+    public void ADeathFailsAQuestThatAsksToStayAlive()
+    {
+        NewGame(true);
+        Incendent timed = ParseObjects.instance.incendent.Incindents[0].Incindents.First(q => q.Name == "quest_002");
+        ((Time)timed.Starts[0].Actions[0]).Accumulate = true;
+        timed.Completes[0].Actions.Add(new Time { Amount = 1000f, Accumulate = true });
+        AtomicActionChecker.AddAction(new AtomicDeath { Time = MyNetworkTime.Instance.GetTimeUTC(), Position = new Coordinate() });
+        Run(35f);
+
+        Assert.Equal(new[] { "quest_002" }, Names(Quests.Failed[0]));
+        Assert.Equal(new[] { "quest_001", "quest_004", "quest_003" }, Names(Quests.Started[0]));
+    }
+
+    // The quest panel's presenter, once destroyed, hears no more of the quest lists.
+    [Fact]
+    public void ADestroyedQuestPresenterNoLongerFollowsTheQuests()
+    {
+        NewGame(true);
+        var presenter = new GameObject("Presenter").AddComponent<CountingPresenter>();
+        Run(1f);
+        int updates = presenter.Updates;
+        Object.Destroy(presenter.gameObject);
+        Run(30f);
+        Assert.Contains("quest_002", Names(Quests.Started[0]));
+        Assert.Equal(updates, presenter.Updates);
+    }
+
+    private class CountingPresenter : QuestPresenter
+    {
+        public int Updates;
+
+        public override void UpdateQuestScroll()
+        {
+            Updates++;
+        }
     }
 
     private static string[] QuestsShown(string screen, string list)

@@ -74,6 +74,7 @@ namespace Survival.Incendent
         {
             ClickSound.instance.PlayClick5();
             CurrentIncendent = incendent;
+            _disposables.Clear();
             UpdateInfo();
             UpdatePercentage();
             var disposable = Observable.Interval(TimeSpan.FromSeconds(1), Scheduler.MainThreadIgnoreTimeScale)
@@ -164,11 +165,11 @@ namespace Survival.Incendent
                     {
                         IncendentChecker.CheckSinglePlacer(action, whats, froms, withs);
                     }
-
-                    loadedText = loadedText.Replace(whatPlacer, whats.ToString());
-                    loadedText = loadedText.Replace(fromPlacer, froms.ToString());
-                    loadedText = loadedText.Replace(withPlacer, withs.ToString());
                 }
+
+                loadedText = loadedText.Replace(whatPlacer, whats.ToString());
+                loadedText = loadedText.Replace(fromPlacer, froms.ToString());
+                loadedText = loadedText.Replace(withPlacer, withs.ToString());
             }
 
             QuestDescriptionText.text = loadedText;
@@ -337,7 +338,7 @@ namespace Survival.Incendent
         {
             var complete = ComputeCompletionPercentage();
 
-            if ((complete - 1) >= 0)
+            if ((complete - 1) >= 0 || Mathf.Approximately(complete, 1))
             {
                 ClaimButton.transform.parent.gameObject.SetActive(true);
                 ClaimButton.interactable = true;

@@ -174,9 +174,9 @@ namespace Survival.Incendent
             });
         }
 
-        public void ScrollTo(int num, float duration, Action onComplete = null)
+        public void ScrollTo(int num, float duration, System.Action onComplete = null)
         {
-            _Adapter.ScrollTo(num-1);
+            _Adapter.SmoothScrollTo(num-1, duration, null, onComplete);
         }
 
         void OnDestroy()

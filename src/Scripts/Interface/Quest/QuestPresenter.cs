@@ -16,6 +16,8 @@ namespace Survival.Incendent
 		public IncendentChecker IncendentChecker;
 
 		public TimerChecker		TimerCheck;
+
+        private CompositeDisposable _disposables = new CompositeDisposable();
 		
 		public virtual void Init(IncendentChecker checker, TimerChecker timerChecker)
     	{
@@ -33,7 +35,7 @@ namespace Survival.Incendent
             PresentedQuest = ParseObjects.instance.CurrentUserIncendents.Started[SaveController.CurrentSlot]
                 .Where(q => q != null && q.Quest != null)
                .Union(ParseObjects.instance.CurrentUserIncendents.Completed[SaveController.CurrentSlot]
-                .Where(q => q.Quest != null && !q.Quest.Claimed || q.Properties.Repeats != null && (q.Properties.Repeats.Repeats == null || q.Properties.Repeats.Repeats > 0 || q.Properties.Repeats.Cost != null && q.Properties.Repeats.Count != 0)))
+                .Where(q => q != null && q.Quest != null && (!q.Quest.Claimed || q.Properties != null && q.Properties.Repeats != null && (q.Properties.Repeats.Repeats == null || q.Properties.Repeats.Repeats > 0 || q.Properties.Repeats.Cost != null && q.Properties.Repeats.Count != 0))))
                .ToReactiveCollection();
 
             var list = PresentedQuest.ToList();
@@ -56,7 +58,7 @@ namespace Survival.Incendent
                 .Subscribe(x =>
                 {
                     UpdateQuestScroll();
-                });
+                }).AddTo(_disposables);
 
             ParseObjects.instance.CurrentUserIncendents.Completed[SaveController.CurrentSlot]
                 .ObserveAdd()
@@ -64,7 +66,7 @@ namespace Survival.Incendent
                 {
                     UpdateQuestScroll();
 
-                });
+                }).AddTo(_disposables);
 
             ParseObjects.instance.CurrentUserIncendents.Failed[SaveController.CurrentSlot]
                 .ObserveAdd()
@@ -72,7 +74,7 @@ namespace Survival.Incendent
                 {
                     UpdateQuestScroll();
 
-                });
+                }).AddTo(_disposables);
 
             ParseObjects.instance.CurrentUserIncendents.Started[SaveController.CurrentSlot]
                 .ObserveRemove()
@@ -80,7 +82,7 @@ namespace Survival.Incendent
                 {
                     UpdateQuestScroll();
                 }
-            );
+            ).AddTo(_disposables);
 
             ParseObjects.instance.CurrentUserIncendents.Completed[SaveController.CurrentSlot]
                 .ObserveRemove()
@@ -88,7 +90,7 @@ namespace Survival.Incendent
                 {
                     UpdateQuestScroll();
                 }
-            );
+            ).AddTo(_disposables);
 
             ParseObjects.instance.CurrentUserIncendents.Failed[SaveController.CurrentSlot]
                 .ObserveRemove()
@@ -96,7 +98,12 @@ namespace Survival.Incendent
                 {
                     UpdateQuestScroll();
                 }
-            );
+            ).AddTo(_disposables);
+        }
+
+        void OnDestroy()
+        {
+            _disposables.Clear();
         }
 
         public void ShowSelectedQuest(Incendent incendent)
@@ -113,7 +120,7 @@ namespace Survival.Incendent
                 return QuestIndicatorState.None;
             }
 
-            bool? state = incendent.Properties.Timer != null ? timerChecker.CheckTimer(incendent.Properties.Timer.TimerGuid, incendent.Properties.Timer.Timer) : null;
+            bool? state = incendent.Properties != null && incendent.Properties.Timer != null ? timerChecker.CheckTimer(incendent.Properties.Timer.TimerGuid, incendent.Properties.Timer.Timer) : null;
 
             if (state != null && incendent.Properties != null && incendent.Properties.Timer != null && state == false)
             {
