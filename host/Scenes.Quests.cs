@@ -74,6 +74,9 @@ namespace Host
             questBox.ImagePath = new StringReactiveProperty();
             questBox.Alarm = Part<TimerAlarm>(box, "Alarm");
             questBox.Alarm.GlowSprites = new Sprite[] { null };
+            // A timed quest's time shows on its own back, hidden with it.
+            questBox.TimerBack = Child(box, "TimerBack");
+            questBox.TimerText = Part<Text>(questBox.TimerBack, "TimerText");
             scroll.adapterParams.prefab = (RectTransform)box.transform;
         }
 
@@ -107,6 +110,7 @@ namespace Host
             questBox.ImagePath = new StringReactiveProperty();
             questBox.Alarm = Part<TimerAlarm>(box, "Alarm");
             questBox.Alarm.GlowSprites = new Sprite[] { null };
+            questBox.TimerText = Part<Text>(questBox.Alarm.gameObject, "TimerText");
             questBox.ClaimButton = Part<ObservablePointerClickTrigger>(box, "ClaimButton");
             questBox.ImageClickTrigger = Part<ObservablePointerClickTrigger>(box, "ImageClickTrigger");
             questBox.ProgressClickTrigger = Part<ObservablePointerClickTrigger>(box, "ProgressClickTrigger");

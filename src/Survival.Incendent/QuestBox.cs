@@ -144,6 +144,7 @@ namespace Survival.Incendent
 
         void ProcessIndicators(QuestIndicatorState x)
         {
+            _disposables.Clear();
             switch (x) {
                 case QuestIndicatorState.Alert:
                     Indicator.sprite = MyLoad.sprite("icon/quest/indicators/indicator-attention", false);

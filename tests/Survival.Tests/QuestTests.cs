@@ -244,4 +244,22 @@ public class QuestTests : GameTest
         return screen.Split('\n').Where(l => l.StartsWith(list + "MainScroll/["))
             .Select(l => l.Substring(list.Length + 12, l.IndexOf(']') - list.Length - 12)).Distinct().ToArray();
     }
+
+    // The glow of a finished quest's claim stops when the panel shows one not finished.
+    [Fact]
+    public void TheClaimGlowStopsForAnUnfinishedQuest()
+    {
+        NewGame(true);
+        GatherLeaves();
+        OpenFromStrip("quest_001");
+        Transform glow = Object.FindObjectOfType<Survival.Quest.ChestGlow>().GlowEffect.transform;
+        Run(0.5f);
+        Assert.NotEqual(Vector3.one, glow.localScale);
+
+        Tap("CanvasQuest/PanelQuest/MainScroll/[quest_004]");
+        Run(0.5f);
+        Vector3 scale = glow.localScale;
+        Run(0.5f);
+        Assert.Equal(scale, glow.localScale);
+    }
 }

@@ -67,7 +67,15 @@ public class TutorialTests : GameTest
         Assert.Equal(TutorialSteps.CutTree, Tutorial.TutorialStep);
         GatherUntil(() => Tutorial.TutorialStep != TutorialSteps.CutTree);
         Assert.Equal(TutorialSteps.ResourcesInfo, Tutorial.TutorialStep);
-        Do("TutorialMessagePanel.OnButtonClick");
+        Tap("TutorialMessagePanel.OnButtonClick");
+        Run(0.2f);
+        // The hand shows the build button: pressed while it moves, from the start.
+        var hand = Object.FindObjectOfType<HandTween>();
+        Vector2 at = hand.Hand.anchoredPosition;
+        Run(0.2f);
+        Assert.Equal(hand.PressSprite, hand.HandImage.sprite);
+        Assert.NotEqual(at, hand.Hand.anchoredPosition);
+        Run(0.6f);
         Do("JoystickController.BuildClick");
         Assert.Equal(TutorialSteps.HouseFilter, Tutorial.TutorialStep);
         Do("CanvasTutorial/TutorialController/TextBack/Description"); // a tap anywhere goes on

@@ -692,9 +692,9 @@ namespace Survival.Interface.Game.Tutorial
 			{
 				List<Vector3> list = SceneIsland.instance.spawnResourceController.GetObject(typeId);
 				targetPosition = MyUtils.GetNear(SceneIsland.instance.player.position, list);
-				targetPosition = new Vector3(targetPosition.x, targetPosition.y + 2f, targetPosition.z);
 				if (!(targetPosition == Vector3.zero))
 				{
+					targetPosition = new Vector3(targetPosition.x, targetPosition.y + 2f, targetPosition.z);
 					SceneController.instance.targetUI.SetTargetPosition(targetPosition, animationType);
 				}
 				yield return new WaitForSeconds(1f);
@@ -709,9 +709,9 @@ namespace Survival.Interface.Game.Tutorial
 			{
 				List<Vector3> list = SceneIsland.instance.spawnAnimalController.GetObject(typeId);
 				targetPosition = MyUtils.GetNear(SceneIsland.instance.player.position, list);
-				targetPosition = new Vector3(targetPosition.x, targetPosition.y + 10f, targetPosition.z);
 				if (!(targetPosition == Vector3.zero))
 				{
+					targetPosition = new Vector3(targetPosition.x, targetPosition.y + 10f, targetPosition.z);
 					SceneController.instance.targetUI.SetTargetPosition(targetPosition, TargetUI.TargetAnimationType.Spear);
 				}
 				yield return new WaitForEndOfFrame();

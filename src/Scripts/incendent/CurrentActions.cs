@@ -40,9 +40,11 @@ namespace Survival.Incendent
             }
 
             XmlSerializer deserializer = new XmlSerializer(typeof(CurrentActions<T>), new XmlRootAttribute("current_actions"));
-            XmlReader streamReader = XmlReader.Create(path + "/current" + typeof(T).Name + "s.xml");
-            CurrentActions<T> collections = deserializer.Deserialize(streamReader) as CurrentActions<T>;
-            streamReader.Close();
+            CurrentActions<T> collections;
+            using (XmlReader streamReader = XmlReader.Create(path + "/current" + typeof(T).Name + "s.xml"))
+            {
+                collections = deserializer.Deserialize(streamReader) as CurrentActions<T>;
+            }
 
             return collections;
 

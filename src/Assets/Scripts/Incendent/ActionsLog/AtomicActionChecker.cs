@@ -64,5 +64,10 @@ namespace Survival.Incendent
             SaveLog();
             _disposables.Clear();
         }
+
+        private void OnDestroy()
+        {
+            _disposables.Clear();
+        }
     }
 }

@@ -84,6 +84,7 @@ namespace Survival.Incendent
 
 		void ProcessIndicators(QuestIndicatorState x)
 		{
+			_disposables.Clear();
 			switch (x)
 			{
 				case QuestIndicatorState.Alert:
@@ -177,6 +178,7 @@ namespace Survival.Incendent
 
 		void OnDestroy()
 		{
+			_disposables.Clear();
 			if (Incendent == null)
 				return;
 

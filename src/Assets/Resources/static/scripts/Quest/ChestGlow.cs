@@ -87,7 +87,8 @@ namespace Survival.Quest
 				star.transform.localScale = Vector3.one;
 			}
 
-			GlowEffect.DOKill();
+			if (GlowEffect != null)
+				GlowEffect.transform.DOKill();
 
 			_disposables.Clear();
 		}

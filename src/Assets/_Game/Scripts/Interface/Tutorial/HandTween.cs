@@ -41,7 +41,7 @@ namespace Survival.Interface.Game.Tutorial
                 _sequence.InsertCallback(0f, () => HandImage.sprite = PressSprite);
                 _sequence.InsertCallback(MoveDuration, () => HandImage.sprite = HandSprite);
             }
-            _sequence.Append(Hand.DOAnchorPos(position + offset, MoveDuration).SetEase(Ease.InOutSine));
+            _sequence.Insert(0f, Hand.DOAnchorPos(position + offset, MoveDuration).SetEase(Ease.InOutSine));
             _sequence.Append(Hand.DOAnchorPos(position, MoveDuration).SetEase(Ease.InOutSine));
             _sequence.SetDelay(delay).SetLoops(-1).SetUpdate(true);
         }

@@ -82,7 +82,7 @@ namespace Survival.Incendent
 				.Where(x => IndicatorState.Value == QuestIndicatorState.Complete).Subscribe(x =>
 			{
 				CompleteJolting();
-			});
+			}).AddTo(_disposables);
 			IndicatorState.Subscribe(x =>
 			{
 				switch (x)
@@ -204,6 +204,11 @@ namespace Survival.Incendent
 		}
 
 		void OnApplicationQuit()
+		{
+			_disposables.Clear();
+		}
+
+		void OnDestroy()
 		{
 			_disposables.Clear();
 		}
