@@ -28,10 +28,12 @@ public class BuildingTests : GameTest
         return Object.FindObjectsOfType<BuildBlock>().Where(b => b.name == piece).ToArray();
     }
 
+    // Aimed just left of the origin, as from the host's spawn point, the piece takes the cell round the aim.
     [Fact]
     public void APieceMovedAndTurnedIsBuiltAtItsCell()
     {
         BuildMode("Foundation", 2);
+        SceneIsland.instance.player.position = new Vector3(-0.07f, SceneIsland.instance.player.position.y, 0.26f);
         Tap("PanelBuilding.BtnBuildingClick", "Foundation");
         Run(0.5f);
         Assert.Equal(Vector3.zero, Standing("Foundation").Single().transform.position);

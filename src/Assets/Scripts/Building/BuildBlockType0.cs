@@ -36,9 +36,9 @@ namespace Survival.Building
         public override Vector3 GetCellPos(Vector3 Pos)
         {
             Vector3 newPos = Pos;
-            newPos.x = blockSize.x * Mathf.FloorToInt(newPos.x / blockSize.x);
+            newPos.x = blockSize.x * (int)(newPos.x / blockSize.x);
             newPos.y = blockSize.y * (int)((newPos.y - (blockSize.y / 2)) / blockSize.y);
-            newPos.z = blockSize.z * Mathf.FloorToInt(newPos.z / blockSize.z);
+            newPos.z = blockSize.z * (int)(newPos.z / blockSize.z);
             if (clickObject && clickObject.name.Contains("Floor"))
             {
                 newPos.y -= clickObject.blockSize.y / 2;
