@@ -95,7 +95,6 @@ public class MyAnalytics
 			return;
 		}
 
-		DevToDev.CustomEventParams eventParams = new DevToDev.CustomEventParams();
 		if(item != string.Empty)
 			DevToDevAnalytics.CustomEvent(devToDev, new DevToDevParam("item", item), new DevToDevParam("count", count), new DevToDevParam("place", eventPlace));
 		else
@@ -170,47 +169,47 @@ public class MyAnalytics
 	public static void PlayerMove(Vector3 playerPosition)
 	{
 
-		var _fromID = -1;
+		var cellID = -1;
 
-		_fromID = WorldRooms.instance.PositionCellId(playerPosition);
+		cellID = WorldRooms.instance.PositionCellId(playerPosition);
 
 		if (fromID == -1)
 		{
-			fromID = _fromID;
+			fromID = cellID;
 			return;
 		}
 
-		if (fromID != _fromID)
+		if (fromID != cellID)
 		{
-			DevToDevAnalytics.CustomEvent("WORLD_LOCATION_ENTER", new DevToDevParam("from", SceneIsland.instance.Region + "_" + fromID), new DevToDevParam("to", SceneIsland.instance.Region + "_" + _fromID));
-			fromID = _fromID;
+			DevToDevAnalytics.CustomEvent("WORLD_LOCATION_ENTER", new DevToDevParam("from", SceneIsland.instance.Region + "_" + fromID), new DevToDevParam("to", SceneIsland.instance.Region + "_" + cellID));
+			fromID = cellID;
 		}
 	}
 
 	public static void PlayerDie(Vector3 playerPosition, string place)
 	{
-		var _fromID = WorldRooms.instance.PositionCellId(playerPosition);
-		DevToDevAnalytics.CustomEvent("WORLD_LOCATION_DEATH", new DevToDevParam("in", SceneIsland.instance.Region + "_" + _fromID), new DevToDevParam("cause", place));
+		var cellID = WorldRooms.instance.PositionCellId(playerPosition);
+		DevToDevAnalytics.CustomEvent("WORLD_LOCATION_DEATH", new DevToDevParam("in", SceneIsland.instance.Region + "_" + cellID), new DevToDevParam("cause", place));
 	}
 
 	public static void ShopPageView(ShopItemType shopPage, string place, string type = "")
 	{
-		var s = string.Empty;
+		var eventName = string.Empty;
 
 		switch (shopPage)
 		{
 			case ShopItemType.GOLD:
 			case ShopItemType.SAPPHIRE:
-				s = "BANK_PAGE_VIEW";
-				DevToDevAnalytics.CustomEvent(s, new DevToDevParam("from", place), new DevToDevParam("type", type));
+				eventName = "BANK_PAGE_VIEW";
+				DevToDevAnalytics.CustomEvent(eventName, new DevToDevParam("from", place), new DevToDevParam("type", type));
 				break;
 			case ShopItemType.ITEM:
-				s = "SHOP_PAGE_VIEW";
-				DevToDevAnalytics.CustomEvent(s, new DevToDevParam("from", place));
+				eventName = "SHOP_PAGE_VIEW";
+				DevToDevAnalytics.CustomEvent(eventName, new DevToDevParam("from", place));
 				break;
 			case ShopItemType.SPECIAL:
-				s = "OFFER_PAGE_VIEW";
-				DevToDevAnalytics.CustomEvent(s, new DevToDevParam("from", place));
+				eventName = "OFFER_PAGE_VIEW";
+				DevToDevAnalytics.CustomEvent(eventName, new DevToDevParam("from", place));
 				break;
 			default:
 				break;
