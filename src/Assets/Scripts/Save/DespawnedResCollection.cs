@@ -20,9 +20,9 @@ namespace SurvivalClient
 		}
 
 		static void NewTestCollections(string path){
-			DespawnedResCollection DesObj = new DespawnedResCollection();
-			DesObj.DespawnResource = new List<ResourceDespawed>();
-			LoadSaveHelper.Save<DespawnedResCollection>(path, DesObj, "despawned_resources");
+			DespawnedResCollection collection = new DespawnedResCollection();
+			collection.DespawnResource = new List<ResourceDespawed>();
+			LoadSaveHelper.Save<DespawnedResCollection>(path, collection, "despawned_resources");
 		}
 
 		public static DespawnedResCollection LoadFromPersistentData(string path)
@@ -39,8 +39,7 @@ namespace SurvivalClient
 				NewTestCollections(path);
 			}
 
-			DespawnedResCollection res = LoadSaveHelper.Load<DespawnedResCollection> (path);
-			return res;
+			return LoadSaveHelper.Load<DespawnedResCollection> (path);
 		}
 
 		public static void SaveCurrentUserDespawnedRes(DespawnedResCollection res){
@@ -84,9 +83,7 @@ namespace SurvivalClient
 		{
 			if (object.ReferenceEquals(coll, null)) return 0;
 
-			int hashProductName = coll.id.GetHashCode();
-
-			return hashProductName; 
+			return coll.id.GetHashCode();
 		}
 	}
 }
