@@ -37,9 +37,7 @@ namespace Survival.Save
                 NewTestCollections(path);
             }
 
-            PetsData collection = LoadSaveHelper.Load<PetsData>(path);
-
-            return collection;
+            return LoadSaveHelper.Load<PetsData>(path);
         }
 
         public static void SaveCurrentPets(PetsData petsData)

@@ -39,9 +39,7 @@ namespace Survival.Save
                 NewTestCollections(path);
             }
 
-            SaveBuildings collection = LoadSaveHelper.Load<SaveBuildings>(path);
-
-            return collection;
+            return LoadSaveHelper.Load<SaveBuildings>(path);
         }
 
         public static void SaveCurrentBuildings(SaveBuildings buildings)
