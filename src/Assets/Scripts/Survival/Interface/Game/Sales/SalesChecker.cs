@@ -259,9 +259,7 @@ namespace Survival.Interface.Game.Sales
                 return 0;
             }
             //Get hash code for the Category field .
-            int hashSaleCategory = saleParams.SaleCategory.GetHashCode();
-
-            return hashSaleCategory;
+            return saleParams.SaleCategory.GetHashCode();
         }
     }
 
