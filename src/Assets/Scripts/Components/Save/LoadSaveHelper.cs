@@ -70,9 +70,9 @@ namespace Survival
             string pathOldData = string.Format("{0}/{1}Old.xml", Application.persistentDataPath, path);
             
             path = string.Format("{0}/{1}.xml", Application.persistentDataPath, path);
-            ThreadStart multithreadOption1 = new ThreadStart(() => SaveData(serializer, tempSavePath, dataObj, encrypt));
-            multithreadOption1 += new ThreadStart(() => MoveTempSave(serializer, tempSavePath, path, pathOldData, encrypt));
-            Thread trd = new Thread(() => { lock (_lock) { multithreadOption1(); } });
+            ThreadStart saveThenMove = new ThreadStart(() => SaveData(serializer, tempSavePath, dataObj, encrypt));
+            saveThenMove += new ThreadStart(() => MoveTempSave(serializer, tempSavePath, path, pathOldData, encrypt));
+            Thread trd = new Thread(() => { lock (_lock) { saveThenMove(); } });
             trd.IsBackground = true;
             trd.Start();
         }
