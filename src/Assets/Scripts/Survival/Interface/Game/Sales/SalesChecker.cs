@@ -56,9 +56,9 @@ namespace Survival.Interface.Game.Sales
             System.Collections.Generic.List<float> saleLimits = new System.Collections.Generic.List<float>();
             for (int i = 0; i < sales.Length; i++)
             {
-                float saleStart = weightSum + sales[i].Weight;
-                saleLimits.Add(saleStart);
-                weightSum = saleStart;
+                float saleLimit = weightSum + sales[i].Weight;
+                saleLimits.Add(saleLimit);
+                weightSum = saleLimit;
             }
 
             float random = UnityEngine.Random.Range(0, weightSum);
