@@ -55,7 +55,7 @@ namespace Survival.Interface.Game.Roulette
         {
             while (i >= childObject.Count)
             {
-                var obj = Instantiate(dayAwardTemplate) as GameObject;
+                var obj = Instantiate(dayAwardTemplate);
                 var rect = obj.GetComponent<RectTransform>();
 
                 obj.SetActive(true);
