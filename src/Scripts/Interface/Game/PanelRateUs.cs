@@ -72,9 +72,9 @@ public class PanelRateUs : MonoBehaviour
     }
 
 
-    public void StarButtonClick(int num)
+    public void StarButtonClick(int star)
     {
-        count = num;
+        count = star;
 
 
         for (int i = 0; i < 5; i++)
