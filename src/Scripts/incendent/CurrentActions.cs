@@ -49,13 +49,13 @@ namespace Survival.Incendent
             return collections;
 
         }
-        public static void SaveCurrentActions(CurrentActions<T> offers)
+        public static void SaveCurrentActions(CurrentActions<T> actions)
         {
 
             XmlSerializer serializer = new XmlSerializer(typeof(CurrentActions<T>),
             new XmlRootAttribute("current_actions"));
             System.IO.TextWriter streamWriter = new System.IO.StreamWriter(UnityEngine.Application.persistentDataPath + "/data/current" + typeof(T).Name + "s.xml");
-            serializer.Serialize(streamWriter, offers);
+            serializer.Serialize(streamWriter, actions);
             streamWriter.Close();
 
         }

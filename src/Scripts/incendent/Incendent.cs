@@ -54,13 +54,13 @@ namespace Survival.Incendent
             return collections;
 
         }
-        public static void SaveCurrentIncendents(CurrentIncendentsCollection offers)
+        public static void SaveCurrentIncendents(CurrentIncendentsCollection incendents)
         {
 
             XmlSerializer serializer = new XmlSerializer(typeof(CurrentIncendentsCollection),
             new XmlRootAttribute("current_incendents"));
             System.IO.TextWriter streamWriter = new System.IO.StreamWriter(UnityEngine.Application.persistentDataPath + "/data/currentIncendents.xml");
-            serializer.Serialize(streamWriter, offers);
+            serializer.Serialize(streamWriter, incendents);
             streamWriter.Close();
 
         }
