@@ -2,19 +2,19 @@ using UnityEngine;
 
 public class Skeleton : MonoBehaviour
 {
-    AnimalAnimator aa;
+    AnimalAnimator animalAnimator;
     public GameObject bones;
 
     void Start ()
     {
-        aa = GetComponent<AnimalAnimator>();
+        animalAnimator = GetComponent<AnimalAnimator>();
     }
 
     private void OnDisable()
     {
-        if(aa != null && aa.animState == AnimalAnimator.AnimState.DIE)
+        if(animalAnimator != null && animalAnimator.animState == AnimalAnimator.AnimState.DIE)
         {
-            var go = (GameObject)Instantiate(bones, transform.position, transform.rotation);
+            var go = Instantiate(bones, transform.position, transform.rotation);
             go.SetActive(true);
             if(transform.name == "SkeletonTwo") // is frostskeleton
             {
