@@ -135,8 +135,7 @@ namespace WelneTo.Helper
 
 					if ( use_color_map )
 					{
-						var retColor = splat.GetPixel( Xt, Yt );
-						return retColor;
+						return splat.GetPixel( Xt, Yt );
 					}
 
 					return Color.red;
