@@ -20,8 +20,8 @@ public class LookAtCamera : MonoBehaviour
 			return;
 		}
 
-		var distance = _cameraTransform.position;
-		distance.y = transform.position.y;
+		var cameraPosition = _cameraTransform.position;
+		cameraPosition.y = transform.position.y;
 
 		var lookAtCameraPos = Vector3.zero;
 		if (FollowY)
