@@ -188,14 +188,14 @@ public class PlayerItemsColection
         if (templates.Count > 0)
         {
             result = templates[0];
-            float res = result.itemInfo.getStatValue(StatEnum.ATTACK);
+            float maxAttack = result.itemInfo.getStatValue(StatEnum.ATTACK);
             foreach (var i in templates)
             {
-                float res2 = i.itemInfo.getStatValue(StatEnum.ATTACK);
-                if (res2 > res)
+                float attack = i.itemInfo.getStatValue(StatEnum.ATTACK);
+                if (attack > maxAttack)
                 {
                     result = i;
-                    res = res2;
+                    maxAttack = attack;
                 }
             }
         }
@@ -227,8 +227,7 @@ public class PlayerItemsColection
     }
     public PlayerItemsTemplate GetItemInLeftArm()
     {
-        var temp = GetItemInSlot(EquipedSlot.LeftArm);
-        return temp;
+        return GetItemInSlot(EquipedSlot.LeftArm);
     }
 
     #region Serialization
@@ -390,9 +389,7 @@ public class PlayerItemsColection
     #region Equpment
     public List<PlayerItemsTemplate> GetItemsForSlot(EquipedSlot slot)
     {
-        var equipItems = Items.FindAll(r => r.itemInfo != null && r.itemInfo.slot == slot);
-
-        return equipItems;
+        return Items.FindAll(r => r.itemInfo != null && r.itemInfo.slot == slot);
     }
 
     public PlayerItemsTemplate GetItemInSlot(EquipedSlot slot)
@@ -439,8 +436,7 @@ public class PlayerItemsColection
 
     public List<PlayerItemsTemplate> GetItemsEqip()
     {
-        var equippedItems = Items.FindAll(r => r.isEquipped);
-        return equippedItems;
+        return Items.FindAll(r => r.isEquipped);
     }
 
 
