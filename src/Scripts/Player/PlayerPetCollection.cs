@@ -44,9 +44,9 @@ public class PlayerPetCollection
 
         pets.Add(template.name, info);
 
-        Survival.Save.PetsData ssssPets = new Survival.Save.PetsData();
-        ssssPets.PetCollection = new SavePlayerPetCollection(this.pets);
-        ParseObjects.instance.Pets = ssssPets;
+        Survival.Save.PetsData petsData = new Survival.Save.PetsData();
+        petsData.PetCollection = new SavePlayerPetCollection(this.pets);
+        ParseObjects.instance.Pets = petsData;
     }
 
     public bool isBuyColor(String name, NPCColorEnum color)
