@@ -345,17 +345,17 @@ public class ThirdPersonCharacter : MonoBehaviour
         m_ForwardAmount = move.magnitude;
         isGrounded = true;
         UpdateAnimator(0f);
-        var ispl = m_ForwardAmount > 0.1f;
+        var isSwimming = m_ForwardAmount > 0.1f;
 
         if (onWater)
         {
             PlayerMoveSound.instance.SetInWaterSwim(false);
-            PlayerMoveSound.instance.SetOnWaterSwim(ispl);
+            PlayerMoveSound.instance.SetOnWaterSwim(isSwimming);
         }
         else
         {
             PlayerMoveSound.instance.SetOnWaterSwim(false);
-            PlayerMoveSound.instance.SetInWaterSwim(ispl);
+            PlayerMoveSound.instance.SetInWaterSwim(isSwimming);
         }
     }
 
@@ -426,9 +426,8 @@ public class ThirdPersonCharacter : MonoBehaviour
         float goalAngle = 0;
         if (UserControlPerson.instance.isFirst)
         {
-            Vector3 rr = SceneIsland.instance.cameraController.m_cam.rotation.eulerAngles;
-            Vector3 e = new Vector3(0f, rr.y, 0f);
-            rot.y = e.y;
+            Vector3 cameraEuler = SceneIsland.instance.cameraController.m_cam.rotation.eulerAngles;
+            rot.y = cameraEuler.y;
         }
         else
         {
@@ -475,10 +474,10 @@ public class ThirdPersonCharacter : MonoBehaviour
 #endif
 
         Ray ray = new Ray(transform.position + Vector3.up, Vector3.down);
-        var isGr = Physics.SphereCast(ray, m_GroundCheckRadius, out hitInfo, m_groundCheckDistance, -1, QueryTriggerInteraction.Ignore);
+        var hitGround = Physics.SphereCast(ray, m_GroundCheckRadius, out hitInfo, m_groundCheckDistance, -1, QueryTriggerInteraction.Ignore);
 
         isGroundedPrev = isGrounded;
-        if (isGr)
+        if (hitGround)
         {
             if (hitInfo.transform.CompareTag("Map"))
             {
@@ -520,14 +519,14 @@ public class ThirdPersonCharacter : MonoBehaviour
         {
             RaycastHit hitInfo;
             Ray ray = new Ray(transform.position + Vector3.up * 1.2f, Vector3.up);
-            var isWat2 = Physics.Raycast(ray, out hitInfo, m_waterCheckDistance, _waterlayer);
+            var headUnderWater = Physics.Raycast(ray, out hitInfo, m_waterCheckDistance, _waterlayer);
             ray = new Ray(transform.position + Vector3.up, Vector3.up);
-            var isWat = Physics.SphereCast(transform.position + Vector3.up * -0.1f, 1f, Vector3.up, out hitInfo, m_waterCheckDistance, _waterlayer);
-            if (isWat)
+            var waterAbove = Physics.SphereCast(transform.position + Vector3.up * -0.1f, 1f, Vector3.up, out hitInfo, m_waterCheckDistance, _waterlayer);
+            if (waterAbove)
             {
                 _waterLine = hitInfo.transform.position.y;
 
-                if (isWat2)
+                if (headUnderWater)
                 {
                     #region In water
 
@@ -564,11 +563,11 @@ public class ThirdPersonCharacter : MonoBehaviour
             {
                 if (onWater || inWater)
                 {
-                    if (!isWat2)
+                    if (!headUnderWater)
                     {
                         ray = new Ray(transform.position + Vector3.up * 1.1f, Vector3.up);
-                        isWat = Physics.Raycast(ray, out hitInfo, m_waterCheckDistance, _waterlayer);
-                        if (!isWat)
+                        waterAbove = Physics.Raycast(ray, out hitInfo, m_waterCheckDistance, _waterlayer);
+                        if (!waterAbove)
                         {
                             #region Ground
 
@@ -832,15 +831,14 @@ public class ThirdPersonCharacter : MonoBehaviour
 
     public PlayerItemsTemplate GetItemTemplate()
     {
-        PlayerItemsTemplate items = MyPlayer.instance.items.GetItemInSlot(EquipedSlot.RightArm);
-        if (items == null)
+        PlayerItemsTemplate item = MyPlayer.instance.items.GetItemInSlot(EquipedSlot.RightArm);
+        if (item == null)
         {
-            var otem = MyPlayer.instance.items.GetItemInSlot(EquipedSlot.BothArm);
-            return otem;
+            return MyPlayer.instance.items.GetItemInSlot(EquipedSlot.BothArm);
         }
         else
         {
-            return items;
+            return item;
         }
     }
 
