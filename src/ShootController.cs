@@ -22,9 +22,8 @@ public class ShootController : MonoBehaviour
 
   private Transform arrowPlayer {
     get {
-      Transform[] arr = arrowsT;
       PlayerItemsTemplate quiver = MyPlayer.instance.items.GetItemInSlot(EquipedSlot.Quiver);
-      foreach (Transform arrow in arr)
+      foreach (Transform arrow in arrowsT)
       {
         if (arrow.name.CompareTo(quiver.itemInfo.itemName) == 0)
         {

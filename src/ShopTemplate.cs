@@ -79,8 +79,7 @@ public class ShopTemplate
 
   public Sprite GetShopIcon()
   {
-    Sprite res = MyLoad.sprite("UI/Shop/" + properties.icon);
-    return res;
+    return MyLoad.sprite("UI/Shop/" + properties.icon);
   }
 
   /// <summary>

@@ -34,9 +34,7 @@ public class TestCollection
   /// <returns>A <see cref="System.String"/> that represents this instance.</returns>
   public override string ToString()
   {
-    string s = "TestCollection: ";
-
-    return s;
+    return "TestCollection: ";
   }
 
   #endregion

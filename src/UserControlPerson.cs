@@ -7,7 +7,7 @@ public class UserControlPerson : MonoBehaviour
   public static UserControlPerson instance {
     get {
       if (_instance == null)
-        _instance = FindObjectOfType<UserControlPerson>() as UserControlPerson;
+        _instance = FindObjectOfType<UserControlPerson>();
 
       return _instance;
     }
