@@ -82,8 +82,7 @@ namespace Survival.Incendent
 
         public bool CheckTime(DateTime startTime, DateTime endTime, DateTime actTime)
         {
-            var time = actTime;
-            if (time <= endTime && startTime <= time)
+            if (actTime <= endTime && startTime <= actTime)
                 return true;
             return false;
         }
@@ -373,7 +372,7 @@ namespace Survival.Incendent
                     {
                         var resCol =
                             from q in coordCol.AsEnumerable()
-                            where CheckWhatItemCategory((AtomicAction) q, item) select q;
+                            where CheckWhatItemCategory(q, item) select q;
                     
                         foreach (var i in resCol)
                         {
@@ -384,7 +383,7 @@ namespace Survival.Incendent
                     {
                         var resCol =
                             from q in coordCol.AsEnumerable()
-                            where CheckWhatCurrencyCategory((AtomicAction) q, curr) select q;
+                            where CheckWhatCurrencyCategory(q, curr) select q;
                     
                         foreach (var i in resCol)
                         {
@@ -480,11 +479,11 @@ namespace Survival.Incendent
                 if (whereFrom.Name != String.Empty)
                 {
                     var resCol =
-                        from q in (IEnumerable < T > ) coordCol.ToList()
+                        from q in coordCol.ToList()
                         where CheckWhereFromName(q, whereFrom) select q;
                     
                     var res2Col =
-                        from q in (IEnumerable <T>) resCol.ToList()
+                        from q in resCol.ToList()
                         where CheckWhereFromType(q, whereFrom) select q;
                     
                     foreach (var item in res2Col)
@@ -495,7 +494,7 @@ namespace Survival.Incendent
                 else
                 {
                     var res2Col =
-                        from q in (IEnumerable <T>) coordCol.ToList()
+                        from q in coordCol.ToList()
                         where CheckWhereFromType(q, whereFrom) select q;
                     
                     foreach (var item in res2Col)
@@ -635,7 +634,7 @@ namespace Survival.Incendent
                 _timerChecker.ZeroTimer(time.TimerGuid);
             }
             
-            return (bool)check;
+            return check;
         }
 
         float PercentInventory(Get get, out float sum)
@@ -718,8 +717,7 @@ namespace Survival.Incendent
             foreach (Action action in resAction)
             {
                 weightSum += (float) action.Weight;
-                float floatSum = weightSum;
-                sums.Add(floatSum);
+                sums.Add(weightSum);
             }
 
             float randomizer = Random.Range(0, weightSum);
@@ -735,8 +733,7 @@ namespace Survival.Incendent
                 condition.Actions.Remove(action);
             }
 
-            Action res = resAction[i];
-            condition.Actions.Add(res);
+            condition.Actions.Add(resAction[i]);
         }
 
         void SetRandomAmount(ref Action action)
@@ -747,8 +744,7 @@ namespace Survival.Incendent
             }
             else
             {
-                float a = Random.Range(action.Amount, (float) action.MaxAmount);
-                action.CurrentAmount = a;
+                action.CurrentAmount = Random.Range(action.Amount, (float) action.MaxAmount);
             }
         }
 
@@ -908,8 +904,7 @@ namespace Survival.Incendent
                 {
                     if (action.Weight == null) continue;
                     weightSum += (float) action.Weight;
-                    float floatSum = weightSum;
-                    sums.Add(floatSum);
+                    sums.Add(weightSum);
                 }
 
                 float randomizer = Random.Range(0, weightSum);
