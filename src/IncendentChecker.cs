@@ -162,15 +162,15 @@ namespace Survival.Incendent
             return false;
         }
 
-        public bool CheckWhatAmount<T>(List<T> _actionsList, float i) where T : AtomicAction
+        public bool CheckWhatAmount<T>(List<T> _actionsList, float amount) where T : AtomicAction
         {
             float difference;
             float sum;
             
-            return CheckWhatAmount(_actionsList, i, out difference, out sum);
+            return CheckWhatAmount(_actionsList, amount, out difference, out sum);
         }
 
-        public bool CheckWhatAmount<T>(List<T> _actionsList, float i, out float difference, out float sum) where T : AtomicAction
+        public bool CheckWhatAmount<T>(List<T> _actionsList, float amount, out float difference, out float sum) where T : AtomicAction
         {
             sum = 0;
             foreach (var _act in _actionsList)
@@ -244,8 +244,8 @@ namespace Survival.Incendent
                     sum += button.What.Amount;
                 }
             }
-            difference = i - sum;
-            if ((int) sum >= (int) i)
+            difference = amount - sum;
+            if ((int) sum >= (int) amount)
                 return true;
             return false;
         }
@@ -1242,46 +1242,46 @@ namespace Survival.Incendent
 
             if (whatCol.Any())
             {
-                var wha = whatCol.First().GetValue(act) as ActionEntityWhat[];
-                if (wha != null)
-                    for (int j = 0; j < wha.Length; j++)
+                var whats = whatCol.First().GetValue(act) as ActionEntityWhat[];
+                if (whats != null)
+                    for (int j = 0; j < whats.Length; j++)
                     {
                         if (j > 0)
                         {
                             whatsString.Append(", ");
                         }
-                        var whaj = wha[j];
-                        CheckSingleActionWhatEntityPlacer<ActionEntityWhat>(whaj, whatsString);
+                        var what = whats[j];
+                        CheckSingleActionWhatEntityPlacer<ActionEntityWhat>(what, whatsString);
                     }
             }
             
             if (fromCol.Any())
             {
-                var wh = fromCol.First().GetValue(act) as ActionEntityWhereFrom[];
-                if (wh != null)
-                    for (int j = 0; j < wh.Length; j++)
+                var froms = fromCol.First().GetValue(act) as ActionEntityWhereFrom[];
+                if (froms != null)
+                    for (int j = 0; j < froms.Length; j++)
                     {
                         if (j > 0)
                         {
                             fromsString.Append(", ");
                         }
-                        var whJ = wh[j];
-                        CheckSingleActionWhereFromEntityPlacer<ActionEntityWhereFrom>(whJ, fromsString);
+                        var from = froms[j];
+                        CheckSingleActionWhereFromEntityPlacer<ActionEntityWhereFrom>(from, fromsString);
                     }
             }
 
             if (withCol.Any())
             {
-                var wh = withCol.First().GetValue(act) as ActionEntityWhereWith[];
-                if (wh != null)
-                    for (int j = 0; j < wh.Length; j++)
+                var withs = withCol.First().GetValue(act) as ActionEntityWhereWith[];
+                if (withs != null)
+                    for (int j = 0; j < withs.Length; j++)
                     {
                         if (j > 0)
                         {
                             withsString.Append(", ");
                         }
-                        var whJ = wh[j];
-                        CheckSingleActionWhereWithEntityPlacer<ActionEntityWhereWith>(whJ, withsString);
+                        var with = withs[j];
+                        CheckSingleActionWhereWithEntityPlacer<ActionEntityWhereWith>(with, withsString);
                     }
             }
         }
@@ -1733,13 +1733,13 @@ namespace Survival.Incendent
 
         public void ClaimReward(Incendent incendent)
         {
-            var tilemap = new List<ShopTemplateActionsItems>();
+            var items = new List<ShopTemplateActionsItems>();
             List<ShopTemplateActionsMoney> money = new List<ShopTemplateActionsMoney>();
             List<ShopTemplateActionsPet> pet = new List<ShopTemplateActionsPet>();
             
             foreach (Aftermath aftermath in incendent.Aftermaths)
             {
-                tilemap.AddRange(aftermath.Items);
+                items.AddRange(aftermath.Items);
             }
 
             foreach (var aftermath in incendent.Aftermaths)
@@ -1754,7 +1754,7 @@ namespace Survival.Incendent
 
             incendent.Quest.Claimed = true;
             
-            _rewardPanel.Show(tilemap.ToArray(), money.ToArray(), pet.ToArray(), Currency.GOLD,
+            _rewardPanel.Show(items.ToArray(), money.ToArray(), pet.ToArray(), Currency.GOLD,
                 new ActionEntityWhereFromIncendent(){Name = incendent.Name});
             
             WorldEvents.EventClaimQuest();
