@@ -156,16 +156,16 @@ namespace Survival.Incendent
                     Alarm.gameObject.SetActive(true);
                     TimerText.text = Scroll.QuestPanel.IncendentChecker.ParseTimer(this.Incendent);
                     Observable.Interval(TimeSpan.FromSeconds(1), Scheduler.MainThreadIgnoreTimeScale).Subscribe(y => {
-                        float num;
-                        TimerText.text = Scroll.QuestPanel.IncendentChecker.ParseTimer(this.Incendent, out num);
-                        if (num < ParseObjects.instance.incendent.CriticalTime) {
+                        float timeLeft;
+                        TimerText.text = Scroll.QuestPanel.IncendentChecker.ParseTimer(this.Incendent, out timeLeft);
+                        if (timeLeft < ParseObjects.instance.incendent.CriticalTime) {
                             Alarm.State.Value = TimerAlarm.AlarmState.FFFUUUUUUUU;
-                        } else if (num < ParseObjects.instance.incendent.AttentionTime) {
+                        } else if (timeLeft < ParseObjects.instance.incendent.AttentionTime) {
                             Alarm.State.Value = TimerAlarm.AlarmState.Alarm;
                         } else {
                             Alarm.State.Value = TimerAlarm.AlarmState.Normal;
                         }
-                        if (num <= 0f) {
+                        if (timeLeft <= 0f) {
                             IndicatorState.SetValueAndForceNotify(QuestPresenter.CheckIndicator(this.Incendent, Scroll.QuestPanel.TimerCheck));
                         }
                     }).AddTo(_disposables);
