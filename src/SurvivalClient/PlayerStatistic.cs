@@ -129,10 +129,10 @@ namespace SurvivalClient
 		{
 			time += delta;
 			float timeM = time / (float)60;
-			int delitei = (int)(timeM - GPGSLogin.TimeM);
-			if(delitei >= 1)
+			int newMinutes = (int)(timeM - GPGSLogin.TimeM);
+			if(newMinutes >= 1)
             {
-				GPGSLogin.TimeM += delitei;
+				GPGSLogin.TimeM += newMinutes;
             }
 		}
 
