@@ -83,8 +83,7 @@ namespace SurvivalClient
 						MyPlayer.instance.statistic.time + resourcesTemplate.respawn
 					));
 				} else {
-					ResourceDespawed f = new ResourceDespawed (objectUniqueId, 0);
-					despawnResource.Add (f);
+					despawnResource.Add (new ResourceDespawed (objectUniqueId, 0));
 				}
 				return true;
 			}
@@ -100,9 +99,9 @@ namespace SurvivalClient
 
 			if (resourcesTemplate.list != null) {
 				// добавление из листа
-				foreach (ResourcesAddItemList item1 in resourcesTemplate.list) {
-					if(item1 != null){
-                        resCollection = item1.GetReward();
+				foreach (ResourcesAddItemList itemList in resourcesTemplate.list) {
+					if(itemList != null){
+                        resCollection = itemList.GetReward();
                         if(resCollection != null)
                         {
                             resCollection = CorrectAmount(resCollection, baseValue, attack);
