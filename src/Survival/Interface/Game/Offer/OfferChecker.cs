@@ -158,13 +158,13 @@ namespace Survival.Interface.Game.Offer
                 {
                     if (y.Sort == null)
                     {
-                        AutoOffer xAuto;
-                        TimedOffer yTimed;
-                        if (CastHelper.Cast(x, out xAuto) && CastHelper.Cast(y, out yTimed))
+                        AutoOffer autoOffer;
+                        TimedOffer timedOffer;
+                        if (CastHelper.Cast(x, out autoOffer) && CastHelper.Cast(y, out timedOffer))
                         {
                             return -1;
                         }
-                        if (CastHelper.Cast(x, out yTimed) && CastHelper.Cast(y, out xAuto))
+                        if (CastHelper.Cast(x, out timedOffer) && CastHelper.Cast(y, out autoOffer))
                         {
                             return 1;
                         }
@@ -908,39 +908,39 @@ namespace Survival.Interface.Game.Offer
                 ShopTemplateAction[] actions;
                 if (CheckBuySimple())
                 {
-                    List<ShopTemplateAction> items1 = Instance.SelectedOffer.Value.SimpleRewards.Items != null ? new List<ShopTemplateAction>(Instance.SelectedOffer.Value.SimpleRewards.Items) : new List<ShopTemplateAction>();
-                    List<ShopTemplateAction> moneys1 = Instance.SelectedOffer.Value.SimpleRewards.Money != null ? new List<ShopTemplateAction>(Instance.SelectedOffer.Value.SimpleRewards.Money) : new List<ShopTemplateAction>();
-                    List<ShopTemplateAction> pets1 = Instance.SelectedOffer.Value.SimpleRewards.Pet != null ? new List<ShopTemplateAction>(Instance.SelectedOffer.Value.SimpleRewards.Pet) : new List<ShopTemplateAction>();
-                    actions = RandomReward(items1.Union(moneys1).Union(pets1).ToArray());
+                    List<ShopTemplateAction> itemActions = Instance.SelectedOffer.Value.SimpleRewards.Items != null ? new List<ShopTemplateAction>(Instance.SelectedOffer.Value.SimpleRewards.Items) : new List<ShopTemplateAction>();
+                    List<ShopTemplateAction> moneyActions = Instance.SelectedOffer.Value.SimpleRewards.Money != null ? new List<ShopTemplateAction>(Instance.SelectedOffer.Value.SimpleRewards.Money) : new List<ShopTemplateAction>();
+                    List<ShopTemplateAction> petActions = Instance.SelectedOffer.Value.SimpleRewards.Pet != null ? new List<ShopTemplateAction>(Instance.SelectedOffer.Value.SimpleRewards.Pet) : new List<ShopTemplateAction>();
+                    actions = RandomReward(itemActions.Union(moneyActions).Union(petActions).ToArray());
                 }
                 else
                 {
-                    List<ShopTemplateAction> items1 = Instance.SelectedOffer.Value.ValuableRewards.Items != null ? new List<ShopTemplateAction>(Instance.SelectedOffer.Value.ValuableRewards.Items) : new List<ShopTemplateAction>();
-                    List<ShopTemplateAction> moneys1 = Instance.SelectedOffer.Value.ValuableRewards.Money != null ? new List<ShopTemplateAction>(Instance.SelectedOffer.Value.ValuableRewards.Money) : new List<ShopTemplateAction>();
-                    List<ShopTemplateAction> pets1 = Instance.SelectedOffer.Value.ValuableRewards.Pet != null ? new List<ShopTemplateAction>(Instance.SelectedOffer.Value.ValuableRewards.Pet) : new List<ShopTemplateAction>();
-                    actions = RandomReward(items1.Union(moneys1).Union(pets1).ToArray());
+                    List<ShopTemplateAction> itemActions = Instance.SelectedOffer.Value.ValuableRewards.Items != null ? new List<ShopTemplateAction>(Instance.SelectedOffer.Value.ValuableRewards.Items) : new List<ShopTemplateAction>();
+                    List<ShopTemplateAction> moneyActions = Instance.SelectedOffer.Value.ValuableRewards.Money != null ? new List<ShopTemplateAction>(Instance.SelectedOffer.Value.ValuableRewards.Money) : new List<ShopTemplateAction>();
+                    List<ShopTemplateAction> petActions = Instance.SelectedOffer.Value.ValuableRewards.Pet != null ? new List<ShopTemplateAction>(Instance.SelectedOffer.Value.ValuableRewards.Pet) : new List<ShopTemplateAction>();
+                    actions = RandomReward(itemActions.Union(moneyActions).Union(petActions).ToArray());
                 }
-                List<ShopTemplateActionsPet> pets2 = new List<ShopTemplateActionsPet>();
-                List<ShopTemplateActionsItems> items2 = new List<ShopTemplateActionsItems>();
-                List<ShopTemplateActionsMoney> moneys2 = new List<ShopTemplateActionsMoney>();
+                List<ShopTemplateActionsPet> petList = new List<ShopTemplateActionsPet>();
+                List<ShopTemplateActionsItems> itemList = new List<ShopTemplateActionsItems>();
+                List<ShopTemplateActionsMoney> moneyList = new List<ShopTemplateActionsMoney>();
                 foreach (var action in actions)
                 {
                     if (action is ShopTemplateActionsItems)
                     {
-                        items2.Add(action as ShopTemplateActionsItems);
+                        itemList.Add(action as ShopTemplateActionsItems);
                     }
                     if (action is ShopTemplateActionsMoney)
                     {
-                        moneys2.Add(action as ShopTemplateActionsMoney);
+                        moneyList.Add(action as ShopTemplateActionsMoney);
                     }
                     if (action is ShopTemplateActionsPet)
                     {
-                        pets2.Add(action as ShopTemplateActionsPet);
+                        petList.Add(action as ShopTemplateActionsPet);
                     }
                 }
-                items = items2.ToArray();
-                moneys = moneys2.ToArray();
-                pets = pets2.ToArray();
+                items = itemList.ToArray();
+                moneys = moneyList.ToArray();
+                pets = petList.ToArray();
             }
         }
         #endregion
@@ -962,9 +962,9 @@ namespace Survival.Interface.Game.Offer
 
             var individualOffersCollections = ParseObjects.instance.Offers.AutoOfferLists.Except(ParseObjects.instance.CurrentUserOffers.CachedAutoOfferLists, new IndividualOffersCollectionComparer());
 
-            foreach (var myListTuple in individualOffersCollections)
+            foreach (var autoOfferGroup in individualOffersCollections)
             {
-                CachedAutoOfferLists.Add(myListTuple);
+                CachedAutoOfferLists.Add(autoOfferGroup);
             }
 
             foreach (var itemGroup in CachedAutoOfferLists)
@@ -1204,20 +1204,20 @@ namespace Survival.Interface.Game.Offer
             CheckRemoveOffers(CurrentTimedOffers, now);
             CheckRemoveOffers(ActiveAutoOffers, now);
             HasOffers.Value = ActiveAutoOffers.Any() || CurrentTimedOffers.Any();
-            List<global::Offer> comboList = new List<global::Offer>();
+            List<global::Offer> timedOffers = new List<global::Offer>();
             foreach (var offer in CurrentTimedOffers)
             {
-                comboList.Add(offer);
+                timedOffers.Add(offer);
             }
-            List<global::Offer> comboList2 = new List<global::Offer>();
+            List<global::Offer> autoOffers = new List<global::Offer>();
             foreach (var offer in ActiveAutoOffers)
             {
-                comboList2.Add(offer);
+                autoOffers.Add(offer);
             }
-            List<global::Offer> comboList3 = new List<global::Offer>();
+            List<global::Offer> subscriptions = new List<global::Offer>();
             foreach (var offer in CurrentSubscriptions)
             {
-                comboList3.Add(offer);
+                subscriptions.Add(offer);
             }
 
             foreach (var autoOffer in ActiveAutoOffers)
@@ -1238,7 +1238,7 @@ namespace Survival.Interface.Game.Offer
                 CheckChain(now, x.Value);
             });
 
-            List<global::Offer> presentedList = (comboList2).Union(comboList).Union(comboList3).ToList();
+            List<global::Offer> presentedList = (autoOffers).Union(timedOffers).Union(subscriptions).ToList();
             presentedList.Sort(new OfferSortComparer());
             PresentedOffers = presentedList.ToReactiveCollection();
 
@@ -1303,7 +1303,7 @@ namespace Survival.Interface.Game.Offer
             {
                 OfferPanel.UpdateSelectOffer();
             });
-            IDisposable disposable = Observable.Interval(TimeSpan.FromSeconds(1), Scheduler.MainThreadIgnoreTimeScale).Subscribe(x =>
+            Observable.Interval(TimeSpan.FromSeconds(1), Scheduler.MainThreadIgnoreTimeScale).Subscribe(x =>
             {
                 CheckOffers();
 
@@ -1320,12 +1320,12 @@ namespace Survival.Interface.Game.Offer
             offerComboList = offerComboList.Union(new List<global::Offer>(CachedSubscriptions)).ToList();
             foreach (var autoGroup in CachedAutoOfferLists)
             {
-                List<global::Offer> offerComboList2 = new List<global::Offer>();
+                List<global::Offer> groupOffers = new List<global::Offer>();
                 foreach (var offer in autoGroup.IndividualAutoOffers)
                 {
-                    offerComboList2.Add(offer);
+                    groupOffers.Add(offer);
                 }
-                offerComboList = offerComboList.Union(offerComboList2).ToList();
+                offerComboList = offerComboList.Union(groupOffers).ToList();
             }
 
             return offerComboList.Find(item => item.Name == name);
@@ -1336,19 +1336,19 @@ namespace Survival.Interface.Game.Offer
             CurrentUserOffers currentOffers = new CurrentUserOffers();
             currentOffers.Version = ParseObjects.instance.Offers.Version;
 
-            List<global::Offer> buyedOffers = new List<global::Offer>(BuyedOffers.Count);
+            List<global::Offer> offers = new List<global::Offer>(BuyedOffers.Count);
             for (int i = 0; i < BuyedOffers.Count; i++)
             {
-                buyedOffers.Add(BuyedOffers[i]);
+                offers.Add(BuyedOffers[i]);
             }
-            currentOffers.BuyedOffers = buyedOffers.ToArray();
+            currentOffers.BuyedOffers = offers.ToArray();
 
-            buyedOffers = new List<global::Offer>(LookedOffers.Count);
+            offers = new List<global::Offer>(LookedOffers.Count);
             for (int i = 0; i < LookedOffers.Count; i++)
             {
-                buyedOffers.Add(LookedOffers[i]);
+                offers.Add(LookedOffers[i]);
             }
-            currentOffers.LookedOffers = buyedOffers.ToArray();
+            currentOffers.LookedOffers = offers.ToArray();
 
             List<AutoOffer> autoOffer = new List<AutoOffer>(ActiveAutoOffers.Count);
             for (int i = 0; i < ActiveAutoOffers.Count; i++)
@@ -1357,12 +1357,12 @@ namespace Survival.Interface.Game.Offer
             }
             currentOffers.ActiveAutoOffers = autoOffer.ToArray();
 
-            buyedOffers = new List<global::Offer>(ExpiredOffers.Count);
+            offers = new List<global::Offer>(ExpiredOffers.Count);
             for (int i = 0; i < ExpiredOffers.Count; i++)
             {
-                buyedOffers.Add(ExpiredOffers[i]);
+                offers.Add(ExpiredOffers[i]);
             }
-            currentOffers.ExpiredOffers = buyedOffers.ToArray();
+            currentOffers.ExpiredOffers = offers.ToArray();
 
             List<TimedOffer> timedOffer = new List<TimedOffer>(CurrentTimedOffers.Count);
             for (int i = 0; i < CurrentTimedOffers.Count; i++)
