@@ -729,19 +729,19 @@ namespace Survival.Interface.Game.Offer {
             };
             foreach (var variant in InterfaceVariants)
             {
-                var counterr = counter;
-                if (counterr == 0 || counterr == OFFER_COMMON_CARD || counterr == OFFER_COMMON_DINO)
+                var variantPos = counter;
+                if (variantPos == 0 || variantPos == OFFER_COMMON_CARD || variantPos == OFFER_COMMON_DINO)
                 {
-                    _offerVariantsDictionary.Add(counterr, () =>
+                    _offerVariantsDictionary.Add(variantPos, () =>
                     {
-                        UpdateCommonOffer(counterr);
+                        UpdateCommonOffer(variantPos);
                     });
                 }
                 else
                 {
-                    _offerVariantsDictionary.Add(counterr, () =>
+                    _offerVariantsDictionary.Add(variantPos, () =>
                     {
-                        UpdateSpecOffer(counterr);
+                        UpdateSpecOffer(variantPos);
                     });
                 }
 
