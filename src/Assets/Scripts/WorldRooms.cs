@@ -103,12 +103,12 @@ public class WorldRooms : MonoBehaviour
                 x += cellWidth;
                 if (x > maxWorldPosition.position.x)
                     x = maxWorldPosition.position.x;
-                worldCell.maxPosition = new Vector2(x, CELLZ(z));
+                worldCell.maxPosition = new Vector2(x, NextCellZ(z));
 
                 cellList.Add(worldCell);
             }
 
-            z = CELLZ(z);
+            z = NextCellZ(z);
             x = minWorldPosition.position.x;
         }
         isGenerate = true;
@@ -116,7 +116,7 @@ public class WorldRooms : MonoBehaviour
         return cellList;
     }
 
-    float CELLZ(float cellZ)
+    float NextCellZ(float cellZ)
     {
         cellZ += cellWidth;
         if (cellZ > maxWorldPosition.position.z)
