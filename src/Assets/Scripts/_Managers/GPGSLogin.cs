@@ -420,20 +420,20 @@ public class GPGSLogin : MonoBehaviour
         }
 
         string key = "IncrementAchievement_" + achievementId;
-        float oldS = PlayerPrefs.GetFloat(key, 0);
+        float oldSteps = PlayerPrefs.GetFloat(key, 0);
 
-        int result = (int)(steps - oldS);
+        int increment = (int)(steps - oldSteps);
 
-        if (result <= 0) return;
+        if (increment <= 0) return;
 
-        GooglePlayGames.PlayGamesPlatform.Instance.IncrementAchievement(achievementId, result, (bool result2) =>
+        GooglePlayGames.PlayGamesPlatform.Instance.IncrementAchievement(achievementId, increment, (bool success) =>
         {
             if (isLoging)
             {
-                MyDebug.Log("Achivment IncrementAchievement is " + result2);
+                MyDebug.Log("Achivment IncrementAchievement is " + success);
             }
 
-            if (result2)
+            if (success)
             {
                 if (steps == maxStep && RewardAction != null)
                 {
@@ -480,7 +480,7 @@ public class GPGSLogin : MonoBehaviour
         {
             foreach (var item in data)
             {
-                int tem = 0;
+                int count = 0;
 
                 switch (item.id)
                 {
@@ -506,18 +506,18 @@ public class GPGSLogin : MonoBehaviour
                         break;
 
                     case "CgkI3Lj26q8UEAIQCg":
-                        tem = ((int)(item.percentCompleted / 100.0) * 5);
-                        if (TameAnimals < tem)
+                        count = ((int)(item.percentCompleted / 100.0) * 5);
+                        if (TameAnimals < count)
                         {
-                            TameAnimals = tem;
+                            TameAnimals = count;
                         }
                         break;
 
                     case "CgkI3Lj26q8UEAIQCw":
-                        tem = ((int)(item.percentCompleted / 100.0) * 15);
-                        if (TameAnimalsId < tem)
+                        count = ((int)(item.percentCompleted / 100.0) * 15);
+                        if (TameAnimalsId < count)
                         {
-                            TameAnimalsId = tem;
+                            TameAnimalsId = count;
                         }
                         break;
 
