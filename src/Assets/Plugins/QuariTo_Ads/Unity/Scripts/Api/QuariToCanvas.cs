@@ -71,11 +71,11 @@ namespace PelteTra.Unity.Api{
 
         private void SetCanvasSortongOrder() {
             Canvas cvs = gameObject.GetComponent<Canvas>();
-            Canvas[] cvss = FindObjectsOfType<Canvas>();
+            Canvas[] canvases = FindObjectsOfType<Canvas>();
 
             bool isNextHigh = false;
             int next = cvs.sortingOrder;
-            foreach (Canvas canvas in cvss) {
+            foreach (Canvas canvas in canvases) {
                 if (!canvas.Equals(cvs) && canvas.sortingOrder > next) {
                     isNextHigh = true;
                     next = canvas.sortingOrder;

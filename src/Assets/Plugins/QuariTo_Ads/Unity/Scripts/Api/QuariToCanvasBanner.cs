@@ -40,11 +40,9 @@ namespace PelteTra.Unity.Api {
             }
 
             isClick = true;
-            long t1 = QuariToUtils.getTime();
-            long t = t1 - showTime;
 
             QuariToBannerClickInfo clickInfo = new QuariToBannerClickInfo();
-            clickInfo.time = t;
+            clickInfo.time = QuariToUtils.getTime() - showTime;
             clickInfo.clickPosX = (int) Input.mousePosition.x;
             clickInfo.clickPosY = (int) Input.mousePosition.y;
             QuariToBannerCache.Click(clickInfo);

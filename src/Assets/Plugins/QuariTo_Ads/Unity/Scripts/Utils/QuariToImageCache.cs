@@ -87,9 +87,7 @@ namespace PelteTra.Unity.Api {
 	public static class QuariToImageCache {
 		public static ImageCacheDataModel GetCache(String key) {
 			ImageCacheCollection cachedBanners = ImageCacheCollection.LoadFromPersistentData();
-			ImageCacheDataModel cache = cachedBanners.CachedBanners.Find(x => x.key.CompareTo(key) == 0);
-
-			return cache;
+			return cachedBanners.CachedBanners.Find(x => x.key.CompareTo(key) == 0);
 		}
 
 		public static Texture2D LoadCachedImage(string key) {
