@@ -18,7 +18,7 @@ public class TutorialManager
     public ResourceAddItem neadItem;
     public int SelectItemId;
 
-    public bool isEnable => !tutorialQuest && (int) TutorialStep >= 0 && (int) TutorialStep <= 18;
+    public bool isEnable => !tutorialQuest && TutorialStep >= TutorialSteps.CameraMovement && TutorialStep <= TutorialSteps.GoodLuck;
 
     public bool CanSkip;
 
