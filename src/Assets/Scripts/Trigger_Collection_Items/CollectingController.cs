@@ -41,8 +41,7 @@ public class CollectingController : MonoBehaviour
            NasatoceratopsEggs = new UniqueObject[NasatoceratopsEggParent.childCount];
            for (int i = 0; i < NasatoceratopsEggParent.childCount; i++)
            {
-               UniqueObject u = NasatoceratopsEggParent.GetChild(i).GetComponent<UniqueObject>();
-               NasatoceratopsEggs[i] = u;
+               NasatoceratopsEggs[i] = NasatoceratopsEggParent.GetChild(i).GetComponent<UniqueObject>();
            }
        }
        else
@@ -66,9 +65,9 @@ public class CollectingController : MonoBehaviour
         }
     }
 
-    private bool TryGetTemplate(string temName, out ShopTemplate template)
+    private bool TryGetTemplate(string templateName, out ShopTemplate template)
     {
-        template = ParseObjects.instance.shop.GetTemplate(temName);
+        template = ParseObjects.instance.shop.GetTemplate(templateName);
 
         if (template != null)
         {
