@@ -27,7 +27,7 @@ public class PanelAnimalIndicators : MonoBehaviour
     private RectTransform _hpRectTransform;
     private float _modeDistance = 35;
     private float _stateDistance = 20;
-    private float _hptateDistance = 7;
+    private float _hpDistance = 7;
     private float _maxYPosition = 2f;
     private float _maxScale = 2f;
     private float _minScale = 0.5f;
@@ -54,7 +54,7 @@ public class PanelAnimalIndicators : MonoBehaviour
         _hpRectTransform = HpImage.transform.parent.GetComponent<RectTransform>();
     }
 
-    public void SetIndicatorState(float distance, AnimalController.AnimalState mode, NPCAIEnum state,
+    public void SetIndicatorState(float distance, AnimalController.AnimalState state, NPCAIEnum mode,
         AnimalObject animal, int maxHp)
     {
         if (_isDead)
@@ -63,9 +63,9 @@ public class PanelAnimalIndicators : MonoBehaviour
             return;
         }
 
-        AnimalIndicatorState newAnimalIndicatorState = SetIndicatorState(distance);
-        SetStateIndicator(state);
-        SetModeIndicator(mode, state);
+        AnimalIndicatorState newAnimalIndicatorState = GetIndicatorState(distance);
+        SetModeIndicator(mode);
+        SetStateIndicator(state, mode);
         float percentPosition = (distance - 3f) / _modeDistance;
         transform.localScale = Vector3.Lerp(Vector3.one * _minScale, Vector3.one * _maxScale, percentPosition);
         float newYposition = Mathf.Lerp(0, _maxYPosition, percentPosition);
@@ -141,9 +141,9 @@ public class PanelAnimalIndicators : MonoBehaviour
         }
     }
 
-    private AnimalIndicatorState SetIndicatorState(float distance)
+    private AnimalIndicatorState GetIndicatorState(float distance)
     {
-        if (distance < _hptateDistance)
+        if (distance < _hpDistance)
         {
             return AnimalIndicatorState.Hp;
         }
@@ -181,9 +181,9 @@ public class PanelAnimalIndicators : MonoBehaviour
         }
     }
 
-    private void SetStateIndicator(NPCAIEnum state)
+    private void SetModeIndicator(NPCAIEnum mode)
     {
-        switch (state)
+        switch (mode)
         {
             case NPCAIEnum.AGGRESSIVE:
                 ModeImage.sprite = IconModeAgressive;
@@ -203,9 +203,9 @@ public class PanelAnimalIndicators : MonoBehaviour
         }
     }
 
-    private void SetModeIndicator(AnimalController.AnimalState mode, NPCAIEnum state)
+    private void SetStateIndicator(AnimalController.AnimalState state, NPCAIEnum mode)
     {
-        switch (mode)
+        switch (state)
         {
             case AnimalController.AnimalState.FIND_TARGET:
             case AnimalController.AnimalState.ATTACK_TARGET:
@@ -215,7 +215,7 @@ public class PanelAnimalIndicators : MonoBehaviour
                 StateImage.sprite = IconStateRoam;
                 break;
             case AnimalController.AnimalState.WALK:
-                if (state == NPCAIEnum.RUNAWAY)
+                if (mode == NPCAIEnum.RUNAWAY)
                 {
                     StateImage.sprite = IconStateRunAway;
                 }
