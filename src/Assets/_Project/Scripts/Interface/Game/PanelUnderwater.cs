@@ -92,7 +92,7 @@ public class PanelUnderwater : MonoBehaviour
         gameObject.SetActive(false);
     }
 
-    private void UpdateOxygenSlider(EventUpdateOxygen eventUpdateFood)
+    private void UpdateOxygenSlider(EventUpdateOxygen arg)
     {
         float newOxygen = MyPlayer.instance.stats.GetStatValue(StatEnum.OXYGEN) /
                           MyPlayer.instance.stats.GetStatValue(StatEnum.MAX_OXYGEN);
