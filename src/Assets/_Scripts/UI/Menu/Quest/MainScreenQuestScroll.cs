@@ -82,7 +82,7 @@ namespace Survival.Incendent
 				if(newOrRecycled.root == null)
 				{
 					// a new view is to be instantiated because the recycled bin was empty when we asked for a new view
-					newOrRecycled.root = (Instantiate(_Params.prefab.gameObject) as GameObject).transform as RectTransform;
+					newOrRecycled.root = Instantiate(_Params.prefab.gameObject).transform as RectTransform;
 					
 					newOrRecycled.root.gameObject.SetActive(true);
 
@@ -91,17 +91,17 @@ namespace Survival.Incendent
 				}
 				
 				// update the views based on the new or recycled data
-				var image = _Params.data[newOrRecycled.itemIndex];
+				var model = _Params.data[newOrRecycled.itemIndex];
 
-				newOrRecycled.root.name = "[" + image.Name + "]";
-				newOrRecycled.QuestPrefab.ImagePath.Value = image.ImagePath;
-				newOrRecycled.QuestPrefab.Index = image.Index;
+				newOrRecycled.root.name = "[" + model.Name + "]";
+				newOrRecycled.QuestPrefab.ImagePath.Value = model.ImagePath;
+				newOrRecycled.QuestPrefab.Index = model.Index;
 				newOrRecycled.QuestPrefab.Scroll = Scroll;
-				newOrRecycled.QuestPrefab.Selected.Value = image.Selected;
-				newOrRecycled.QuestPrefab.Incendent = image.Incendent;
+				newOrRecycled.QuestPrefab.Selected.Value = model.Selected;
+				newOrRecycled.QuestPrefab.Incendent = model.Incendent;
 				if (newOrRecycled.QuestPrefab.IndicatorState == null)
 				    newOrRecycled.QuestPrefab.IndicatorState = new ReactiveProperty<QuestIndicatorState>();
-				newOrRecycled.QuestPrefab.IndicatorState.Value = image.IndicatorState;
+				newOrRecycled.QuestPrefab.IndicatorState.Value = model.IndicatorState;
 				
 			}
 		}

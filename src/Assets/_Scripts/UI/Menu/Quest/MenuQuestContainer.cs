@@ -78,7 +78,7 @@ namespace Survival.Incendent
 				CloseScroller();
 			}).AddTo(_disposables);
 			IndicatorState = new ReactiveProperty<QuestIndicatorState>();
-			var indicatorStateForJolting = Observable.Interval(TimeSpan.FromSeconds(15),Scheduler.MainThreadIgnoreTimeScale)
+			Observable.Interval(TimeSpan.FromSeconds(15),Scheduler.MainThreadIgnoreTimeScale)
 				.Where(x => IndicatorState.Value == QuestIndicatorState.Complete).Subscribe(x =>
 			{
 				CompleteJolting();
@@ -113,7 +113,7 @@ namespace Survival.Incendent
 						break;
 				}
 			});
-			var indicatorSubscribe = Observable.Interval(TimeSpan.FromSeconds(1),Scheduler.MainThreadIgnoreTimeScale).Subscribe(x =>
+			Observable.Interval(TimeSpan.FromSeconds(1),Scheduler.MainThreadIgnoreTimeScale).Subscribe(x =>
 			{
 				CheckPresentedQuests();
 				IndicatorState.Value = CheckIndicatorState(PresentedQuest.ToList());

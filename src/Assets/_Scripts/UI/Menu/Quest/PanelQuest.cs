@@ -174,9 +174,8 @@ namespace Survival.Incendent
 			CheckPresentedQuests();
 			var models = new List<QuestMainScroll.QuestModel>();
 			int i = 0;
-			foreach (var incendentVar in PresentedQuest)
+			foreach (var incendent in PresentedQuest)
 			{
-				var incendent = incendentVar;
 				var model = new QuestMainScroll.QuestModel();
 				model.ImagePath = incendent.Quest.Properties.Icon;
 				model.Caption = incendent.Name;
