@@ -44,8 +44,7 @@ public class SceneIsland : MonoBehaviour
   }
   private void LoadSceneSetting()
   {
-    var col = ParseObjects.instance.scene;
-    CurrentScene = col.GetScene(Region);
+    CurrentScene = ParseObjects.instance.scene.GetScene(Region);
     if (Region == string.Empty)
     {
       Debug.LogError("Missing region name");
@@ -53,10 +52,10 @@ public class SceneIsland : MonoBehaviour
   }
   public void SpawnPlayer()
   {
-    var obj = Instantiate(PlayerPrefab);
-    if (obj)
+    var playerObject = Instantiate(PlayerPrefab);
+    if (playerObject)
     {
-      obj.GetComponent<UserControlPerson>().Init(this);
+      playerObject.GetComponent<UserControlPerson>().Init(this);
     }
     switch (SceneLoading.instance.SpawnMode)
     {
