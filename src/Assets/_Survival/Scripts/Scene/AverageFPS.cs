@@ -46,7 +46,7 @@ public class AverageFPS : MonoBehaviour
 		MyGameManager.cameraDistance = cameraDistance;
 		SetMainCameraFarClipPlane(cameraDistance);
 
-		float shadowDist = Mathf.Min((float)cameraDistance / 4, ((float)MyGameManager.MinCameraDistance * 1.5f));
+		float shadowDist = Mathf.Min((float)cameraDistance / 4, (MyGameManager.MinCameraDistance * 1.5f));
 		QualitySettings.shadowDistance = shadowDist;
 		WorldEvents.UpdateCameraDistance(cameraDistance);
 	}

@@ -55,7 +55,7 @@ public class CameraClipLayer : MonoBehaviour
 		foreach (var item in list)
 		{
 
-			newDistance = (float)cameraDistance * item.distance;
+			newDistance = cameraDistance * item.distance;
 			newDistance = (newDistance < minCameraDistance ? minCameraDistance : newDistance);
 			layerDistances[item.id] = newDistance;
 		}
