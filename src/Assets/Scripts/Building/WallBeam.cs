@@ -9,9 +9,9 @@ public class WallBeam : MonoBehaviour
 	private WallBeam collBeam;
 	BoxCollider BC;
 	
-	int Res1;
-	int Res2;
-	int Res3;
+	int rightResult;
+	int leftResult;
+	int backResult;
 	
 	
 	void Awake()
@@ -27,28 +27,28 @@ public class WallBeam : MonoBehaviour
 	{
 		Vector3 origin = transform.position;
 		
-	    Res1 = ChechRay(origin, transform.right, dist, Color.green);			
-	    Res2 = ChechRay(origin, -(transform.right), dist, Color.red);			
-	    Res3 = ChechRay(origin + transform.forward* dist/3, -(transform.forward), dist* 1.5f, Color.white);	
+	    rightResult = ChechRay(origin, transform.right, dist, Color.green);			
+	    leftResult = ChechRay(origin, -(transform.right), dist, Color.red);			
+	    backResult = ChechRay(origin + transform.forward* dist/3, -(transform.forward), dist* 1.5f, Color.white);	
 		SetActiveBeam(0);
-	    if (Res1 == 2 || Res2 == 2 || Res3 == 2 )
+	    if (rightResult == 2 || leftResult == 2 || backResult == 2 )
 	    {
 	    	SetActiveBeam(0);
 	    	BC.enabled = false;
 			collBeam.UpdateBeam();
 	    }
-	    else if (Res1 != 0 || Res2 != 0 || Res3 != 0)
+	    else if (rightResult != 0 || leftResult != 0 || backResult != 0)
 	    {
 			if(!collBeam)
 			{
-			    if (Res1 == 1 && Res2 == 0 && Res3 == 0)
+			    if (rightResult == 1 && leftResult == 0 && backResult == 0)
 		    	{
 			    	
 			    	SetActiveBeam(2);
 					goAngle.transform.localRotation = Quaternion.Euler(0, 0, 0);
 					
 		    	}
-		    	else if (Res1 == 0 && Res2 == 1 && Res3 == 0)
+		    	else if (rightResult == 0 && leftResult == 1 && backResult == 0)
 		    	{
 					SetActiveBeam(2);
 					goAngle.transform.localRotation = Quaternion.Euler(0, -90, 0);
@@ -106,8 +106,7 @@ public class WallBeam : MonoBehaviour
 		{
 			if(hit.collider.tag.CompareTo("House") == 0)
 			{
-				string ss = hit.collider.name;
-				if(ss.Contains("Wall"))
+				if(hit.collider.name.Contains("Wall"))
 				{
 					back = 1;
 				}
