@@ -38,7 +38,7 @@ public class DropItems : MonoBehaviour
 
     private void SetBox(DropBox box)
     {
-        GameObject instBox = (GameObject)Instantiate(Box, box.position, Box.transform.rotation);
+        GameObject instBox = Instantiate(Box, box.position, Box.transform.rotation);
 
         instBox.GetComponent<DropboxController>().Set(box.id);
         if (!UserControlPerson.instance.m_Character.inWater && !UserControlPerson.instance.m_Character.onWater)
