@@ -128,9 +128,9 @@ namespace Survival.Interface.Game.Tutorial
 			SceneController.instance.tutorialObject.BtnAction.SetActive(false);
 			SceneController.instance.tutorialObject.bntbuild.SetActive(false);
 			SceneController.instance.tutorialObject.panelJoystick.SetActive(false);
-			((Component)GoalSlider).gameObject.SetActive(false);
-			((Component)Back).gameObject.SetActive(true);
-			((Component)Hand).gameObject.SetActive(true);
+			GoalSlider.gameObject.SetActive(false);
+			Back.gameObject.SetActive(true);
+			Hand.gameObject.SetActive(true);
 			TextBack.SetActive(true);
 			MyPlayer.instance.tutorial.tutorialQuest = false;
 			SetStep(Survival.Interface.Game.Tutorial.TutorialSteps.CameraMovement);
@@ -198,16 +198,16 @@ namespace Survival.Interface.Game.Tutorial
 				break;
 			case TutorialSteps.FindTree:
 				UpdateTextPosition(Vector2.zero);
-				((Component)Back).gameObject.SetActive(false);
-				((Component)Hand).gameObject.SetActive(false);
+				Back.gameObject.SetActive(false);
+				Hand.gameObject.SetActive(false);
 				ShakeEffect(SceneController.instance.targetUI.marker);
 				StartCoroutine(SetToTarget(10004, TargetUI.TargetAnimationType.Axe));
 				break;
 			case TutorialSteps.CutTree:
 				UpdateTextPosition(Vector2.zero);
-				((Component)Back).gameObject.SetActive(false);
-				((Component)Hand).gameObject.SetActive(false);
-				((Component)GoalSlider).gameObject.SetActive(true);
+				Back.gameObject.SetActive(false);
+				Hand.gameObject.SetActive(false);
+				GoalSlider.gameObject.SetActive(true);
 				GoalSlider.value = 0f;
 				GoalText.text = 0 + " / " + 3;
 				SceneController.instance.tutorialObject.BtnAction.SetActive(true);
@@ -223,7 +223,7 @@ namespace Survival.Interface.Game.Tutorial
 				SceneOption.instance.panelOption.SetEnable(3);
 				ShakeEffect(SceneOption.instance.panelOption.GetToggleTransform(3));
 				UpdateTextPosition(new Vector2(0f, -250f));
-				((Component)Hand).gameObject.SetActive(false);
+				Hand.gameObject.SetActive(false);
 				UpdateBack(new Vector2(-120f, 190f), new Vector2(1500f, 1500f));
 				break;
 			case TutorialSteps.SwitchToWeaponCategiry:
@@ -251,7 +251,7 @@ namespace Survival.Interface.Game.Tutorial
 				MyPlayer.instance.tutorial.neadItem = new ResourceAddItem("Primal_Axe", 1);
 				break;
 			case TutorialSteps.CraftInfo:
-				((Component)Hand).gameObject.SetActive(false);
+				Hand.gameObject.SetActive(false);
 				UpdateBack(new Vector2(0f, 0f), new Vector2(1500f, 1500f));
 				TextBack.gameObject.SetActive(false);
 				MessagePanel.ShowMessage(Localization.GetText("#TutorStep" + (int)(MyPlayer.instance.tutorial.TutorialStep + 1)), TutorialStage.Main);
@@ -276,7 +276,7 @@ namespace Survival.Interface.Game.Tutorial
 				Events.instance.AddListener<EventTutorialNextStep>(ListenerTutorialNextStep);
 				break;
 			case TutorialSteps.ResourcesInfo:
-				((Component)Hand).gameObject.SetActive(false);
+				Hand.gameObject.SetActive(false);
 				UpdateBack(new Vector2(0f, 0f), new Vector2(1500f, 1500f));
 				TextBack.gameObject.SetActive(false);
 				MessagePanel.ShowMessage(Localization.GetText("#TutorStep" + (int)(MyPlayer.instance.tutorial.TutorialStep + 1)), TutorialStage.Main);
@@ -294,26 +294,26 @@ namespace Survival.Interface.Game.Tutorial
 				SceneController.instance.tutorialObject.panelJoystick.SetActive(false);
 				SceneController.instance.tutorialObject.bntbuild.SetActive(true);
 				SceneController.instance.tutorialObject.btnInventory.SetActive(false);
-				((Component)Back).gameObject.SetActive(false);
+				Back.gameObject.SetActive(false);
 				UpdateTextPosition(new Vector2(0f, -250f));
 				UpdateHand(new Vector3(0f, 0f, -90f), new Vector2(-315f, 50f), new Vector2(0f, -15f), true, true);
 				Events.instance.AddListener<EventTutorialNextStep>(ListenerTutorialNextStep);
 				break;
 			case TutorialSteps.HouseFilter:
 				MyPlayer.instance.tutorial.CanSkip = true;
-				((Component)Hand).gameObject.SetActive(false);
+				Hand.gameObject.SetActive(false);
 				UpdateBack(new Vector2(-50f, -180f), new Vector2(2000f, 1500f));
 				UpdateTextPosition(Vector2.zero);
 				break;
 			case TutorialSteps.ExitBuilderMode:
-				((Component)Hand).gameObject.SetActive(false);
-				((Component)Back).gameObject.SetActive(false);
+				Hand.gameObject.SetActive(false);
+				Back.gameObject.SetActive(false);
 				UpdateTextPosition(new Vector2(0f, -250f));
 				UpdateHand(new Vector3(0f, 0f, -90f), new Vector2(-315f, 50f), new Vector2(0f, -15f), true, true);
 				Events.instance.AddListener<EventTutorialNextStep>(ListenerTutorialNextStep);
 				break;
 			case TutorialSteps.GoodLuck:
-				((Component)Hand).gameObject.SetActive(false);
+				Hand.gameObject.SetActive(false);
 				UpdateBack(new Vector2(0f, 0f), new Vector2(1500f, 1500f));
 				TextBack.gameObject.SetActive(false);
 				MessagePanel.ShowMessage(Localization.GetText("#TutorStep" + (int)(MyPlayer.instance.tutorial.TutorialStep + 1)), TutorialStage.Main);
@@ -551,7 +551,7 @@ namespace Survival.Interface.Game.Tutorial
 		{
 			float num = _panelSize.x / _panelSize.y;
 			Vector2 position2 = new Vector2(position.x, position.y * 1.7f / num);
-			((Component)Hand).gameObject.SetActive(true);
+			Hand.gameObject.SetActive(true);
 			Hand.SetRotation(rotation);
 			Hand.SetTweener(position2, offset, startTween, changeSprite, 0f);
 		}
@@ -561,7 +561,7 @@ namespace Survival.Interface.Game.Tutorial
 			float num = _panelSize.x / _panelSize.y;
 			Vector2 endValue = new Vector2(sizeDelta.x, sizeDelta.y * 1.7f / num);
 			Vector2 endValue2 = new Vector2(position.x, position.y * 1.7f / num);
-			if (((Component)Back).gameObject.activeInHierarchy)
+			if (Back.gameObject.activeInHierarchy)
 			{
 				Back.DOAnchorPos(endValue2, 0.4f).SetEase(Ease.OutExpo).SetUpdate(true)
 					.Play();
@@ -570,8 +570,8 @@ namespace Survival.Interface.Game.Tutorial
 			}
 			else
 			{
-				((Component)Back).gameObject.SetActive(true);
-				((Component)Back).GetComponent<Image>().DOFade(0f, 0.4f).From()
+				Back.gameObject.SetActive(true);
+				Back.GetComponent<Image>().DOFade(0f, 0.4f).From()
 					.SetUpdate(true)
 					.Play();
 				Back.anchoredPosition = endValue2;
@@ -608,8 +608,8 @@ namespace Survival.Interface.Game.Tutorial
 			}
 			SceneController.instance.tutorialObject.btnInventory.SetActive(true);
 			SceneController.instance.tutorialObject.panelJoystick.SetActive(true);
-			((Component)Back).gameObject.SetActive(false);
-			((Component)Hand).gameObject.SetActive(false);
+			Back.gameObject.SetActive(false);
+			Hand.gameObject.SetActive(false);
 			TextBack.SetActive(false);
 			TextBackNext.Hide();
 			if (MyPlayer.instance.tutorial.AppleQuestTutorialStep == AppleQuestTutorialStep.End)
@@ -648,7 +648,7 @@ namespace Survival.Interface.Game.Tutorial
 		{
 			MyPlayer.instance.tutorial.OpenInventory = false;
 			MyPlayer.instance.tutorial.CloseInventory = false;
-			((Component)GoalSlider).gameObject.SetActive(false);
+			GoalSlider.gameObject.SetActive(false);
 			GradientEffectGameObject.gameObject.SetActive(false);
 			SceneController.instance.targetUI.Disable();
 			RemoveHighlightEffect();
@@ -668,7 +668,7 @@ namespace Survival.Interface.Game.Tutorial
 			Description.text = Localization.GetText("#TutorStepOpenInventory");
 			UpdateBack(new Vector2(-180f, -245f), new Vector2(1500f, 1500f));
 			UpdateTextPosition(Vector2.zero);
-			((Component)Hand).gameObject.SetActive(false);
+			Hand.gameObject.SetActive(false);
 			SceneController.instance.tutorialObject.btnInventory.SetActive(true);
 			GlowEffect(SceneController.instance.tutorialObject.btnInventory.transform, GlowTarget.InventoryButton);
 		}
@@ -784,7 +784,7 @@ namespace Survival.Interface.Game.Tutorial
 				break;
 			case AppleQuestTutorialStep.QuestConditionInfo:
 				TextBack.gameObject.SetActive(false);
-				((Component)Back).gameObject.SetActive(false);
+				Back.gameObject.SetActive(false);
 				Observable.Timer(TimeSpan.FromSeconds(1.0), Scheduler.MainThreadIgnoreTimeScale).Subscribe(delegate
 				{
 					UpdateBack(new Vector2(20f, 30f), new Vector2(3000f, 800f));
@@ -801,7 +801,7 @@ namespace Survival.Interface.Game.Tutorial
 				UpdateTextPosition(Vector2.up * -220f);
 				break;
 			case AppleQuestTutorialStep.Progress:
-				((Component)Back).gameObject.SetActive(false);
+				Back.gameObject.SetActive(false);
 				TextBack.gameObject.SetActive(false);
 				ShakeEffect(SceneController.instance.targetUI.marker);
 				StartCoroutine(SetToTarget(10008, TargetUI.TargetAnimationType.Leaf));
@@ -820,7 +820,7 @@ namespace Survival.Interface.Game.Tutorial
 				break;
 			case AppleQuestTutorialStep.ClaimReward:
 				UpdateTextPosition(Vector2.up * 0f);
-				((Component)Back).gameObject.SetActive(false);
+				Back.gameObject.SetActive(false);
 				Observable.Timer(TimeSpan.FromSeconds(1.0), Scheduler.MainThreadIgnoreTimeScale).Subscribe(delegate
 				{
 					UpdateBack(new Vector2(50f, -170f), new Vector2(3000f, 800f));
@@ -828,7 +828,7 @@ namespace Survival.Interface.Game.Tutorial
 				break;
 			case AppleQuestTutorialStep.FinalStep:
 				TextBack.gameObject.SetActive(false);
-				((Component)Back).gameObject.SetActive(false);
+				Back.gameObject.SetActive(false);
 				UpdateTextNextPosition(Vector2.up * 0f, TutorialStage.Apple);
 				break;
 			case AppleQuestTutorialStep.End:
@@ -862,11 +862,11 @@ namespace Survival.Interface.Game.Tutorial
 				break;
 			case EnergyQuestTutorialStep.OpenQuest:
 				DisablePanel(SceneController.instance.transform);
-				((Component)Back).gameObject.SetActive(false);
+				Back.gameObject.SetActive(false);
 				TextBackNext.Hide();
 				break;
 			case EnergyQuestTutorialStep.AcceptQuest:
-				((Component)Back).gameObject.SetActive(false);
+				Back.gameObject.SetActive(false);
 				Observable.Timer(TimeSpan.FromSeconds(1.0), Scheduler.MainThreadIgnoreTimeScale).Subscribe(delegate
 				{
 					UpdateBack(new Vector2(20f, 30f), new Vector2(3000f, 800f));
@@ -877,7 +877,7 @@ namespace Survival.Interface.Game.Tutorial
 				});
 				break;
 			case EnergyQuestTutorialStep.Progress:
-				((Component)Back).gameObject.SetActive(false);
+				Back.gameObject.SetActive(false);
 				TextBackNext.Hide();
 				GlowEffect(SceneController.instance.tutorialObject.btnInventory.transform, GlowTarget.InventoryButton);
 				MyPlayer.instance.tutorial.SelectItemId = 28;
@@ -1003,7 +1003,7 @@ namespace Survival.Interface.Game.Tutorial
 				TextBackNext.Hide();
 				break;
 			case BonfireQuestTutorialStep.FindPlace:
-				((Component)Back).gameObject.SetActive(false);
+				Back.gameObject.SetActive(false);
 				UpdateTextPosition(Vector2.zero);
 				TextBackNext.Hide();
 				DisablePanel(SceneController.instance.tutorialObject.BtnAction.transform);
@@ -1022,7 +1022,7 @@ namespace Survival.Interface.Game.Tutorial
 				TextBackNext.Show(new Vector2(0f, -200f), TutorialStage.Bonfire);
 				break;
 			case BonfireQuestTutorialStep.End:
-				((Component)Back).gameObject.SetActive(false);
+				Back.gameObject.SetActive(false);
 				TextBackNext.Hide();
 				break;
 			}
@@ -1064,7 +1064,7 @@ namespace Survival.Interface.Game.Tutorial
 				UpdateTextPosition(new Vector2(0f, -250f));
 				break;
 			case HuntQuestTutorialStep.End:
-				((Component)Back).gameObject.SetActive(false);
+				Back.gameObject.SetActive(false);
 				TextBack.gameObject.SetActive(false);
 				TextBackNext.Hide();
 				break;
@@ -1143,13 +1143,13 @@ namespace Survival.Interface.Game.Tutorial
 				ShakeEffect(SceneController.instance.tutorialObject.MountButton.transform);
 				break;
 			case DinoQuestTutorialStep.PetInfo:
-				((Component)Hand).gameObject.SetActive(false);
+				Hand.gameObject.SetActive(false);
 				UpdateBack(new Vector2(0f, 0f), new Vector2(1500f, 1500f));
 				TextBack.gameObject.SetActive(false);
 				MessagePanel.ShowMessage(Localization.GetText("#DinoTutorStep" + (int)(MyPlayer.instance.tutorial.DinoQuestTutorialStep + 1)), TutorialStage.Dino);
 				break;
 			case DinoQuestTutorialStep.End:
-				((Component)Back).gameObject.SetActive(false);
+				Back.gameObject.SetActive(false);
 				break;
 			}
 		}
