@@ -331,105 +331,105 @@ namespace Survival.Interface.Game.Tutorial
 		{
 			_highlightedImages.Add(animateTransform);
 			animateTransform.localScale = Vector3.one;
-			RectTransform component = GlowEffectGameObject.GetComponent<RectTransform>();
-			component.anchorMax = Vector2.one;
-			Image component2 = GlowEffectGameObject.GetComponent<Image>();
+			RectTransform glowRect = GlowEffectGameObject.GetComponent<RectTransform>();
+			glowRect.anchorMax = Vector2.one;
+			Image glowImage = GlowEffectGameObject.GetComponent<Image>();
 			GlowEffectGameObject.transform.SetParent(animateTransform);
 			GlowEffectGameObject.SetActive(value: false);
-			component.anchorMin = Vector2.zero;
-			component.sizeDelta = Vector2.zero;
-			component2.preserveAspect = true;
+			glowRect.anchorMin = Vector2.zero;
+			glowRect.sizeDelta = Vector2.zero;
+			glowImage.preserveAspect = true;
 			switch (target)
 			{
 			case GlowTarget.TabOptionSlot:
-				component.anchorMax = Vector2.one * 1f;
-				component.sizeDelta = new Vector2(1f, 1f);
+				glowRect.anchorMax = Vector2.one * 1f;
+				glowRect.sizeDelta = new Vector2(1f, 1f);
 				_glowEffectMaterial = GlowMaterial;
-				component2.sprite = SmallGlowSprite;
-				component2.material = GlowMaterial;
+				glowImage.sprite = SmallGlowSprite;
+				glowImage.material = GlowMaterial;
 				_glowEffectMaterial.color = GlowTabColor;
 				break;
 			case GlowTarget.InventoryButton:
-				component.anchorMax = Vector2.one * 1.2f;
-				component.sizeDelta = new Vector2(1f, 1f);
+				glowRect.anchorMax = Vector2.one * 1.2f;
+				glowRect.sizeDelta = new Vector2(1f, 1f);
 				_glowEffectMaterial = GlowMaterial;
-				component2.sprite = InventoryButtonSprite;
-				component2.material = GlowMaterial;
+				glowImage.sprite = InventoryButtonSprite;
+				glowImage.material = GlowMaterial;
 				_glowEffectMaterial.color = GlowTabColor;
 				break;
 			case GlowTarget.CraftButton:
-				component.anchorMax = Vector2.one * 1f;
-				component.sizeDelta = new Vector2(1f, 1f);
+				glowRect.anchorMax = Vector2.one * 1f;
+				glowRect.sizeDelta = new Vector2(1f, 1f);
 				_glowEffectMaterial = GlowMaterial;
-				component2.sprite = CraftButtonSprite;
-				component2.material = GlowMaterial;
+				glowImage.sprite = CraftButtonSprite;
+				glowImage.material = GlowMaterial;
 				_glowEffectMaterial.color = GlowTabColor;
 				break;
 			case GlowTarget.PetButton:
-				component.anchorMax = Vector2.one * 1.2f;
-				component.sizeDelta = new Vector2(1f, 1f);
+				glowRect.anchorMax = Vector2.one * 1.2f;
+				glowRect.sizeDelta = new Vector2(1f, 1f);
 				_glowEffectMaterial = GlowMaterial;
-				component2.sprite = DinoButtonSprite;
-				component2.material = GlowMaterial;
+				glowImage.sprite = DinoButtonSprite;
+				glowImage.material = GlowMaterial;
 				_glowEffectMaterial.color = GlowTabColor;
 				break;
 			case GlowTarget.Instruments:
-				component.anchorMax = Vector2.one * 1.4f;
-				component.sizeDelta = new Vector2(1f, 1f);
+				glowRect.anchorMax = Vector2.one * 1.4f;
+				glowRect.sizeDelta = new Vector2(1f, 1f);
 				_glowEffectMaterial = GlowMaterial;
-				component2.sprite = InstrumentsButtonSprite;
-				component2.material = GlowMaterial;
+				glowImage.sprite = InstrumentsButtonSprite;
+				glowImage.material = GlowMaterial;
 				_glowEffectMaterial.color = GlowTabColor;
 				break;
 			case GlowTarget.InventorySlot:
-				component.anchorMax = Vector2.one * 1.2f;
-				component.sizeDelta = new Vector2(1f, 1f);
+				glowRect.anchorMax = Vector2.one * 1.2f;
+				glowRect.sizeDelta = new Vector2(1f, 1f);
 				_glowEffectMaterial = GlowFastSlotMaterial;
-				component2.sprite = SlotGlowSprite;
-				component2.material = GlowFastSlotMaterial;
-				component2.material.color = GlowFastSlotColor;
+				glowImage.sprite = SlotGlowSprite;
+				glowImage.material = GlowFastSlotMaterial;
+				glowImage.material.color = GlowFastSlotColor;
 				break;
 			case GlowTarget.AxeSlot:
-				component.anchorMax = Vector2.one * 1.1f;
-				component.sizeDelta = new Vector2(0f, -1f);
+				glowRect.anchorMax = Vector2.one * 1.1f;
+				glowRect.sizeDelta = new Vector2(0f, -1f);
 				_glowEffectMaterial = GlowMaterial;
-				component2.material = GlowMaterial;
+				glowImage.material = GlowMaterial;
 				_glowEffectMaterial.color = GlowAxeSlotColor;
-				component2.sprite = AxeGlowSprite;
+				glowImage.sprite = AxeGlowSprite;
 				break;
 			case GlowTarget.Apple:
-				component.anchorMax = Vector2.one * 1.3f;
-				component.sizeDelta = new Vector2(0f, -1f);
+				glowRect.anchorMax = Vector2.one * 1.3f;
+				glowRect.sizeDelta = new Vector2(0f, -1f);
 				_glowEffectMaterial = GlowMaterial;
-				component2.material = GlowMaterial;
+				glowImage.material = GlowMaterial;
 				_glowEffectMaterial.color = GlowAxeSlotColor;
-				component2.sprite = AppleGlowSprite;
+				glowImage.sprite = AppleGlowSprite;
 				break;
 			case GlowTarget.Rope:
-				component.anchorMax = Vector2.one * 1.3f;
-				component.sizeDelta = new Vector2(0f, -1f);
+				glowRect.anchorMax = Vector2.one * 1.3f;
+				glowRect.sizeDelta = new Vector2(0f, -1f);
 				_glowEffectMaterial = GlowMaterial;
-				component2.material = GlowMaterial;
+				glowImage.material = GlowMaterial;
 				_glowEffectMaterial.color = GlowAxeSlotColor;
-				component2.sprite = RopeGlowSprite;
+				glowImage.sprite = RopeGlowSprite;
 				break;
 			case GlowTarget.InventoryMenu:
-				component.anchorMax = Vector2.one * 1.2f;
-				component.sizeDelta = new Vector2(1f, 1f);
+				glowRect.anchorMax = Vector2.one * 1.2f;
+				glowRect.sizeDelta = new Vector2(1f, 1f);
 				_glowEffectMaterial = GlowMaterial;
-				component2.material = GlowMaterial;
+				glowImage.material = GlowMaterial;
 				_glowEffectMaterial.color = GlowTabColor;
-				component2.sprite = MenuSlotGlowSprite;
+				glowImage.sprite = MenuSlotGlowSprite;
 				break;
 			}
-			component.position = animateTransform.position;
+			glowRect.position = animateTransform.position;
 			GlowEffectGameObject.transform.SetParent(animateTransform.parent);
 			GlowEffectGameObject.transform.SetAsFirstSibling();
-			GameObject gameObject = UnityEngine.Object.Instantiate(GlowEffectGameObject, animateTransform.parent);
-			gameObject.transform.SetAsFirstSibling();
-			gameObject.SetActive(value: true);
-			_glowObjects.Add(gameObject);
-			gameObject.transform.localScale = Vector3.one;
+			GameObject glowObject = UnityEngine.Object.Instantiate(GlowEffectGameObject, animateTransform.parent);
+			glowObject.transform.SetAsFirstSibling();
+			glowObject.SetActive(value: true);
+			_glowObjects.Add(glowObject);
+			glowObject.transform.localScale = Vector3.one;
 			_glowEffectMaterial.color = new Color(_glowEffectMaterial.color.r, _glowEffectMaterial.color.g, _glowEffectMaterial.color.b, 1f);
 			_glowEffectMaterial.DOKill();
 			DG.Tweening.DOTween.timeScale = 1f;
@@ -438,7 +438,7 @@ namespace Survival.Interface.Game.Tutorial
 				.SetDelay(0.5f));
 			glowSequence.Insert(0f, _glowEffectMaterial.DOFade(0.5f, 0.25f).SetLoops(2, LoopType.Yoyo).SetEase(Ease.Linear).SetUpdate(true)
 				.SetDelay(0f));
-			glowSequence.Insert(0f, gameObject.transform.DOScale(Vector3.one * 1.1f, 0.5f).SetLoops(2, LoopType.Yoyo).SetEase(Ease.Linear).SetDelay(0.5f)
+			glowSequence.Insert(0f, glowObject.transform.DOScale(Vector3.one * 1.1f, 0.5f).SetLoops(2, LoopType.Yoyo).SetEase(Ease.Linear).SetDelay(0.5f)
 				.SetUpdate(true)).OnComplete(delegate
 			{
 				glowSequence.Restart();
@@ -529,43 +529,43 @@ namespace Survival.Interface.Game.Tutorial
 		{
 			if (!(_currentPanel == null))
 			{
-				Button[] componentsInChildren = _currentPanel.GetComponentsInChildren<Button>();
-				foreach (Button button in componentsInChildren)
+				Button[] buttons = _currentPanel.GetComponentsInChildren<Button>();
+				foreach (Button button in buttons)
 				{
 					button.enabled = enable;
 				}
-				Toggle[] componentsInChildren2 = _currentPanel.GetComponentsInChildren<Toggle>();
-				foreach (Toggle toggle in componentsInChildren2)
+				Toggle[] toggles = _currentPanel.GetComponentsInChildren<Toggle>();
+				foreach (Toggle toggle in toggles)
 				{
 					toggle.enabled = enable;
 				}
-				ObservablePointerClickTrigger[] componentsInChildren3 = _currentPanel.GetComponentsInChildren<ObservablePointerClickTrigger>();
-				foreach (ObservablePointerClickTrigger observablePointerClickTrigger in componentsInChildren3)
+				ObservablePointerClickTrigger[] clickTriggers = _currentPanel.GetComponentsInChildren<ObservablePointerClickTrigger>();
+				foreach (ObservablePointerClickTrigger clickTrigger in clickTriggers)
 				{
-					observablePointerClickTrigger.enabled = enable;
+					clickTrigger.enabled = enable;
 				}
 			}
 		}
 
 		private void UpdateHand(Vector3 rotation, Vector2 position, Vector2 offset, bool startTween = true, bool changeSprite = false)
 		{
-			float num = _panelSize.x / _panelSize.y;
-			Vector2 position2 = new Vector2(position.x, position.y * 1.7f / num);
+			float aspect = _panelSize.x / _panelSize.y;
+			Vector2 scaledPosition = new Vector2(position.x, position.y * 1.7f / aspect);
 			Hand.gameObject.SetActive(true);
 			Hand.SetRotation(rotation);
-			Hand.SetTweener(position2, offset, startTween, changeSprite, 0f);
+			Hand.SetTweener(scaledPosition, offset, startTween, changeSprite, 0f);
 		}
 
 		private void UpdateBack(Vector2 position, Vector2 sizeDelta)
 		{
-			float num = _panelSize.x / _panelSize.y;
-			Vector2 endValue = new Vector2(sizeDelta.x, sizeDelta.y * 1.7f / num);
-			Vector2 endValue2 = new Vector2(position.x, position.y * 1.7f / num);
+			float aspect = _panelSize.x / _panelSize.y;
+			Vector2 scaledSize = new Vector2(sizeDelta.x, sizeDelta.y * 1.7f / aspect);
+			Vector2 scaledPosition = new Vector2(position.x, position.y * 1.7f / aspect);
 			if (Back.gameObject.activeInHierarchy)
 			{
-				Back.DOAnchorPos(endValue2, 0.4f).SetEase(Ease.OutExpo).SetUpdate(true)
+				Back.DOAnchorPos(scaledPosition, 0.4f).SetEase(Ease.OutExpo).SetUpdate(true)
 					.Play();
-				Back.DOSizeDelta(endValue, 0.4f).SetEase(Ease.OutExpo).SetUpdate(true)
+				Back.DOSizeDelta(scaledSize, 0.4f).SetEase(Ease.OutExpo).SetUpdate(true)
 					.Play();
 			}
 			else
@@ -574,8 +574,8 @@ namespace Survival.Interface.Game.Tutorial
 				Back.GetComponent<Image>().DOFade(0f, 0.4f).From()
 					.SetUpdate(true)
 					.Play();
-				Back.anchoredPosition = endValue2;
-				Back.sizeDelta = endValue;
+				Back.anchoredPosition = scaledPosition;
+				Back.sizeDelta = scaledSize;
 			}
 		}
 
