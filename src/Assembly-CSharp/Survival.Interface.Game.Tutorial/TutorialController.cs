@@ -209,7 +209,7 @@ namespace Survival.Interface.Game.Tutorial
 				Hand.gameObject.SetActive(false);
 				GoalSlider.gameObject.SetActive(true);
 				GoalSlider.value = 0f;
-				GoalText.text = 0 + " / " + 3;
+				GoalText.text = 0 + " / " + Goal;
 				SceneController.instance.tutorialObject.BtnAction.SetActive(true);
 				HighlightEffect(SceneController.instance.tutorialObject.BtnAction.transform.GetChild(0).transform, 1.2f, 0.5f, 0.2f);
 				Events.instance.AddListener<EventTutorialNextStep>(ListenerTutorialNextStep);
@@ -752,8 +752,8 @@ namespace Survival.Interface.Game.Tutorial
 
 		public void UpdateGoalSlider(int currentValue)
 		{
-			GoalText.text = 3 - currentValue + " / " + 3;
-			GoalSlider.DOValue((3 - currentValue) / 3f, 0.5f).SetUpdate(isIndependentUpdate: true).SetEase(Ease.OutExpo)
+			GoalText.text = Goal - currentValue + " / " + Goal;
+			GoalSlider.DOValue((Goal - currentValue) / (float)Goal, 0.5f).SetUpdate(isIndependentUpdate: true).SetEase(Ease.OutExpo)
 				.Play()
 				.OnComplete(delegate
 				{
