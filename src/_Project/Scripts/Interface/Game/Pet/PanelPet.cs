@@ -42,10 +42,10 @@ namespace Survival.Interface.Game.Pet
 
             isInit = true;
 
-            List<NPCTemplate> storeProducts = ParseObjects.instance.npcs.GetTame();
-            storeProducts.Remove(storeProducts.FirstOrDefault((pet) => pet.name == "WhistleCrab"));
+            List<NPCTemplate> tameablePets = ParseObjects.instance.npcs.GetTame();
+            tameablePets.Remove(tameablePets.FirstOrDefault((pet) => pet.name == "WhistleCrab"));
 
-            int count = storeProducts.Count;
+            int count = tameablePets.Count;
 
             panelContentRectTransform.sizeDelta = new Vector2(panelContentRectTransform.sizeDelta.x, TemplateHight * count);
 
@@ -53,7 +53,7 @@ namespace Survival.Interface.Game.Pet
             {
                 PanelPetTemplate child = GetChild(i);
 
-                child.Set(i, storeProducts[i]);
+                child.Set(i, tameablePets[i]);
             }
         }
 
@@ -130,14 +130,14 @@ namespace Survival.Interface.Game.Pet
         {
             while (i >= childObject.Count)
             {
-                GameObject gameObject = Instantiate(panelTemplateRectTransform.gameObject);
-                RectTransform newItem = gameObject.GetComponent<RectTransform>();
-                gameObject.SetActive(true);
-                gameObject.name = "Item_" + i;
+                GameObject itemObject = Instantiate(panelTemplateRectTransform.gameObject);
+                RectTransform newItem = itemObject.GetComponent<RectTransform>();
+                itemObject.SetActive(true);
+                itemObject.name = "Item_" + i;
                 newItem.SetParent(panelContentRectTransform);
-                gameObject.transform.localScale = Vector3.one;
+                itemObject.transform.localScale = Vector3.one;
 
-                PanelPetTemplate child = gameObject.GetComponent<PanelPetTemplate>();
+                PanelPetTemplate child = itemObject.GetComponent<PanelPetTemplate>();
 
                 childObject.Add(child);
             }
