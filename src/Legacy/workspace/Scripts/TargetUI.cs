@@ -146,10 +146,10 @@ public class TargetUI : MonoBehaviour
 	        }
         }
         
-        float halfSize_wId = transform.sizeDelta.x / 2;
+        float halfSize = transform.sizeDelta.x / 2;
         
-        newPos.x = Mathf.Clamp(newPos.x, halfSize_wId * down_scale, width - halfSize_wId * down_scale);
-        newPos.y = Mathf.Clamp(newPos.y, halfSize_wId * down_scale, height - halfSize_wId * down_scale);
+        newPos.x = Mathf.Clamp(newPos.x, halfSize * down_scale, width - halfSize * down_scale);
+        newPos.y = Mathf.Clamp(newPos.y, halfSize * down_scale, height - halfSize * down_scale);
         
         float distance = Vector3.Distance(_camera.transform.position, targetPosition);
         float size = maxSize - (distance / 4);
@@ -183,13 +183,13 @@ public class TargetUI : MonoBehaviour
 	
     bool Behind(Vector3 point)
     {
-        bool _onScreen = false;
+        bool behind = false;
         Vector3 forward = _camera.transform.TransformDirection(Vector3.forward);
         Vector3 toOther = point - _camera.transform.position;
 
-        if (Vector3.Dot(forward, toOther) < 0) _onScreen = true;
+        if (Vector3.Dot(forward, toOther) < 0) behind = true;
 
-        return _onScreen;
+        return behind;
     }
 
     public IEnumerator AxeAnimation(int iterations)
