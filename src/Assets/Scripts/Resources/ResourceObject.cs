@@ -141,25 +141,25 @@ public class ResourceObject : UniqueObject
 		currentMat = ResourcesMaterial.dissolvingMat;
 	}
 	
-	private void SetMaterials(Material[] arrayMats1,Material[] arrayMats2, bool isAll = false)
+	private void SetMaterials(Material[] fromMats,Material[] toMats, bool isAll = false)
 	{
 		FindRenderers(isAll);
 		
 		foreach(Renderer r in rendsList)
 		{
-			Material[] shardMust = r.sharedMaterials;
+			Material[] sharedMats = r.sharedMaterials;
 			
-			for(int i = 0; i < shardMust.Length; i++)
+			for(int i = 0; i < sharedMats.Length; i++)
 			{
-				int matIndex = MaterialInArray(shardMust[i], arrayMats1);
+				int matIndex = MaterialInArray(sharedMats[i], fromMats);
 				
 				if(matIndex >= 0)
 				{
-					shardMust[i] = arrayMats2[matIndex];
+					sharedMats[i] = toMats[matIndex];
 				}
 			}
 			
-			r.sharedMaterials = shardMust;
+			r.sharedMaterials = sharedMats;
 		}
 		
 	    ClearRenderers();
