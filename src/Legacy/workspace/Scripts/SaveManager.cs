@@ -367,12 +367,12 @@ public class SaveManager : MonoBehaviour
             yield break;
         }
 
-        var height2 = screenShot.height / (resize * resize);
+        var resizedHeight = screenShot.height / (resize * resize);
 
-        var width2 = screenShot.width / (resize * resize);
+        var resizedWidth = screenShot.width / (resize * resize);
 
         var screenShotResize =
-            new Texture2D(width2, height2, TextureFormat.RGB24, false);
+            new Texture2D(resizedWidth, resizedHeight, TextureFormat.RGB24, false);
 
         screenShotResize.SetPixels(screenShot.GetPixels(resize));
 
