@@ -24,10 +24,10 @@ public class SaveLoad
     public SaveLoad(MyPlayer player)
     {
         region = SceneIsland.instance.Region;
-        position = (SerializableVector3)player.savePosition;
-        rotation = (SerializableQuaternion)player.saveRotation;
+        position = player.savePosition;
+        rotation = player.saveRotation;
         bedRegion = player.bedRegion;
-        bedPosition = (SerializableVector3)player.bedPosition;
+        bedPosition = player.bedPosition;
         bagSize = player.bag.size;
         items = player.items.GetListForSave();
         playerStats = player.stats.playerStats.Clone();
