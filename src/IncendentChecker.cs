@@ -82,8 +82,7 @@ namespace Survival.Incendent
 
         public bool CheckTime(DateTime startTime, DateTime endTime, DateTime actTime)
         {
-            var time = actTime;
-            if (time <= endTime && startTime <= time)
+            if (actTime <= endTime && startTime <= actTime)
                 return true;
             return false;
         }
@@ -163,15 +162,15 @@ namespace Survival.Incendent
             return false;
         }
 
-        public bool CheckWhatAmount<T>(List<T> _actionsList, float i) where T : AtomicAction
+        public bool CheckWhatAmount<T>(List<T> _actionsList, float amount) where T : AtomicAction
         {
             float difference;
             float sum;
             
-            return CheckWhatAmount(_actionsList, i, out difference, out sum);
+            return CheckWhatAmount(_actionsList, amount, out difference, out sum);
         }
 
-        public bool CheckWhatAmount<T>(List<T> _actionsList, float i, out float difference, out float sum) where T : AtomicAction
+        public bool CheckWhatAmount<T>(List<T> _actionsList, float amount, out float difference, out float sum) where T : AtomicAction
         {
             sum = 0;
             foreach (var _act in _actionsList)
@@ -245,8 +244,8 @@ namespace Survival.Incendent
                     sum += button.What.Amount;
                 }
             }
-            difference = i - sum;
-            if ((int) sum >= (int) i)
+            difference = amount - sum;
+            if ((int) sum >= (int) amount)
                 return true;
             return false;
         }
@@ -373,7 +372,7 @@ namespace Survival.Incendent
                     {
                         var resCol =
                             from q in coordCol.AsEnumerable()
-                            where CheckWhatItemCategory((AtomicAction) q, item) select q;
+                            where CheckWhatItemCategory(q, item) select q;
                     
                         foreach (var i in resCol)
                         {
@@ -384,7 +383,7 @@ namespace Survival.Incendent
                     {
                         var resCol =
                             from q in coordCol.AsEnumerable()
-                            where CheckWhatCurrencyCategory((AtomicAction) q, curr) select q;
+                            where CheckWhatCurrencyCategory(q, curr) select q;
                     
                         foreach (var i in resCol)
                         {
@@ -480,11 +479,11 @@ namespace Survival.Incendent
                 if (whereFrom.Name != String.Empty)
                 {
                     var resCol =
-                        from q in (IEnumerable < T > ) coordCol.ToList()
+                        from q in coordCol.ToList()
                         where CheckWhereFromName(q, whereFrom) select q;
                     
                     var res2Col =
-                        from q in (IEnumerable <T>) resCol.ToList()
+                        from q in resCol.ToList()
                         where CheckWhereFromType(q, whereFrom) select q;
                     
                     foreach (var item in res2Col)
@@ -495,7 +494,7 @@ namespace Survival.Incendent
                 else
                 {
                     var res2Col =
-                        from q in (IEnumerable <T>) coordCol.ToList()
+                        from q in coordCol.ToList()
                         where CheckWhereFromType(q, whereFrom) select q;
                     
                     foreach (var item in res2Col)
@@ -635,7 +634,7 @@ namespace Survival.Incendent
                 _timerChecker.ZeroTimer(time.TimerGuid);
             }
             
-            return (bool)check;
+            return check;
         }
 
         float PercentInventory(Get get, out float sum)
@@ -718,8 +717,7 @@ namespace Survival.Incendent
             foreach (Action action in resAction)
             {
                 weightSum += (float) action.Weight;
-                float floatSum = weightSum;
-                sums.Add(floatSum);
+                sums.Add(weightSum);
             }
 
             float randomizer = Random.Range(0, weightSum);
@@ -735,8 +733,7 @@ namespace Survival.Incendent
                 condition.Actions.Remove(action);
             }
 
-            Action res = resAction[i];
-            condition.Actions.Add(res);
+            condition.Actions.Add(resAction[i]);
         }
 
         void SetRandomAmount(ref Action action)
@@ -747,8 +744,7 @@ namespace Survival.Incendent
             }
             else
             {
-                float a = Random.Range(action.Amount, (float) action.MaxAmount);
-                action.CurrentAmount = a;
+                action.CurrentAmount = Random.Range(action.Amount, (float) action.MaxAmount);
             }
         }
 
@@ -908,8 +904,7 @@ namespace Survival.Incendent
                 {
                     if (action.Weight == null) continue;
                     weightSum += (float) action.Weight;
-                    float floatSum = weightSum;
-                    sums.Add(floatSum);
+                    sums.Add(weightSum);
                 }
 
                 float randomizer = Random.Range(0, weightSum);
@@ -1247,46 +1242,46 @@ namespace Survival.Incendent
 
             if (whatCol.Any())
             {
-                var wha = whatCol.First().GetValue(act) as ActionEntityWhat[];
-                if (wha != null)
-                    for (int j = 0; j < wha.Length; j++)
+                var whats = whatCol.First().GetValue(act) as ActionEntityWhat[];
+                if (whats != null)
+                    for (int j = 0; j < whats.Length; j++)
                     {
                         if (j > 0)
                         {
                             whatsString.Append(", ");
                         }
-                        var whaj = wha[j];
-                        CheckSingleActionWhatEntityPlacer<ActionEntityWhat>(whaj, whatsString);
+                        var what = whats[j];
+                        CheckSingleActionWhatEntityPlacer<ActionEntityWhat>(what, whatsString);
                     }
             }
             
             if (fromCol.Any())
             {
-                var wh = fromCol.First().GetValue(act) as ActionEntityWhereFrom[];
-                if (wh != null)
-                    for (int j = 0; j < wh.Length; j++)
+                var froms = fromCol.First().GetValue(act) as ActionEntityWhereFrom[];
+                if (froms != null)
+                    for (int j = 0; j < froms.Length; j++)
                     {
                         if (j > 0)
                         {
                             fromsString.Append(", ");
                         }
-                        var whJ = wh[j];
-                        CheckSingleActionWhereFromEntityPlacer<ActionEntityWhereFrom>(whJ, fromsString);
+                        var from = froms[j];
+                        CheckSingleActionWhereFromEntityPlacer<ActionEntityWhereFrom>(from, fromsString);
                     }
             }
 
             if (withCol.Any())
             {
-                var wh = withCol.First().GetValue(act) as ActionEntityWhereWith[];
-                if (wh != null)
-                    for (int j = 0; j < wh.Length; j++)
+                var withs = withCol.First().GetValue(act) as ActionEntityWhereWith[];
+                if (withs != null)
+                    for (int j = 0; j < withs.Length; j++)
                     {
                         if (j > 0)
                         {
                             withsString.Append(", ");
                         }
-                        var whJ = wh[j];
-                        CheckSingleActionWhereWithEntityPlacer<ActionEntityWhereWith>(whJ, withsString);
+                        var with = withs[j];
+                        CheckSingleActionWhereWithEntityPlacer<ActionEntityWhereWith>(with, withsString);
                     }
             }
         }
@@ -1738,13 +1733,13 @@ namespace Survival.Incendent
 
         public void ClaimReward(Incendent incendent)
         {
-            var tilemap = new List<ShopTemplateActionsItems>();
+            var items = new List<ShopTemplateActionsItems>();
             List<ShopTemplateActionsMoney> money = new List<ShopTemplateActionsMoney>();
             List<ShopTemplateActionsPet> pet = new List<ShopTemplateActionsPet>();
             
             foreach (Aftermath aftermath in incendent.Aftermaths)
             {
-                tilemap.AddRange(aftermath.Items);
+                items.AddRange(aftermath.Items);
             }
 
             foreach (var aftermath in incendent.Aftermaths)
@@ -1759,7 +1754,7 @@ namespace Survival.Incendent
 
             incendent.Quest.Claimed = true;
             
-            _rewardPanel.Show(tilemap.ToArray(), money.ToArray(), pet.ToArray(), Currency.GOLD,
+            _rewardPanel.Show(items.ToArray(), money.ToArray(), pet.ToArray(), Currency.GOLD,
                 new ActionEntityWhereFromIncendent(){Name = incendent.Name});
             
             WorldEvents.EventClaimQuest();

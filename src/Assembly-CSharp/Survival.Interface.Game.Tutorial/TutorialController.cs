@@ -128,9 +128,9 @@ namespace Survival.Interface.Game.Tutorial
 			SceneController.instance.tutorialObject.BtnAction.SetActive(false);
 			SceneController.instance.tutorialObject.bntbuild.SetActive(false);
 			SceneController.instance.tutorialObject.panelJoystick.SetActive(false);
-			((Component)GoalSlider).gameObject.SetActive(false);
-			((Component)Back).gameObject.SetActive(true);
-			((Component)Hand).gameObject.SetActive(true);
+			GoalSlider.gameObject.SetActive(false);
+			Back.gameObject.SetActive(true);
+			Hand.gameObject.SetActive(true);
 			TextBack.SetActive(true);
 			MyPlayer.instance.tutorial.tutorialQuest = false;
 			SetStep(Survival.Interface.Game.Tutorial.TutorialSteps.CameraMovement);
@@ -198,18 +198,18 @@ namespace Survival.Interface.Game.Tutorial
 				break;
 			case TutorialSteps.FindTree:
 				UpdateTextPosition(Vector2.zero);
-				((Component)Back).gameObject.SetActive(false);
-				((Component)Hand).gameObject.SetActive(false);
+				Back.gameObject.SetActive(false);
+				Hand.gameObject.SetActive(false);
 				ShakeEffect(SceneController.instance.targetUI.marker);
 				StartCoroutine(SetToTarget(10004, TargetUI.TargetAnimationType.Axe));
 				break;
 			case TutorialSteps.CutTree:
 				UpdateTextPosition(Vector2.zero);
-				((Component)Back).gameObject.SetActive(false);
-				((Component)Hand).gameObject.SetActive(false);
-				((Component)GoalSlider).gameObject.SetActive(true);
+				Back.gameObject.SetActive(false);
+				Hand.gameObject.SetActive(false);
+				GoalSlider.gameObject.SetActive(true);
 				GoalSlider.value = 0f;
-				GoalText.text = 0 + " / " + 3;
+				GoalText.text = 0 + " / " + Goal;
 				SceneController.instance.tutorialObject.BtnAction.SetActive(true);
 				HighlightEffect(SceneController.instance.tutorialObject.BtnAction.transform.GetChild(0).transform, 1.2f, 0.5f, 0.2f);
 				Events.instance.AddListener<EventTutorialNextStep>(ListenerTutorialNextStep);
@@ -223,7 +223,7 @@ namespace Survival.Interface.Game.Tutorial
 				SceneOption.instance.panelOption.SetEnable(3);
 				ShakeEffect(SceneOption.instance.panelOption.GetToggleTransform(3));
 				UpdateTextPosition(new Vector2(0f, -250f));
-				((Component)Hand).gameObject.SetActive(false);
+				Hand.gameObject.SetActive(false);
 				UpdateBack(new Vector2(-120f, 190f), new Vector2(1500f, 1500f));
 				break;
 			case TutorialSteps.SwitchToWeaponCategiry:
@@ -251,7 +251,7 @@ namespace Survival.Interface.Game.Tutorial
 				MyPlayer.instance.tutorial.neadItem = new ResourceAddItem("Primal_Axe", 1);
 				break;
 			case TutorialSteps.CraftInfo:
-				((Component)Hand).gameObject.SetActive(false);
+				Hand.gameObject.SetActive(false);
 				UpdateBack(new Vector2(0f, 0f), new Vector2(1500f, 1500f));
 				TextBack.gameObject.SetActive(false);
 				MessagePanel.ShowMessage(Localization.GetText("#TutorStep" + (int)(MyPlayer.instance.tutorial.TutorialStep + 1)), TutorialStage.Main);
@@ -276,7 +276,7 @@ namespace Survival.Interface.Game.Tutorial
 				Events.instance.AddListener<EventTutorialNextStep>(ListenerTutorialNextStep);
 				break;
 			case TutorialSteps.ResourcesInfo:
-				((Component)Hand).gameObject.SetActive(false);
+				Hand.gameObject.SetActive(false);
 				UpdateBack(new Vector2(0f, 0f), new Vector2(1500f, 1500f));
 				TextBack.gameObject.SetActive(false);
 				MessagePanel.ShowMessage(Localization.GetText("#TutorStep" + (int)(MyPlayer.instance.tutorial.TutorialStep + 1)), TutorialStage.Main);
@@ -294,26 +294,26 @@ namespace Survival.Interface.Game.Tutorial
 				SceneController.instance.tutorialObject.panelJoystick.SetActive(false);
 				SceneController.instance.tutorialObject.bntbuild.SetActive(true);
 				SceneController.instance.tutorialObject.btnInventory.SetActive(false);
-				((Component)Back).gameObject.SetActive(false);
+				Back.gameObject.SetActive(false);
 				UpdateTextPosition(new Vector2(0f, -250f));
 				UpdateHand(new Vector3(0f, 0f, -90f), new Vector2(-315f, 50f), new Vector2(0f, -15f), true, true);
 				Events.instance.AddListener<EventTutorialNextStep>(ListenerTutorialNextStep);
 				break;
 			case TutorialSteps.HouseFilter:
 				MyPlayer.instance.tutorial.CanSkip = true;
-				((Component)Hand).gameObject.SetActive(false);
+				Hand.gameObject.SetActive(false);
 				UpdateBack(new Vector2(-50f, -180f), new Vector2(2000f, 1500f));
 				UpdateTextPosition(Vector2.zero);
 				break;
 			case TutorialSteps.ExitBuilderMode:
-				((Component)Hand).gameObject.SetActive(false);
-				((Component)Back).gameObject.SetActive(false);
+				Hand.gameObject.SetActive(false);
+				Back.gameObject.SetActive(false);
 				UpdateTextPosition(new Vector2(0f, -250f));
 				UpdateHand(new Vector3(0f, 0f, -90f), new Vector2(-315f, 50f), new Vector2(0f, -15f), true, true);
 				Events.instance.AddListener<EventTutorialNextStep>(ListenerTutorialNextStep);
 				break;
 			case TutorialSteps.GoodLuck:
-				((Component)Hand).gameObject.SetActive(false);
+				Hand.gameObject.SetActive(false);
 				UpdateBack(new Vector2(0f, 0f), new Vector2(1500f, 1500f));
 				TextBack.gameObject.SetActive(false);
 				MessagePanel.ShowMessage(Localization.GetText("#TutorStep" + (int)(MyPlayer.instance.tutorial.TutorialStep + 1)), TutorialStage.Main);
@@ -331,105 +331,105 @@ namespace Survival.Interface.Game.Tutorial
 		{
 			_highlightedImages.Add(animateTransform);
 			animateTransform.localScale = Vector3.one;
-			RectTransform component = GlowEffectGameObject.GetComponent<RectTransform>();
-			component.anchorMax = Vector2.one;
-			Image component2 = GlowEffectGameObject.GetComponent<Image>();
+			RectTransform glowRect = GlowEffectGameObject.GetComponent<RectTransform>();
+			glowRect.anchorMax = Vector2.one;
+			Image glowImage = GlowEffectGameObject.GetComponent<Image>();
 			GlowEffectGameObject.transform.SetParent(animateTransform);
 			GlowEffectGameObject.SetActive(value: false);
-			component.anchorMin = Vector2.zero;
-			component.sizeDelta = Vector2.zero;
-			component2.preserveAspect = true;
+			glowRect.anchorMin = Vector2.zero;
+			glowRect.sizeDelta = Vector2.zero;
+			glowImage.preserveAspect = true;
 			switch (target)
 			{
 			case GlowTarget.TabOptionSlot:
-				component.anchorMax = Vector2.one * 1f;
-				component.sizeDelta = new Vector2(1f, 1f);
+				glowRect.anchorMax = Vector2.one * 1f;
+				glowRect.sizeDelta = new Vector2(1f, 1f);
 				_glowEffectMaterial = GlowMaterial;
-				component2.sprite = SmallGlowSprite;
-				component2.material = GlowMaterial;
+				glowImage.sprite = SmallGlowSprite;
+				glowImage.material = GlowMaterial;
 				_glowEffectMaterial.color = GlowTabColor;
 				break;
 			case GlowTarget.InventoryButton:
-				component.anchorMax = Vector2.one * 1.2f;
-				component.sizeDelta = new Vector2(1f, 1f);
+				glowRect.anchorMax = Vector2.one * 1.2f;
+				glowRect.sizeDelta = new Vector2(1f, 1f);
 				_glowEffectMaterial = GlowMaterial;
-				component2.sprite = InventoryButtonSprite;
-				component2.material = GlowMaterial;
+				glowImage.sprite = InventoryButtonSprite;
+				glowImage.material = GlowMaterial;
 				_glowEffectMaterial.color = GlowTabColor;
 				break;
 			case GlowTarget.CraftButton:
-				component.anchorMax = Vector2.one * 1f;
-				component.sizeDelta = new Vector2(1f, 1f);
+				glowRect.anchorMax = Vector2.one * 1f;
+				glowRect.sizeDelta = new Vector2(1f, 1f);
 				_glowEffectMaterial = GlowMaterial;
-				component2.sprite = CraftButtonSprite;
-				component2.material = GlowMaterial;
+				glowImage.sprite = CraftButtonSprite;
+				glowImage.material = GlowMaterial;
 				_glowEffectMaterial.color = GlowTabColor;
 				break;
 			case GlowTarget.PetButton:
-				component.anchorMax = Vector2.one * 1.2f;
-				component.sizeDelta = new Vector2(1f, 1f);
+				glowRect.anchorMax = Vector2.one * 1.2f;
+				glowRect.sizeDelta = new Vector2(1f, 1f);
 				_glowEffectMaterial = GlowMaterial;
-				component2.sprite = DinoButtonSprite;
-				component2.material = GlowMaterial;
+				glowImage.sprite = DinoButtonSprite;
+				glowImage.material = GlowMaterial;
 				_glowEffectMaterial.color = GlowTabColor;
 				break;
 			case GlowTarget.Instruments:
-				component.anchorMax = Vector2.one * 1.4f;
-				component.sizeDelta = new Vector2(1f, 1f);
+				glowRect.anchorMax = Vector2.one * 1.4f;
+				glowRect.sizeDelta = new Vector2(1f, 1f);
 				_glowEffectMaterial = GlowMaterial;
-				component2.sprite = InstrumentsButtonSprite;
-				component2.material = GlowMaterial;
+				glowImage.sprite = InstrumentsButtonSprite;
+				glowImage.material = GlowMaterial;
 				_glowEffectMaterial.color = GlowTabColor;
 				break;
 			case GlowTarget.InventorySlot:
-				component.anchorMax = Vector2.one * 1.2f;
-				component.sizeDelta = new Vector2(1f, 1f);
+				glowRect.anchorMax = Vector2.one * 1.2f;
+				glowRect.sizeDelta = new Vector2(1f, 1f);
 				_glowEffectMaterial = GlowFastSlotMaterial;
-				component2.sprite = SlotGlowSprite;
-				component2.material = GlowFastSlotMaterial;
-				component2.material.color = GlowFastSlotColor;
+				glowImage.sprite = SlotGlowSprite;
+				glowImage.material = GlowFastSlotMaterial;
+				glowImage.material.color = GlowFastSlotColor;
 				break;
 			case GlowTarget.AxeSlot:
-				component.anchorMax = Vector2.one * 1.1f;
-				component.sizeDelta = new Vector2(0f, -1f);
+				glowRect.anchorMax = Vector2.one * 1.1f;
+				glowRect.sizeDelta = new Vector2(0f, -1f);
 				_glowEffectMaterial = GlowMaterial;
-				component2.material = GlowMaterial;
+				glowImage.material = GlowMaterial;
 				_glowEffectMaterial.color = GlowAxeSlotColor;
-				component2.sprite = AxeGlowSprite;
+				glowImage.sprite = AxeGlowSprite;
 				break;
 			case GlowTarget.Apple:
-				component.anchorMax = Vector2.one * 1.3f;
-				component.sizeDelta = new Vector2(0f, -1f);
+				glowRect.anchorMax = Vector2.one * 1.3f;
+				glowRect.sizeDelta = new Vector2(0f, -1f);
 				_glowEffectMaterial = GlowMaterial;
-				component2.material = GlowMaterial;
+				glowImage.material = GlowMaterial;
 				_glowEffectMaterial.color = GlowAxeSlotColor;
-				component2.sprite = AppleGlowSprite;
+				glowImage.sprite = AppleGlowSprite;
 				break;
 			case GlowTarget.Rope:
-				component.anchorMax = Vector2.one * 1.3f;
-				component.sizeDelta = new Vector2(0f, -1f);
+				glowRect.anchorMax = Vector2.one * 1.3f;
+				glowRect.sizeDelta = new Vector2(0f, -1f);
 				_glowEffectMaterial = GlowMaterial;
-				component2.material = GlowMaterial;
+				glowImage.material = GlowMaterial;
 				_glowEffectMaterial.color = GlowAxeSlotColor;
-				component2.sprite = RopeGlowSprite;
+				glowImage.sprite = RopeGlowSprite;
 				break;
 			case GlowTarget.InventoryMenu:
-				component.anchorMax = Vector2.one * 1.2f;
-				component.sizeDelta = new Vector2(1f, 1f);
+				glowRect.anchorMax = Vector2.one * 1.2f;
+				glowRect.sizeDelta = new Vector2(1f, 1f);
 				_glowEffectMaterial = GlowMaterial;
-				component2.material = GlowMaterial;
+				glowImage.material = GlowMaterial;
 				_glowEffectMaterial.color = GlowTabColor;
-				component2.sprite = MenuSlotGlowSprite;
+				glowImage.sprite = MenuSlotGlowSprite;
 				break;
 			}
-			component.position = animateTransform.position;
+			glowRect.position = animateTransform.position;
 			GlowEffectGameObject.transform.SetParent(animateTransform.parent);
 			GlowEffectGameObject.transform.SetAsFirstSibling();
-			GameObject gameObject = UnityEngine.Object.Instantiate(GlowEffectGameObject, animateTransform.parent);
-			gameObject.transform.SetAsFirstSibling();
-			gameObject.SetActive(value: true);
-			_glowObjects.Add(gameObject);
-			gameObject.transform.localScale = Vector3.one;
+			GameObject glowObject = UnityEngine.Object.Instantiate(GlowEffectGameObject, animateTransform.parent);
+			glowObject.transform.SetAsFirstSibling();
+			glowObject.SetActive(value: true);
+			_glowObjects.Add(glowObject);
+			glowObject.transform.localScale = Vector3.one;
 			_glowEffectMaterial.color = new Color(_glowEffectMaterial.color.r, _glowEffectMaterial.color.g, _glowEffectMaterial.color.b, 1f);
 			_glowEffectMaterial.DOKill();
 			DG.Tweening.DOTween.timeScale = 1f;
@@ -438,7 +438,7 @@ namespace Survival.Interface.Game.Tutorial
 				.SetDelay(0.5f));
 			glowSequence.Insert(0f, _glowEffectMaterial.DOFade(0.5f, 0.25f).SetLoops(2, LoopType.Yoyo).SetEase(Ease.Linear).SetUpdate(true)
 				.SetDelay(0f));
-			glowSequence.Insert(0f, gameObject.transform.DOScale(Vector3.one * 1.1f, 0.5f).SetLoops(2, LoopType.Yoyo).SetEase(Ease.Linear).SetDelay(0.5f)
+			glowSequence.Insert(0f, glowObject.transform.DOScale(Vector3.one * 1.1f, 0.5f).SetLoops(2, LoopType.Yoyo).SetEase(Ease.Linear).SetDelay(0.5f)
 				.SetUpdate(true)).OnComplete(delegate
 			{
 				glowSequence.Restart();
@@ -529,53 +529,53 @@ namespace Survival.Interface.Game.Tutorial
 		{
 			if (!(_currentPanel == null))
 			{
-				Button[] componentsInChildren = _currentPanel.GetComponentsInChildren<Button>();
-				foreach (Button button in componentsInChildren)
+				Button[] buttons = _currentPanel.GetComponentsInChildren<Button>();
+				foreach (Button button in buttons)
 				{
 					button.enabled = enable;
 				}
-				Toggle[] componentsInChildren2 = _currentPanel.GetComponentsInChildren<Toggle>();
-				foreach (Toggle toggle in componentsInChildren2)
+				Toggle[] toggles = _currentPanel.GetComponentsInChildren<Toggle>();
+				foreach (Toggle toggle in toggles)
 				{
 					toggle.enabled = enable;
 				}
-				ObservablePointerClickTrigger[] componentsInChildren3 = _currentPanel.GetComponentsInChildren<ObservablePointerClickTrigger>();
-				foreach (ObservablePointerClickTrigger observablePointerClickTrigger in componentsInChildren3)
+				ObservablePointerClickTrigger[] clickTriggers = _currentPanel.GetComponentsInChildren<ObservablePointerClickTrigger>();
+				foreach (ObservablePointerClickTrigger clickTrigger in clickTriggers)
 				{
-					observablePointerClickTrigger.enabled = enable;
+					clickTrigger.enabled = enable;
 				}
 			}
 		}
 
 		private void UpdateHand(Vector3 rotation, Vector2 position, Vector2 offset, bool startTween = true, bool changeSprite = false)
 		{
-			float num = _panelSize.x / _panelSize.y;
-			Vector2 position2 = new Vector2(position.x, position.y * 1.7f / num);
-			((Component)Hand).gameObject.SetActive(true);
+			float aspect = _panelSize.x / _panelSize.y;
+			Vector2 scaledPosition = new Vector2(position.x, position.y * 1.7f / aspect);
+			Hand.gameObject.SetActive(true);
 			Hand.SetRotation(rotation);
-			Hand.SetTweener(position2, offset, startTween, changeSprite, 0f);
+			Hand.SetTweener(scaledPosition, offset, startTween, changeSprite, 0f);
 		}
 
 		private void UpdateBack(Vector2 position, Vector2 sizeDelta)
 		{
-			float num = _panelSize.x / _panelSize.y;
-			Vector2 endValue = new Vector2(sizeDelta.x, sizeDelta.y * 1.7f / num);
-			Vector2 endValue2 = new Vector2(position.x, position.y * 1.7f / num);
-			if (((Component)Back).gameObject.activeInHierarchy)
+			float aspect = _panelSize.x / _panelSize.y;
+			Vector2 scaledSize = new Vector2(sizeDelta.x, sizeDelta.y * 1.7f / aspect);
+			Vector2 scaledPosition = new Vector2(position.x, position.y * 1.7f / aspect);
+			if (Back.gameObject.activeInHierarchy)
 			{
-				Back.DOAnchorPos(endValue2, 0.4f).SetEase(Ease.OutExpo).SetUpdate(true)
+				Back.DOAnchorPos(scaledPosition, 0.4f).SetEase(Ease.OutExpo).SetUpdate(true)
 					.Play();
-				Back.DOSizeDelta(endValue, 0.4f).SetEase(Ease.OutExpo).SetUpdate(true)
+				Back.DOSizeDelta(scaledSize, 0.4f).SetEase(Ease.OutExpo).SetUpdate(true)
 					.Play();
 			}
 			else
 			{
-				((Component)Back).gameObject.SetActive(true);
-				((Component)Back).GetComponent<Image>().DOFade(0f, 0.4f).From()
+				Back.gameObject.SetActive(true);
+				Back.GetComponent<Image>().DOFade(0f, 0.4f).From()
 					.SetUpdate(true)
 					.Play();
-				Back.anchoredPosition = endValue2;
-				Back.sizeDelta = endValue;
+				Back.anchoredPosition = scaledPosition;
+				Back.sizeDelta = scaledSize;
 			}
 		}
 
@@ -608,8 +608,8 @@ namespace Survival.Interface.Game.Tutorial
 			}
 			SceneController.instance.tutorialObject.btnInventory.SetActive(true);
 			SceneController.instance.tutorialObject.panelJoystick.SetActive(true);
-			((Component)Back).gameObject.SetActive(false);
-			((Component)Hand).gameObject.SetActive(false);
+			Back.gameObject.SetActive(false);
+			Hand.gameObject.SetActive(false);
 			TextBack.SetActive(false);
 			TextBackNext.Hide();
 			if (MyPlayer.instance.tutorial.AppleQuestTutorialStep == AppleQuestTutorialStep.End)
@@ -648,7 +648,7 @@ namespace Survival.Interface.Game.Tutorial
 		{
 			MyPlayer.instance.tutorial.OpenInventory = false;
 			MyPlayer.instance.tutorial.CloseInventory = false;
-			((Component)GoalSlider).gameObject.SetActive(false);
+			GoalSlider.gameObject.SetActive(false);
 			GradientEffectGameObject.gameObject.SetActive(false);
 			SceneController.instance.targetUI.Disable();
 			RemoveHighlightEffect();
@@ -668,7 +668,7 @@ namespace Survival.Interface.Game.Tutorial
 			Description.text = Localization.GetText("#TutorStepOpenInventory");
 			UpdateBack(new Vector2(-180f, -245f), new Vector2(1500f, 1500f));
 			UpdateTextPosition(Vector2.zero);
-			((Component)Hand).gameObject.SetActive(false);
+			Hand.gameObject.SetActive(false);
 			SceneController.instance.tutorialObject.btnInventory.SetActive(true);
 			GlowEffect(SceneController.instance.tutorialObject.btnInventory.transform, GlowTarget.InventoryButton);
 		}
@@ -752,8 +752,8 @@ namespace Survival.Interface.Game.Tutorial
 
 		public void UpdateGoalSlider(int currentValue)
 		{
-			GoalText.text = 3 - currentValue + " / " + 3;
-			GoalSlider.DOValue((3 - currentValue) / 3f, 0.5f).SetUpdate(isIndependentUpdate: true).SetEase(Ease.OutExpo)
+			GoalText.text = Goal - currentValue + " / " + Goal;
+			GoalSlider.DOValue((Goal - currentValue) / (float)Goal, 0.5f).SetUpdate(isIndependentUpdate: true).SetEase(Ease.OutExpo)
 				.Play()
 				.OnComplete(delegate
 				{
@@ -784,7 +784,7 @@ namespace Survival.Interface.Game.Tutorial
 				break;
 			case AppleQuestTutorialStep.QuestConditionInfo:
 				TextBack.gameObject.SetActive(false);
-				((Component)Back).gameObject.SetActive(false);
+				Back.gameObject.SetActive(false);
 				Observable.Timer(TimeSpan.FromSeconds(1.0), Scheduler.MainThreadIgnoreTimeScale).Subscribe(delegate
 				{
 					UpdateBack(new Vector2(20f, 30f), new Vector2(3000f, 800f));
@@ -801,7 +801,7 @@ namespace Survival.Interface.Game.Tutorial
 				UpdateTextPosition(Vector2.up * -220f);
 				break;
 			case AppleQuestTutorialStep.Progress:
-				((Component)Back).gameObject.SetActive(false);
+				Back.gameObject.SetActive(false);
 				TextBack.gameObject.SetActive(false);
 				ShakeEffect(SceneController.instance.targetUI.marker);
 				StartCoroutine(SetToTarget(10008, TargetUI.TargetAnimationType.Leaf));
@@ -820,7 +820,7 @@ namespace Survival.Interface.Game.Tutorial
 				break;
 			case AppleQuestTutorialStep.ClaimReward:
 				UpdateTextPosition(Vector2.up * 0f);
-				((Component)Back).gameObject.SetActive(false);
+				Back.gameObject.SetActive(false);
 				Observable.Timer(TimeSpan.FromSeconds(1.0), Scheduler.MainThreadIgnoreTimeScale).Subscribe(delegate
 				{
 					UpdateBack(new Vector2(50f, -170f), new Vector2(3000f, 800f));
@@ -828,7 +828,7 @@ namespace Survival.Interface.Game.Tutorial
 				break;
 			case AppleQuestTutorialStep.FinalStep:
 				TextBack.gameObject.SetActive(false);
-				((Component)Back).gameObject.SetActive(false);
+				Back.gameObject.SetActive(false);
 				UpdateTextNextPosition(Vector2.up * 0f, TutorialStage.Apple);
 				break;
 			case AppleQuestTutorialStep.End:
@@ -862,11 +862,11 @@ namespace Survival.Interface.Game.Tutorial
 				break;
 			case EnergyQuestTutorialStep.OpenQuest:
 				DisablePanel(SceneController.instance.transform);
-				((Component)Back).gameObject.SetActive(false);
+				Back.gameObject.SetActive(false);
 				TextBackNext.Hide();
 				break;
 			case EnergyQuestTutorialStep.AcceptQuest:
-				((Component)Back).gameObject.SetActive(false);
+				Back.gameObject.SetActive(false);
 				Observable.Timer(TimeSpan.FromSeconds(1.0), Scheduler.MainThreadIgnoreTimeScale).Subscribe(delegate
 				{
 					UpdateBack(new Vector2(20f, 30f), new Vector2(3000f, 800f));
@@ -877,7 +877,7 @@ namespace Survival.Interface.Game.Tutorial
 				});
 				break;
 			case EnergyQuestTutorialStep.Progress:
-				((Component)Back).gameObject.SetActive(false);
+				Back.gameObject.SetActive(false);
 				TextBackNext.Hide();
 				GlowEffect(SceneController.instance.tutorialObject.btnInventory.transform, GlowTarget.InventoryButton);
 				MyPlayer.instance.tutorial.SelectItemId = 28;
@@ -1003,7 +1003,7 @@ namespace Survival.Interface.Game.Tutorial
 				TextBackNext.Hide();
 				break;
 			case BonfireQuestTutorialStep.FindPlace:
-				((Component)Back).gameObject.SetActive(false);
+				Back.gameObject.SetActive(false);
 				UpdateTextPosition(Vector2.zero);
 				TextBackNext.Hide();
 				DisablePanel(SceneController.instance.tutorialObject.BtnAction.transform);
@@ -1022,7 +1022,7 @@ namespace Survival.Interface.Game.Tutorial
 				TextBackNext.Show(new Vector2(0f, -200f), TutorialStage.Bonfire);
 				break;
 			case BonfireQuestTutorialStep.End:
-				((Component)Back).gameObject.SetActive(false);
+				Back.gameObject.SetActive(false);
 				TextBackNext.Hide();
 				break;
 			}
@@ -1064,7 +1064,7 @@ namespace Survival.Interface.Game.Tutorial
 				UpdateTextPosition(new Vector2(0f, -250f));
 				break;
 			case HuntQuestTutorialStep.End:
-				((Component)Back).gameObject.SetActive(false);
+				Back.gameObject.SetActive(false);
 				TextBack.gameObject.SetActive(false);
 				TextBackNext.Hide();
 				break;
@@ -1143,13 +1143,13 @@ namespace Survival.Interface.Game.Tutorial
 				ShakeEffect(SceneController.instance.tutorialObject.MountButton.transform);
 				break;
 			case DinoQuestTutorialStep.PetInfo:
-				((Component)Hand).gameObject.SetActive(false);
+				Hand.gameObject.SetActive(false);
 				UpdateBack(new Vector2(0f, 0f), new Vector2(1500f, 1500f));
 				TextBack.gameObject.SetActive(false);
 				MessagePanel.ShowMessage(Localization.GetText("#DinoTutorStep" + (int)(MyPlayer.instance.tutorial.DinoQuestTutorialStep + 1)), TutorialStage.Dino);
 				break;
 			case DinoQuestTutorialStep.End:
-				((Component)Back).gameObject.SetActive(false);
+				Back.gameObject.SetActive(false);
 				break;
 			}
 		}
