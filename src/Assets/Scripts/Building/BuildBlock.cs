@@ -364,17 +364,17 @@ namespace Survival.Building
             {
                 if (!h.collider.gameObject.Equals(gameObject))
                 {
-                    bool flag = false;
+                    bool isExcluded = false;
                     string name = h.collider.name;
                     foreach (string s in nonColName)
                     {
                         if (name.Contains(s))
                         {
-                            flag = true;
+                            isExcluded = true;
                             break;
                         }
                     }
-                    if (flag)
+                    if (isExcluded)
                     {
                         return -1;
                     }

@@ -27,10 +27,10 @@ namespace Survival.Building
 
         protected override bool Checks()
         {
-            bool flag = !CheckCollision();
+            bool canPlace = !CheckCollision();
             int wallCheck = CheckDown(NotBuildOn);
-            flag &= wallCheck > 0;
-            return flag;
+            canPlace &= wallCheck > 0;
+            return canPlace;
         }
 
         public override Vector3 GetCellPos(Vector3 Pos)

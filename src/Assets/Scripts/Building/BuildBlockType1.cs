@@ -102,23 +102,23 @@ namespace Survival.Building
 
         protected override bool Checks()
         {
-            bool flag = !CheckCollision();
-            if (flag == false) return false;
+            bool canPlace = !CheckCollision();
+            if (canPlace == false) return false;
 
             if (clickObject)
             {
                 switch(clickObject.buildType)
                 {
                     case 4:
-                        flag = false;
+                        canPlace = false;
                         break;
                 }
                 if(clickObject.name.Contains("Interior"))
                 {
-                    flag = false;
+                    canPlace = false;
                 }
             }
-            return flag;
+            return canPlace;
         }
     }
 }

@@ -49,15 +49,15 @@ namespace Survival.Building
         {
             if (clickObject)
             {
-                bool flag = !CheckCollision();
-                if (flag == false) return false;
+                bool canPlace = !CheckCollision();
+                if (canPlace == false) return false;
                 if (name.Contains("Window"))
                 {
-                    return flag && clickObject.name.Contains("WallWindow");
+                    return canPlace && clickObject.name.Contains("WallWindow");
                 }
                 else if(name.Contains("Door"))
                 {
-                    return flag && clickObject.name.Contains("WallDoor");
+                    return canPlace && clickObject.name.Contains("WallDoor");
                 }
             }
             return false;

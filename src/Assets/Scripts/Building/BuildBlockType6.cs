@@ -16,11 +16,11 @@ namespace Survival.Building
 
         protected override bool Checks()
         {
-            bool flag = !CheckCollision();
-            if (flag == false) return false;
+            bool canPlace = !CheckCollision();
+            if (canPlace == false) return false;
             int wallCheck = CheckDown(NotBuildOn);
-            flag &= wallCheck > 0;
-            return flag;
+            canPlace &= wallCheck > 0;
+            return canPlace;
         }
     }
 }

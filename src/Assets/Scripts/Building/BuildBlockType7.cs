@@ -18,8 +18,7 @@ namespace Survival.Building
         {
             
             int sideCheck = CheckBack(NotBuildOn);
-            bool flag = sideCheck < 0;
-            return flag;
+            return sideCheck < 0;
         }
     }
 }
