@@ -99,17 +99,17 @@ namespace WelneTo.Helper
 
 		static RaycastHit FindMaxY( List< RaycastHit > list )
 		{
-			var num = 0;
-			var min = list [ 0 ].point.y;
+			var maxIndex = 0;
+			var maxY = list [ 0 ].point.y;
 			for ( var i = 1; i < list.Count; i++ )
 			{
-				if ( list [ i ].point.y > min )
+				if ( list [ i ].point.y > maxY )
 				{
-					num = i;
-					min = list [ i ].point.y;
+					maxIndex = i;
+					maxY = list [ i ].point.y;
 				}
 			}
-			return list [ num ];
+			return list [ maxIndex ];
 		}
 	}
 
