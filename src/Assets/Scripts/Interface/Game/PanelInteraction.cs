@@ -195,14 +195,14 @@ public class PanelInteraction : MonoBehaviour
 	private string TimerFormat(TimeSpan span)
 	{
 		StringBuilder builder = new StringBuilder();
-		int m_hours = span.Days * 24 + span.Hours;
-		if (m_hours > 0)
+		int hours = span.Days * 24 + span.Hours;
+		if (hours > 0)
 		{
-			builder.Append(m_hours);
+			builder.Append(hours);
 			builder.Append(':');
 		}
 
-		if (span.Minutes > 0 || m_hours > 0)
+		if (span.Minutes > 0 || hours > 0)
 		{
 			string m = span.Minutes.ToString();
 			if (span.Minutes < 10)
@@ -866,8 +866,7 @@ public class PanelInteraction : MonoBehaviour
 		int mask = LayerMask.GetMask("Terrain", "NPC", "Buildings", "Resources", "ResourcesBig", "StaticBig",
 			"StaticSmall", "Default");
 		Ray ray = new Ray(_start, _end);
-		RaycastHit[] hits = Physics.RaycastAll(ray, _dist, mask);
-		return hits;
+		return Physics.RaycastAll(ray, _dist, mask);
 	}
 
 	private bool InRange(Transform selectTransform)
@@ -1136,9 +1135,9 @@ public class PanelInteraction : MonoBehaviour
 		}
 		else
 		{
-			ShopTemplateActionsMoney[] ge = { new ShopTemplateActionsMoney("GOLD", Currency.GOLD, 400, false) };
-			RewardPanel.Instance.Show(null, ge, null, Currency.GOLD, new ActionEntityWhereFromShop());
-			MyAnalytics.AddCurrency(ge, "Gift");
+			ShopTemplateActionsMoney[] giftMoney = { new ShopTemplateActionsMoney("GOLD", Currency.GOLD, 400, false) };
+			RewardPanel.Instance.Show(null, giftMoney, null, Currency.GOLD, new ActionEntityWhereFromShop());
+			MyAnalytics.AddCurrency(giftMoney, "Gift");
 		}
 
 		MyAnalytics.DailyGift(MyPlayer.instance.statistic.daysCount+1);
