@@ -192,9 +192,9 @@ namespace Survival.Incendent
                 var actWhat = fieldInfos.AsEnumerable().Where(q => q.Name == "Whats").ToList();
                 if (actWhat.Any())
                 {
-                    var wat = actWhat.First().GetValue(action) as ActionEntityWhat[];
-                    if (wat != null)
-                        newModel.ImagePath = wat[0].Name;
+                    var whats = actWhat.First().GetValue(action) as ActionEntityWhat[];
+                    if (whats != null)
+                        newModel.ImagePath = whats[0].Name;
                 }
 
             }
@@ -371,13 +371,13 @@ namespace Survival.Incendent
 
                         if(Alarm.State != null)
                         {
-                            float VAR;
-                            TimerText.text = IncendentChecker.ParseTimer(CurrentIncendent, out VAR);
-                            if(VAR < ParseObjects.instance.incendent.CriticalTime)
+                            float timeLeft;
+                            TimerText.text = IncendentChecker.ParseTimer(CurrentIncendent, out timeLeft);
+                            if(timeLeft < ParseObjects.instance.incendent.CriticalTime)
                             {
                                 Alarm.State.Value = TimerAlarm.AlarmState.FFFUUUUUUUU;
                             }
-                            else if(VAR < ParseObjects.instance.incendent.AttentionTime)
+                            else if(timeLeft < ParseObjects.instance.incendent.AttentionTime)
                             {
                                 Alarm.State.Value = TimerAlarm.AlarmState.Alarm;
                             }
