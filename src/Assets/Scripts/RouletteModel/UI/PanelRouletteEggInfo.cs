@@ -23,8 +23,8 @@ namespace Survival.Interface.Game.Roulette
 		{
 			gameObject.SetActive(true);
 			Dictionary<Currency, RouletteAwardsMoney> money = new Dictionary<Currency, RouletteAwardsMoney>();
-			int count = awards.money != null ? awards.money.Length : 0;
-			for (int i = 0; i < count; ++i)
+			int moneyCount = awards.money != null ? awards.money.Length : 0;
+			for (int i = 0; i < moneyCount; ++i)
 			{
 				if (!money.ContainsKey(awards.money[i].currency))
 				{
@@ -38,8 +38,8 @@ namespace Survival.Interface.Game.Roulette
 			}
 
 			Dictionary<string, RouletteAwardsItems> items = new Dictionary<string, RouletteAwardsItems>();
-			int count2 = awards.items != null ? awards.items.Length : 0;
-			for (int i = 0; i < count2; ++i)
+			int itemCount = awards.items != null ? awards.items.Length : 0;
+			for (int i = 0; i < itemCount; ++i)
 			{
 				if (!items.ContainsKey(awards.items[i].name))
 				{
@@ -51,46 +51,46 @@ namespace Survival.Interface.Game.Roulette
 				}
 			}
 
-			count = 0;
-			count2 = 0;
+			moneyCount = 0;
+			itemCount = 0;
 			foreach (Currency item in money.Keys)
 			{
 				if(!money[item].special) {
 					continue;
 				}
-				PanelRouletteEggInfoTemplate child = GetChild(count2 + count);
+				PanelRouletteEggInfoTemplate child = GetChild(itemCount + moneyCount);
 				child.Set(money[item]);
-				count++;
+				moneyCount++;
 			}
 			foreach (string item in items.Keys)
 			{
 				if(!items[item].special) {
 				continue;
 				}
-				PanelRouletteEggInfoTemplate child = GetChild(count2 + count);
+				PanelRouletteEggInfoTemplate child = GetChild(itemCount + moneyCount);
 				child.Set(items[item]);
-				count2++;
+				itemCount++;
 			}
 			foreach (Currency item in money.Keys)
 			{
 				if(money[item].special) {
 					continue;
 				}
-				PanelRouletteEggInfoTemplate child = GetChild(count2 + count);
+				PanelRouletteEggInfoTemplate child = GetChild(itemCount + moneyCount);
 				child.Set(money[item]);
-				count++;
+				moneyCount++;
 			}
 			foreach (string item in items.Keys)
 			{
 				if(items[item].special) {
 					continue;
 				}
-				PanelRouletteEggInfoTemplate child = GetChild(count2 + count);
+				PanelRouletteEggInfoTemplate child = GetChild(itemCount + moneyCount);
 				child.Set(items[item]);
-				count2++;
+				itemCount++;
 			}
 
-			for (int i = count + count2; i < childObject.Count; ++i)
+			for (int i = moneyCount + itemCount; i < childObject.Count; ++i)
 			{
 				PanelRouletteEggInfoTemplate child = GetChild(i);
 				child.Hide();
@@ -114,8 +114,8 @@ namespace Survival.Interface.Game.Roulette
 		{
 			gameObject.SetActive(true);
 			Dictionary<Currency, ShopTemplateActionsMoney> money = new Dictionary<Currency, ShopTemplateActionsMoney>();
-			int count = moneyReward != null ? moneyReward.Length : 0;
-			for (int i = 0; i < count; ++i)
+			int moneyCount = moneyReward != null ? moneyReward.Length : 0;
+			for (int i = 0; i < moneyCount; ++i)
 			{
 				if (!money.ContainsKey(moneyReward[i].currency))
 				{
@@ -124,8 +124,8 @@ namespace Survival.Interface.Game.Roulette
 			}
 			
 			Dictionary<string, ShopTemplateActionsItems> items = new Dictionary<string, ShopTemplateActionsItems>();
-			int count2 = itemsReward != null ? itemsReward.Length : 0;
-			for (int i = 0; i < count2; ++i)
+			int itemCount = itemsReward != null ? itemsReward.Length : 0;
+			for (int i = 0; i < itemCount; ++i)
 			{
 				if (!items.ContainsKey(itemsReward[i].name))
 				{
@@ -133,22 +133,22 @@ namespace Survival.Interface.Game.Roulette
 				}
 			}
 			
-			count = 0;
-			count2 = 0;
+			moneyCount = 0;
+			itemCount = 0;
 			foreach (Currency item in money.Keys)
 			{
-				PanelRouletteEggInfoTemplate child = GetChild(count2 + count);
+				PanelRouletteEggInfoTemplate child = GetChild(itemCount + moneyCount);
 				child.Set(money[item]);
-				count++;
+				moneyCount++;
 			}
 			foreach (string item in items.Keys)
 			{
-				PanelRouletteEggInfoTemplate child = GetChild(count2 + count);
+				PanelRouletteEggInfoTemplate child = GetChild(itemCount + moneyCount);
 				child.Set(items[item]);
-				count2++;
+				itemCount++;
 			}
 			
-			for (int i = count + count2; i < childObject.Count; ++i)
+			for (int i = moneyCount + itemCount; i < childObject.Count; ++i)
 			{
 				PanelRouletteEggInfoTemplate child = GetChild(i);
 				child.Hide();
