@@ -23,13 +23,13 @@ namespace Survival.Interface.Game.Roulette
 			for (int i = 0; i < countMoney; ++i)
 			{
 				PanelRouletteTakeTemplate child = GetChild(i);
-				child.Set(awards.moneys[i], (float) i);
+				child.Set(awards.moneys[i], i);
 			}
 		
 			for (int i = 0; i < countItem; ++i)
 			{
 				PanelRouletteTakeTemplate child = GetChild(i + countMoney);
-				child.Set(awards.items[i], (float) i + countMoney);
+				child.Set(awards.items[i], i + countMoney);
 			}
 		
 			for (int i = count; i < childObject.Count; ++i)
