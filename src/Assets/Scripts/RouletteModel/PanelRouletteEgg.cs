@@ -49,7 +49,7 @@ namespace Survival.Interface.Game.Roulette
 		public Text textGoldCost10;
 
 		private const int COUNT_1 = 1;
-		private const int COUNT_2 = 10;
+		private const int COUNT_10 = 10;
 		private const float ANIM_TIME = 3f;
 
 		private Animator anim;
@@ -147,13 +147,13 @@ namespace Survival.Interface.Game.Roulette
 				if (currency == Currency.SAPPHIRE)
 				{
 					spend.From = new ActionEntityWhereFromCrystalGacha();
-					spend.What = new ActionEntityWhatCrystalGacha() { Amount = 1 };
-					implement.What = new ActionEntityWhatCrystalGacha() { Amount = 1 };
+					spend.What = new ActionEntityWhatCrystalGacha() { Amount = COUNT_1 };
+					implement.What = new ActionEntityWhatCrystalGacha() { Amount = COUNT_1 };
 				}else if(currency == Currency.GOLD)
 				{
 					spend.From = new ActionEntityWhereFromGoldGacha();
-					spend.What = new ActionEntityWhatGoldGacha() { Amount = 1 };
-					implement.What = new ActionEntityWhatGoldGacha() { Amount = 1 };
+					spend.What = new ActionEntityWhatGoldGacha() { Amount = COUNT_1 };
+					implement.What = new ActionEntityWhatGoldGacha() { Amount = COUNT_1 };
 				}
 				AtomicActionChecker.AddAction(spend);
 				AtomicActionChecker.AddAction(implement);
@@ -210,21 +210,21 @@ namespace Survival.Interface.Game.Roulette
 				if (currency == Currency.SAPPHIRE)
 				{
 					spend.From = new ActionEntityWhereFromCrystalGacha();
-					spend.What = new ActionEntityWhatCrystalGacha() { Amount = 10 };
-					implement.What = new ActionEntityWhatCrystalGacha() { Amount = 10 };
+					spend.What = new ActionEntityWhatCrystalGacha() { Amount = COUNT_10 };
+					implement.What = new ActionEntityWhatCrystalGacha() { Amount = COUNT_10 };
 				}else if(currency == Currency.GOLD)
 				{
 					spend.From = new ActionEntityWhereFromGoldGacha();
-					spend.What = new ActionEntityWhatGoldGacha() { Amount = 10 };
-					implement.What = new ActionEntityWhatGoldGacha() { Amount = 10 };
+					spend.What = new ActionEntityWhatGoldGacha() { Amount = COUNT_10 };
+					implement.What = new ActionEntityWhatGoldGacha() { Amount = COUNT_10 };
 				}
 				AtomicActionChecker.AddAction(spend);
 				AtomicActionChecker.AddAction(implement);
 				
-				count += COUNT_2;
+				count += COUNT_10;
 				Balance.Add(currency,-award.cost10);
 
-				crashAwards = award.GetAwards(COUNT_2);
+				crashAwards = award.GetAwards(COUNT_10);
 
 			    EssenceSourceEnum source = EssenceSourceEnum.gold_gacha;
 			    if (currency == Currency.SAPPHIRE)
@@ -246,7 +246,7 @@ namespace Survival.Interface.Game.Roulette
 
 				MenuSound.instance.BackgroundPlay();
 				
-				MyAnalytics.SpinRoulette(currency,award.cost1,COUNT_2);
+				MyAnalytics.SpinRoulette(currency,award.cost1,COUNT_10);
 				MyAnalytics.RouletteAwards(currency,crashAwards);
 				MyAnalytics.AddCurrency(crashAwards.moneys, "Roulette_10");
 				MyAnalytics.SpendCurrency(currency, award.cost10, "Roulette_10");
