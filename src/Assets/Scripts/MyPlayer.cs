@@ -104,7 +104,7 @@ public class MyPlayer
 
     #region Scene variables
 
-    private HandState IsHand;
+    private HandState handState;
     public List<int> pullItemId = new List<int>();
 
     public bool inMenu
@@ -762,15 +762,15 @@ public class MyPlayer
             }
         }
 
-        if (IsSaveItem && MainItems.Count == 0 && IsHand == HandState.NONE)
+        if (IsSaveItem && MainItems.Count == 0 && handState == HandState.NONE)
         {
             if (items.Count == 0)
             {
-                IsHand = HandState.EMPTY;
+                handState = HandState.EMPTY;
             }
             else
             {
-                IsHand = HandState.FULL;
+                handState = HandState.FULL;
                 MainItems = items;
             }
         }
@@ -791,11 +791,11 @@ public class MyPlayer
             MainItems.Clear();
         }
 
-        else if (IsHand == HandState.EMPTY)
+        else if (handState == HandState.EMPTY)
         {
             QuickUnEquipItem(false);
         }
-        IsHand = HandState.NONE;
+        handState = HandState.NONE;
     }
 
     public void UnEquipAll()
@@ -1296,10 +1296,10 @@ public class MyPlayer
         PlayerItemsTemplate item = items.GetItemInSlot(EquipedSlot.BothArm);
         if (item.itemInfo.forShooting)
         {
-            PlayerItemsTemplate item2 = items.GetItemInSlot(EquipedSlot.Quiver);
-            if (item2 != null)
+            PlayerItemsTemplate quiverItem = items.GetItemInSlot(EquipedSlot.Quiver);
+            if (quiverItem != null)
             {
-                List<PlayerItemsTemplate> equip = new List<PlayerItemsTemplate>() { item, item2 };
+                List<PlayerItemsTemplate> equip = new List<PlayerItemsTemplate>() { item, quiverItem };
                 Dictionary<StatEnum, float> stats = this.stats.CalculateStats(equip);
                 return stats.ContainsKey(stat) ? (int)stats[stat] : 0;
             }
@@ -1332,14 +1332,14 @@ public class MyPlayer
     public void Resurrect()
     {
         UserControlPerson.instance.m_Character.SetDeathAnim(0);
-        var newHp = stats.GetStatValue(StatEnum.MAX_HP);
-        stats.SetStatValue(StatEnum.HP, newHp);
+        var newValue = stats.GetStatValue(StatEnum.MAX_HP);
+        stats.SetStatValue(StatEnum.HP, newValue);
 
-        newHp = stats.GetStatValue(StatEnum.MAX_FOOD);
-        stats.SetStatValue(StatEnum.FOOD, newHp);
+        newValue = stats.GetStatValue(StatEnum.MAX_FOOD);
+        stats.SetStatValue(StatEnum.FOOD, newValue);
 
-        newHp = stats.GetStatValue(StatEnum.MAX_OXYGEN);
-        stats.SetStatValue(StatEnum.OXYGEN, newHp);
+        newValue = stats.GetStatValue(StatEnum.MAX_OXYGEN);
+        stats.SetStatValue(StatEnum.OXYGEN, newValue);
 
         SceneController.instance.panelInteraction.OnGroundEnter();
 
