@@ -36,7 +36,7 @@ public class PetController : AnimalController
     private float flyAngle = 0;
     private UniqueObject _uniqueObject;
     public CharacterController cc;
-    Rigidbody r;
+    Rigidbody _rigidbody;
     Vector3 vel;
     private bool _warpped;
 
@@ -76,7 +76,7 @@ public class PetController : AnimalController
         Events.instance.AddListener<EventAnimalDespawn>(ActionAnimalDespawnListener);
 
         cc = GetComponent<CharacterController>();
-        r = GetComponent<Rigidbody>();
+        _rigidbody = GetComponent<Rigidbody>();
         CheckWaterStatus();
 		player = SceneIsland.instance.player;
     }
