@@ -47,7 +47,7 @@ namespace Survival.Interface.Game.Shop
         CompositeDisposable _timerDispose = new CompositeDisposable();
         LayoutElement _layoutElement;
 
-        PetUIModel _animalGameObject;
+        PetUIModel _animalModel;
         bool _isInit;
 
         CompositeDisposable _disposable = new CompositeDisposable();
@@ -226,7 +226,7 @@ namespace Survival.Interface.Game.Shop
             PetUIModel anim = anims.Find(x => x.Template.name == newTemplate.name);
             if (anim != null)
             {
-                _animalGameObject = anim;
+                _animalModel = anim;
                 anim.Show(RawImageItem);
             }
             else
@@ -237,7 +237,7 @@ namespace Survival.Interface.Game.Shop
                     anim = new PetUIModel();
                     anim.Create(newTemplate, animObject, SceneOption.instance.panelShop.NpcPrefabs.Count);
                     anim.Show(RawImageItem);
-                    _animalGameObject = anim;
+                    _animalModel = anim;
                     SceneOption.instance.panelShop.NpcPrefabs.Add(anim);
                 }
             }
