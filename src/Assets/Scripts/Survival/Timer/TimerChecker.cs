@@ -154,11 +154,11 @@ namespace Survival.Timer
 
             XmlSerializer serializer = new XmlSerializer(typeof(TimerCollection), new XmlRootAttribute("timers_collection"));
 
-            TextWriter TextWriter = new System.IO.StreamWriter(path + "/timers.xml", false);
+            TextWriter textWriter = new System.IO.StreamWriter(path + "/timers.xml", false);
 
-            serializer.Serialize(TextWriter, test);
+            serializer.Serialize(textWriter, test);
 
-            TextWriter.Close();
+            textWriter.Close();
         }
 
         public static TimerCollection LoadFromPersistentData(string path)
@@ -183,15 +183,15 @@ namespace Survival.Timer
         }
 
 
-        public static void SaveTimers(TimerCollection offers)
+        public static void SaveTimers(TimerCollection timers)
         {
             XmlSerializer serializer = new XmlSerializer(typeof(TimerCollection), new XmlRootAttribute("timers_collection"));
             TextWriter textWriter = new System.IO.StreamWriter(Application.persistentDataPath + "/data/timers.xml");
-            serializer.Serialize(textWriter, offers);
+            serializer.Serialize(textWriter, timers);
             textWriter.Close();
         }
 
-        public static void DeleteCurrentOffers()
+        public static void DeleteCurrentTimers()
         {
             var fileInfo = new System.IO.FileInfo(Application.persistentDataPath + "/data/timers.xml");
             if (fileInfo.Exists)
