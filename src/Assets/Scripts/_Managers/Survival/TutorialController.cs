@@ -127,8 +127,8 @@ public class TutorialController : MonoBehaviour {
                 }
                 SceneOption.instance.panelOption.DinoButton.interactable = true;
 
-                var t = SceneOption.instance.panelOption.DinoButton.transform;
-                TutorialBack.transform.position = t.position;
+                var dinoButton = SceneOption.instance.panelOption.DinoButton.transform;
+                TutorialBack.transform.position = dinoButton.position;
                 TutorialBack.gameObject.SetActive(true);
 
                 TutorialArrow.transform.position = SceneOption.instance.panelOption._dinoArrowPosition.position;
@@ -136,7 +136,7 @@ public class TutorialController : MonoBehaviour {
                 TutorialArrow.SetActive(true);
                 AnimationVerticalMove(TutorialArrow.transform);
 
-                oldTransform = t.GetChild(0);
+                oldTransform = dinoButton.GetChild(0);
                 AnimationShakeMove(oldTransform);
                 break;
                 case TutorialSteps.Tame:
@@ -160,9 +160,9 @@ public class TutorialController : MonoBehaviour {
                 }
                 SceneOption.instance.panelPet.panelPetTame.TameButton.interactable = true;
 
-                var t2 = SceneOption.instance.panelPet.panelPetTame.TameButton.transform;
+                var tameButton = SceneOption.instance.panelPet.panelPetTame.TameButton.transform;
                 TutorialBack.sizeDelta = verybigSize;
-                TutorialBack.transform.position = t2.position;
+                TutorialBack.transform.position = tameButton.position;
                 TutorialBack.gameObject.SetActive(true);
 
                 TutorialArrow.transform.position = SceneOption.instance.panelPet.panelPetTame._tameArrowPosition.position;
@@ -174,9 +174,9 @@ public class TutorialController : MonoBehaviour {
                 TutorialArrow.transform.DOKill();
                 SceneOption.instance.panelOption.CloseButton.interactable = true;
                 SceneOption.instance.panelPet.panelPetTame.RecallButton.interactable = false;
-                var t3 = SceneOption.instance.panelOption.CloseButton.transform;
+                var closeButton = SceneOption.instance.panelOption.CloseButton.transform;
                 TutorialBack.sizeDelta = normalSize;
-                TutorialBack.transform.position = t3.position;
+                TutorialBack.transform.position = closeButton.position;
                 TutorialBack.gameObject.SetActive(true);
 
                 TutorialArrow.transform.position = SceneOption.instance.panelOption._closeArrowPosition.position;
