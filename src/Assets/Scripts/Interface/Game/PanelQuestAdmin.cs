@@ -61,7 +61,7 @@ public class PanelQuestAdmin : MonoBehaviour
         PageIndex.Value++;
     }
 
-    private const int incendentsPerGo = 29;
+    private const int incendentsPerGo = AdminQuestContainer.QuestsPerPage;
 
     private void UpdateQuest()
     {
