@@ -1,5 +1,5 @@
 // Stand-in for the namespaces of outside libraries (RockVR video capture, I2 Localization, DTT utils,
-// SimpleSQL, Simple Inventory, Simple Fires System, ValroVel, UnityPT weather, an IAP helper's Purchasing)
+// SimpleSQL, Simple Inventory, Simple Fires System, an IAP helper's Purchasing)
 // that the game's files import without using anything from them: only the namespaces exist.
 namespace RockVR.Common
 {
@@ -37,13 +37,6 @@ namespace SimpleInventory.Models
 }
 
 namespace SimpleFiresSystem
-{
-    internal static class NamespaceMarker
-    {
-    }
-}
-
-namespace ValroVelStd
 {
     internal static class NamespaceMarker
     {

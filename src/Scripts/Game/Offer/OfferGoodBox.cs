@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using ValroVelStd;
 using UniRx;
 using UnityEngine;
 using UnityEngine.Analytics;
