@@ -43,13 +43,6 @@ namespace SimpleFiresSystem
     }
 }
 
-namespace UnityPT.WeatherData
-{
-    internal static class NamespaceMarker
-    {
-    }
-}
-
 namespace Purchasing
 {
     internal static class NamespaceMarker

@@ -6,7 +6,6 @@ using TMPro;
 using UniRx;
 using UnityEngine;
 using UnityEngine.UI;
-using UnityPT.WeatherData;
 using Zenject;
 using Survival.Interface.Game.Tutorial;
 using TimerChecker = Survival.Timer.TimerChecker;
